@@ -1,0 +1,22 @@
+using DorneBex.BaF.Game;
+using DorneBex.Utils;
+using UnityEngine;
+
+namespace DorneBex.BaF.ScriptSequence
+{
+    public class PauseGameState : BaseState
+    {
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            base.OnStateEnter(animator, stateInfo, layerIndex);
+
+            PauseManager.SetPauseEnabled(PauseManager.PauseType.CharacterDialog, true);
+            NextState();
+        }
+
+        public override bool ValidateInteraction(InteractionType in_Type, InteractionData in_Data)
+        {
+            return true;
+        }
+    }
+}

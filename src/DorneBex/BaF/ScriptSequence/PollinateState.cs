@@ -1,0 +1,45 @@
+using DorneBex.BaF.Game;
+using DorneBex.BaF.Hex;
+using DorneBex.Utils;
+using UnityEngine;
+using DorneBex.BaF.UI;
+
+namespace DorneBex.BaF.ScriptSequence
+{
+    public class PollinateState : BaseState
+    {
+        [SerializeField]
+        private int m_PollinateCount = 0;
+        public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+      
+            PollinateNeighbor.OnPollinate -= OnPollinate;
+            PollinateNeighbor.OnPollinate += OnPollinate;
+            base.OnStateEnter(animator, stateInfo, layerIndex);
+        }
+
+        public override void OnStateMachineExit(Animator animator, int stateMachinePathHash)
+        {
+            PollinateNeighbor.OnPollinate -= OnPollinate;
+            base.OnStateMachineExit(animator, stateMachinePathHash);
+        }
+
+        private void OnPollinate(HexTile in_Hextile)
+        {
+            try
+            {
+                m_PollinateCount--;
+                if (m_PollinateCount == 0)
+                {
+                    NextState();
+                    PollinateNeighbor.OnPollinate -= OnPollinate;
+                }
+            }
+            catch (System.Exception ex)
+            {
+                DorneBex.Utils.ExceptionHandler.HandleException(ex);
+            }
+
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DorneBex.BaF.UI
+{
+	public class StandardLayout : HexMenuLayout
+	{
+	}
+}

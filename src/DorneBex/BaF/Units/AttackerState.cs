@@ -1,0 +1,29 @@
+using UnityEngine;
+using DorneBex.BaF.Units.Steering;
+using DorneBex.BaF.Orders;
+using DorneBex.Utils.Pool.Internal;
+using DorneBex.Utils.Pool;
+
+namespace DorneBex.BaF.Units{
+	public class AttackerState : UnitAIFSMState {
+
+		
+		public AttackerState():base(){
+		}
+
+		public override void OnEnter(){
+			base.OnEnter();
+		}
+		public override void OnUpdate(){
+			base.OnUpdate();
+
+		}
+		public override void OnExit(){
+			base.OnExit();
+		}
+
+		void Attack(Unit in_Unit){
+
+		}
+	}
+}

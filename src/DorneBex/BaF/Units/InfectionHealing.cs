@@ -1,0 +1,36 @@
+namespace DorneBex.BaF.Units
+{
+	using UnityEngine;
+
+	public class InfectionHealing : MonoBehaviour
+	{
+		[SerializeField]
+		private GameObject
+			m_HealFXPrefab;
+
+		[SerializeField]
+		private Vector3
+			m_InstanceOffset;
+
+		GameObject
+			m_CurrentFXInstance;
+
+		public void Show (bool in_NewState)
+		{
+			if (in_NewState)
+			{
+				if (m_CurrentFXInstance == null)
+				{
+					m_CurrentFXInstance = GameObject.Instantiate (m_HealFXPrefab, transform.position + m_InstanceOffset, Quaternion.identity) as GameObject;
+					m_CurrentFXInstance.transform.parent = transform;
+					m_CurrentFXInstance.transform.localRotation = Quaternion.identity;
+				}
+			}
+			else if (m_CurrentFXInstance != null)
+			{
+				m_CurrentFXInstance.GetComponentInChildren <ParticleSystem> ().Stop ();
+				GameObject.Destroy (m_CurrentFXInstance, 3);
+			}
+		}
+	}
+}

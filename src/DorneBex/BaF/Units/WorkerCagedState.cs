@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace DorneBex.BaF.Units {
+    public class WorkerCagedState : UnitAIFSMState {
+
+        public WorkerCagedState() : base() {
+
+        }
+
+        public override void OnEnter() {
+            base.OnEnter();
+
+        }
+
+        public override void OnUpdate() {
+            base.OnUpdate();
+
+        }
+
+        public override void OnExit() {
+            base.OnExit();
+
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using DorneBex.Utils;
+
+namespace DorneBex.BaF.UnityServices
+{
+    public class UnityAdsIntegration : PrivateSingleton<UnityAdsIntegration>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DorneBex.BaF.UnityServices
+{
+    public class UnityCrashReportIntegration : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace DorneBex
+{
+	public class HealInfectionButton : MonoBehaviour 
+	{
+		#region Instance functions
+		
+		void Start() 
+		{
+
+		}
+		
+		void Update () 
+		{
+		
+		}
+		#endregion
+	}
+}

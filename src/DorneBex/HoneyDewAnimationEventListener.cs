@@ -1,0 +1,11 @@
+using UnityEngine;
+namespace DorneBex
+{
+	public class HoneyDewAnimationEventListener : MonoBehaviour
+	{
+		public void OnShowAnimationEnded()
+		{
+
+		}
+	}
+}

@@ -1,0 +1,4 @@
+[UnityEngine.DisallowMultipleComponent]
+public class SteamManager : UnityEngine.MonoBehaviour
+{
+}

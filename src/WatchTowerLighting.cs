@@ -1,0 +1,22 @@
+/*
+ * Feeds m_Transform's world position to this object's material every frame, in the editor too, as
+ * _Position.
+ */
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class WatchTowerLighting : MonoBehaviour {
+    [SerializeField] private Transform m_Transform;    
+
+    private Material m_Material;
+	
+	void Start () {
+        m_Material = GetComponent<Renderer>().material;
+	}
+	
+	void Update () {
+        // The fourth component is always 1.
+        m_Material.SetVector("_Position", new Vector4(m_Transform.position.x, m_Transform.position.y, m_Transform.position.z,1f));
+
+    }
+}
