@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorneBex.Utils;
-using DorneBex.Utils.Logging;
 
 namespace DorneBex
 {

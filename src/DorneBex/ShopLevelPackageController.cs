@@ -12,7 +12,6 @@ using UnityEngine.UI;
 using DorneBex.BaF.UI;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.Config;
-using DorneBex.BaF.Analytics;
 using SuperSplines;
 #pragma warning disable 168
 
@@ -68,7 +67,7 @@ namespace DorneBex
 		private void HandleUnlockConfirmationResult( ModalDialog in_Dialog, ModalDialogResult in_Result )
 		{
 			// Any result other than ConfirmOk leaves the balance and the pack untouched.
-			if( in_Result == ModalDialogResult.ConfirmOk )
+			if( in_Result == ModalDialogResult.Ok )
 			{
 				// An equal balance is enough: a balance of 500 against a price of 500 unlocks the
 				// pack and leaves 0.

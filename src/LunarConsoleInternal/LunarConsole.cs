@@ -1,5 +1,4 @@
 using System;
-using LunarConsoleInternal.MiniJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;

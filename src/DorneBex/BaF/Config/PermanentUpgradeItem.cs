@@ -1,6 +1,5 @@
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Premium;
-using DorneBex.BaF.Save;
 using System;
 
 namespace DorneBex.BaF.Config

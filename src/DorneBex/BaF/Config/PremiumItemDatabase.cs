@@ -21,7 +21,7 @@ namespace DorneBex.BaF.Config
 
         public PermanentUpgradeItem GetPermanentUpgradeItem(PermanentUpgradeType in_UpgradeType)
         {
-            if (in_UpgradeType == PermanentUpgradeType.INVALID)
+            if (in_UpgradeType == PermanentUpgradeType.None)
             {
                 return null; 
             }

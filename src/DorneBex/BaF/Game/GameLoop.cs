@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using DorneBex.Utils;
 using DorneBex.BaF.Units;
-using DorneBex.BaF.Mining;
 using DorneBex.BaF.UI;
 using DorneBex.BaF.UnityServices;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DorneBex.Utils;
 using DorneBex.BaF.Config;
-using DorneBex.Utils.SystemTime;
+using static DorneBex.Utils.SystemTime;
 
 namespace DorneBex.BaF.Game
 {

@@ -21,7 +21,7 @@ namespace DorneBex.BaF.Premium
 	using Persistence;
 	using UI;
 	using UnityServices;
-	using Utils.SystemTime;
+	using static Utils.SystemTime;
 
 	/// <summary>
 	/// A manager for purchases that are unlocked and processed with HoneyDew.

@@ -46,7 +46,7 @@ namespace DorneBex.BaF.ScriptSequence
                 m_AxialCoords = PlaneController.GetPlaneCoords();
                 GameCam.Instance().MoveTo(Level.Instance().GetHexGrid().ConvertAxialCoordsToWorldCoords(m_AxialCoords), false, m_Zoom, m_ZoomDistance);
             }
-            else if (m_UnitType != UnitManager.UnitType.Undefined)
+            else if (m_UnitType != UnitManager.UnitType.None)
             {
                 m_Unit = UnitManager.Instance().GetUnitOfType(m_UnitType);
                 if(m_Unit != null)

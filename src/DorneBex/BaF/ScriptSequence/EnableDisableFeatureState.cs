@@ -17,7 +17,7 @@ namespace DorneBex.BaF.ScriptSequence
         {
             base.OnStateEnter(animator, stateInfo, layerIndex);
 
-            if (m_FeatureType != FeatureType.Undefined)
+            if (m_FeatureType != FeatureType.None)
             {
                 if (m_EnableFeature)
                 {

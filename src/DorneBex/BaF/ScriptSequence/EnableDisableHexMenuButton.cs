@@ -1,5 +1,4 @@
 using UnityEngine;
-using DorneBex.BaF.Items;
 
 using DorneBex.BaF.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.PickUp;
 using DorneBex.BaF.Units;
 using DorneBex.Utils;
 using DorneBex.BaF.Persistence;

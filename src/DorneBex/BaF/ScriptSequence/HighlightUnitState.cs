@@ -93,7 +93,7 @@ namespace DorneBex.BaF.ScriptSequence
         {
             m_WasStarted = true;
             
-            if(m_UnitType != UnitManager.UnitType.Unknown)
+            if(m_UnitType != UnitManager.UnitType.None)
             {
                 m_Unit = UnitManager.Instance().GetUnitOfType(m_UnitType, m_MarkedBee).transform;
                 m_Highlight = HighlightController.Instance.GetGameObjectHighlight(m_Unit.gameObject, m_Radius);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.PickUp;
 using DorneBex.BaF.Units;
 using DorneBex.Utils;
 

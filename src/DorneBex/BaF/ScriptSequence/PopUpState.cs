@@ -1,4 +1,3 @@
-using DorneBex.BaF.Game.GameState;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.UI;
 using DorneBex.Utils;

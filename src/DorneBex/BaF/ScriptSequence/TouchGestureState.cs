@@ -67,7 +67,7 @@ namespace DorneBex.BaF.ScriptSequence
 
         private void StartTouchGesture()
         {
-            if (m_UnitType != UnitManager.UnitType.Neutral)
+            if (m_UnitType != UnitManager.UnitType.None)
             {
                 m_Unit = UnitManager.Instance().GetUnitOfType(m_UnitType, m_MarkedBee).transform;
             }
@@ -77,7 +77,7 @@ namespace DorneBex.BaF.ScriptSequence
             }
 
             Transform target = null;
-            if (m_TargetType != UnitManager.UnitType.Neutral)
+            if (m_TargetType != UnitManager.UnitType.None)
             {
                 target = UnitManager.Instance().GetUnitOfType(m_TargetType, false).transform;
             }

@@ -7,8 +7,6 @@
 using UnityEngine;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.Units;
-using DorneBex.BaF.Animation.Player;
-using DorneBex.BaF.Script;
 
 namespace DorneBex.BaF.ScriptSequence
 {

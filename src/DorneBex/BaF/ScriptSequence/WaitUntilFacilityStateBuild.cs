@@ -9,8 +9,6 @@ using DorneBex.BaF.Hex;
 using DorneBex.BaF.UI;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Units;
-using DorneBex.BaF.Animation.Player;
-using DorneBex.BaF.Script;
 using DorneBex.Utils;
 
 namespace DorneBex.BaF.ScriptSequence

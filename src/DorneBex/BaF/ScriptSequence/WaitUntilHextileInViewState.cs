@@ -6,9 +6,7 @@
 using UnityEngine;
 using DorneBex.BaF.UI;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.Animation.Player;
 using DorneBex.BaF.Hex;
-using DorneBex.BaF.Script;
 
 
 namespace DorneBex.BaF.ScriptSequence {

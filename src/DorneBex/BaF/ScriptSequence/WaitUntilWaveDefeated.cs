@@ -6,8 +6,6 @@ using System;
 using UnityEngine;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.Animation.Player;
-using DorneBex.BaF.Script;
 using DorneBex.Utils;
 
 namespace DorneBex.BaF.ScriptSequence

@@ -5,8 +5,6 @@
  */
 using UnityEngine;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.Animation.Player;
-using DorneBex.BaF.Script;
 using DorneBex.Utils;
 
 

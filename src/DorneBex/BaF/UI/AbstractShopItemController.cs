@@ -3,13 +3,11 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 using DorneBex;
-using DorneBex.BaF.Inventory;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.UnityServices;
 using DorneBex.BaF.Persistence;
 using DorneBex.Utils;
 
-using LE.Engine.Interface.ObjectModel;
 
 using I2.Loc;
 

@@ -83,7 +83,7 @@ namespace DorneBex.BaF.UI {
 
 		public void OnButtonClicked () {
 			try {
-				if ( !ScriptSequenceManager.ValidateInteraction( InteractionType.BlackNinjaWaspButton ) ) {
+				if ( !ScriptSequenceManager.ValidateInteraction( InteractionType.BlackNinjaWaspButton, new InteractionData() ) ) {
 					return;
 				}
 

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DorneBex.Utils;
 using DorneBex.Utils.Gestures;
-using DorneBex.Utils.UI;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Game;

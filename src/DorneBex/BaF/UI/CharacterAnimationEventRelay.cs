@@ -4,14 +4,6 @@ using DorneBex.Utils;
 
 namespace DorneBex.BaF.UI
 {
-	public interface ICharacterAnimationEventListener
-	{
-		void OnCharacterMoveInFinished();
-		void OnCharacterMoveOutFinished();
-		void OnSpeechBoxMoveInFinished();
-		void OnSpeechBoxMoveOutFinished();
-	}
-
 	public class CharacterAnimationEventRelay : MonoBehaviour, ICharacterAnimationEventListener
 	{
 		private Character m_Character;

@@ -95,7 +95,7 @@ namespace DorneBex.BaF.UI
     {
       try
       {
-        if (ScriptSequenceManager.ValidateInteraction(InteractionType.DungBeetleButton) == false)
+        if (ScriptSequenceManager.ValidateInteraction(InteractionType.DungBeetleButton, new InteractionData()) == false)
         {
           return;
         }

@@ -39,7 +39,7 @@ namespace DorneBex.BaF.UI
 		public override void Initialise(UnitManager.UnitType in_UnitType)
 		{
 			base.Initialise(in_UnitType);
-			if(in_UnitType != UnitManager.UnitType.Invalid)
+			if(in_UnitType != UnitManager.UnitType.None)
 			{
 				m_UnitType						= in_UnitType;
 				EnemyUnitAttributeContainer c 	= GameParams.unitDB.GetEnemyUnitData(m_UnitType);

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DorneBex.BaF.Persistence;
 using DorneBex.Utils;
-using DorneBex.Utils.UI;
 
 namespace DorneBex.BaF.UI
 {

@@ -7,7 +7,6 @@ namespace DorneBex.BaF.UI
   using DorneBex.BaF.Units;
   using DorneBex.Utils;
   using DorneBex.BaF.Config;
-  using Animation;
   #endregion
 
   public class FighterBeeHealthBarController : HealthBarController

@@ -128,7 +128,7 @@ namespace DorneBex.BaF.UI {
 			}
 
 			// check if another menu is open
-			if ( MenuManager.Instance() != null && MenuManager.Instance().GetActiveMenuID() != MenuID.None ) {
+			if ( MenuManager.Instance() != null && MenuManager.Instance().GetActiveMenuID() != MenuID.NONE ) {
 				return null;
 			}
 

@@ -90,7 +90,7 @@ namespace DorneBex.BaF.UI
 
 		public virtual void Execute()
 		{
-			if (m_ExecuteSound != Audio.SoundType.INVALID)
+			if (m_ExecuteSound != Audio.SoundType.None)
 			{
 				Audio.AudioManager.PlaySound(m_ExecuteSound, false, 1.0f);
 			}

@@ -29,7 +29,7 @@ namespace DorneBex.BaF.UI
 
         private void OnEnable()
         {
-            if(m_RequiredFeatureType != FeatureType.Invalid && !PersistenceManager.IsFeatureUnlocked(m_RequiredFeatureType))
+            if(m_RequiredFeatureType != FeatureType.None && !PersistenceManager.IsFeatureUnlocked(m_RequiredFeatureType))
             {
                 HandleButtonClicked(0);
             }

@@ -4,10 +4,9 @@ using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
 using DorneBex.Utils;
 using DorneBex.Utils.ObjectPooling;
-using DorneBex.Utils.SystemTime;
+using static DorneBex.Utils.SystemTime;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = DorneBex.Utils.Debug;
 
 namespace DorneBex.BaF.UI
 {

@@ -13,9 +13,6 @@ using DorneBex.BaF.Audio;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.Units;
-using DorneBex.BaF.Input;
-using DorneBex.BaF.Options;
-using DorneBex.BaF.Ads;
 using DorneBex.BaF.UnityServices;
 using I2.Loc;
 

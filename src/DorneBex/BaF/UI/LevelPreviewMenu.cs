@@ -8,8 +8,6 @@ using DorneBex.BaF;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
-using DorneBex.BaF.Ads;
-using DorneBex.BaF.Options;
 using I2.Loc;
 
 #endregion

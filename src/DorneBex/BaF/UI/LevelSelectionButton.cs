@@ -2,7 +2,6 @@ using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
 using UnityEngine;
 using UnityEngine.UI;
-using Debug = DorneBex.Utils.Debug;
 
 namespace DorneBex.BaF.UI {
 	public class LevelSelectionButton : MonoBehaviour {

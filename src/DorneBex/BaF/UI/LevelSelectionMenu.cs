@@ -6,11 +6,8 @@ using DorneBex.Utils;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
-using DorneBex.BaF.Input;
-using DorneBex.BaF.Options;
 using System.Collections;
 using UnityEngine.UI;
-using DorneBex.BaF.Ads;
 using I2.Loc;
 
 #endregion

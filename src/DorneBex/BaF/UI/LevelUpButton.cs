@@ -69,7 +69,7 @@ namespace DorneBex.BaF.UI
 			InteractionData interactionData = new InteractionData();
 			interactionData.unitType = parentMenu.contextObject.GetComponent<Building>().unitType;
 
-			if (ValidateInteraktion(InteractionType.UpdateTower) == false)
+			if (ValidateInteraktion(InteractionType.UpdateTower, interactionData) == false)
 				return;
 
 			Building bld = parentMenu.contextObject.GetComponent<Building>();

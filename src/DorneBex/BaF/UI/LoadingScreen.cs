@@ -6,8 +6,6 @@ using DorneBex.Utils;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
-using DorneBex.BaF.Input;
-using DorneBex.BaF.Options;
 using UnityEngine;
 using UnityEngine.UI;
 using I2.Loc;

@@ -16,12 +16,9 @@ using DorneBex.BaF.Audio;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.Config;
-using DorneBex.BaF.Analytics;
-using DorneBex.BaF.IAP;
 using DorneBex.Utils;
 using System.Collections;
 using System;
-using DorneBex.BaF.Audio.Feedback;
 
 
 namespace DorneBex.BaF.UI

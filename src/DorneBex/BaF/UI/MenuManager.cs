@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DorneBex.BaF.Audio;
 using DorneBex.Utils;
-using DorneBex.Utils.Singleton;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -7,21 +7,9 @@ using DorneBex.BaF.Audio;
 using DorneBex.BaF.Game;
 
 using DorneBex.Utils;
-using DorneBex.Utils.Logging;
 
 namespace DorneBex.BaF.UI
 {
-    public enum ModalDialogType
-    {
-        None,
-        Generic,
-        DebrisCleaningDialog,
-        GetBUD,
-        TimedPurchase,
-        UnlockPermanentUpgrade,
-        UnlockIngameUpgrade
-    }
-
     [RequireComponent(typeof(RectTransform))]
     public class ModalDialog : MonoBehaviour, IModalDialogButtonListener
     {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using DorneBex.Utils;
-using DorneBex.Utils.Logging;
 
 using DorneBex.BaF.UI;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using DorneBex.Utils;
 using DorneBex.Utils.ObjectPooling;
-using DorneBex.Utils.Logging;
 
 using DorneBex.BaF.UI;
 using DorneBex.BaF.Game;
@@ -17,15 +16,6 @@ using DorneBex.BaF.Audio;
 using System.Linq;
 namespace DorneBex.BaF.UI
 {
-    public enum ButtonConfigType
-    {
-        None,
-        OkOnly,
-        OkCancel,
-        YesNo,
-        YesNoCancel
-    }
-
     // Set a prefab to be associated with a button config type.
     // This makes it easy to modify the prefab for changing the layout of the buttons.
     [Serializable]

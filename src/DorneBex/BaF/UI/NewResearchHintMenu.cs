@@ -1,7 +1,6 @@
 using I2.Loc;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.ScriptSequence;
-using DorneBex.Observers;
 using DorneBex.Utils;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using DorneBex.BaF.Game;
-using DorneBex.BaF.TouchInput;
 using DorneBex.Utils.Gestures;
 using UnityEngine;
 

@@ -7,11 +7,10 @@ using UnityEngine.EventSystems;
 using I2.Loc;
 
 using DorneBex.BaF.Config;
-using DorneBex.BaF.Data;
 using DorneBex.BaF.Premium;
 using DorneBex.BaF.Persistence;
 using DorneBex.Utils;
-using DorneBex.Utils.SystemTime;
+using static DorneBex.Utils.SystemTime;
 
 namespace DorneBex.BaF.UI
 {

@@ -5,14 +5,11 @@ using System.Collections.Generic;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Premium;
-using DorneBex.BaF.Schedule;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.Units;
 using DorneBex.BaF.Util;
-using DorneBex.Observers;
 using DorneBex.Utils;
 using I2.Loc;
-using DorneBex.Levels;
 
 namespace DorneBex.BaF.UI
 {

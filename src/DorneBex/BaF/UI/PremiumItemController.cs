@@ -4,12 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using DorneBex.BaF.Core;
-using DorneBex.BaF.UO.Enemies;
-using DorneBex.BaF.UO.Towers;
-using DorneBex.BaF.Events;
-using DorneBex.BaF.UI.Hud;
-using DorneBex.BaF.UI.Towers;
 using DorneBex.BaF.Premium;
 using DorneBex.BaF.Config;
 using DorneBex.Utils;

@@ -1,16 +1,10 @@
-using DorneBex.BaF.Animate;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Config;
-using DorneBex.BaF.Entities;
 
 
-using DorneBex.BaF.FX;
-using DorneBex.BaF.Levels;
 using DorneBex.BaF.Persistence;
-using DorneBex.BaF.Tutorial;
 using DorneBex.BaF.Units;
 using DorneBex.BaF.Util;
-using DorneBex.Observers;
 using DorneBex.Utils;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -1,4 +1,3 @@
-using DorneBex.Observers;
 using DorneBex.Utils;
 using UnityEngine;
 

@@ -1,6 +1,5 @@
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.ScriptSequence;
-using DorneBex.Observers;
 using DorneBex.Utils;
 using I2.Loc;
 using UnityEngine;

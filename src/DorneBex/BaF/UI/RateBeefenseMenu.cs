@@ -1,10 +1,8 @@
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Config;
-using DorneBex.BaF.FX;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.ScriptSequence;
 using DorneBex.BaF.UI;
-using DorneBex.Observers;
 using DorneBex.Utils;
 using System.Collections;
 using UnityEngine;

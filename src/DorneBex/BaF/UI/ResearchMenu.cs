@@ -1,5 +1,4 @@
 using DorneBex.BaF.ScriptSequence;
-using DorneBex.Observers;
 using DorneBex.Utils;
 using UnityEngine;
 using UnityEngine.UI;

@@ -33,7 +33,7 @@ namespace DorneBex.BaF.UI
 		{
 			if (RequirementsMet()) 
 			{
-				if(ValidateInteraktion(InteractionType.ScorpionButton) == false)
+				if(ValidateInteraktion(InteractionType.ScorpionButton, new InteractionData()) == false)
 					return;
 
 				base.Execute();

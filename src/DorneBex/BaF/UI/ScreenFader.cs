@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DorneBex.BaF.Levels;
 
 namespace DorneBex.BaF.UI
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 using DorneBex.Utils;
-using DorneBex.Utils.Logging;
 
 namespace DorneBex.BaF.UI
 {

@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using DorneBex.BaF.UO.Towers;
-using DorneBex.BaF.UO.Enemies;
 using DorneBex.BaF.Config;
 
 namespace DorneBex.BaF.UI

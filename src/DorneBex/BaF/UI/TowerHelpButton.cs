@@ -48,7 +48,7 @@ namespace DorneBex.BaF.UI
 		{
 			base.Initialise (in_UnitType);
 
-			if (in_UnitType != UnitManager.UnitType.E_UNTYPE)
+			if (in_UnitType != UnitManager.UnitType.None)
 			{
 				m_UnitType = in_UnitType;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using DorneBex.Utils;
-using DorneBex.Utils.AnimatedGUI;
 
 using DorneBex.BaF.Units;
 using DorneBex.BaF.Audio;

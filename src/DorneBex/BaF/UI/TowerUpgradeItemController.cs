@@ -8,7 +8,7 @@ using DorneBex.BaF.Premium;
 using DorneBex.BaF.Persistence;
 
 using DorneBex.Utils;
-using DorneBex.Utils.SystemTime;
+using static DorneBex.Utils.SystemTime;
 
 using I2.Loc;
 

@@ -6,12 +6,10 @@ using DorneBex.Utils;
 
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.UI;
-using DorneBex.BaF.Entity;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Premium; 
 using DorneBex.BaF.Config; 
 using DorneBex.BaF.Persistence;
-using DorneBex.Utils.Logging; 
 using DorneBex.BaF; 
 
 namespace DorneBex.BaF.UI

@@ -427,7 +427,7 @@ namespace DorneBex.BaF.UI
 
         public class WaveUnitData
         {
-            public UnitManager.UnitType unitType = UnitManager.UnitType.Invalid;
+            public UnitManager.UnitType unitType = UnitManager.UnitType.None;
             public int amount = 0;
             public bool isArmored = false;
         }

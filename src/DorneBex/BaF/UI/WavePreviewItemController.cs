@@ -10,7 +10,7 @@ namespace DorneBex.BaF.UI
         #region Private Attributes
 
         [SerializeField]
-        private UnitManager.UnitType    m_UnitType = UnitManager.UnitType.Invalid;
+        private UnitManager.UnitType    m_UnitType = UnitManager.UnitType.None;
         [SerializeField]
         private bool                    m_IsArmored = false;
 

@@ -1,8 +1,5 @@
 using UnityEngine;
 using DorneBex.BaF.Units.Steering;
-using DorneBex.BaF.Orders;
-using DorneBex.Utils.Pool.Internal;
-using DorneBex.Utils.Pool;
 
 namespace DorneBex.BaF.Units{
 	public class AttackerState : UnitAIFSMState {

@@ -3,11 +3,9 @@ using DorneBex.BaF.Hex;
 using DorneBex.BaF.Config;
 using DorneBex.BaF.Persistence;
 using DorneBex.BaF.Premium;
-using DorneBex.Maps;
 using DorneBex.Utils;
 using System;
 using UnityEngine;
-using DorneBex.BaF.Balancing;
 
 namespace DorneBex.BaF.Units {
 	public class HarvestHoneyDewTaskCommand : UnitAIController.TaskCommand {

@@ -6,7 +6,6 @@ using DorneBex.Utils;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.SFX;
 using System.Collections;
-using DorneBex.GestureManagement;
 
 namespace DorneBex.BaF.Units
 {

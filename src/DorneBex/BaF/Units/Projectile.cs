@@ -45,7 +45,7 @@ namespace DorneBex.BaF.Units
                     ObjectPool.Despawn(gameObject);
                 }
 
-                if(m_WeaponAttributeContainer.hitSound != SoundManager.SoundClips.None) {
+                if(m_WeaponAttributeContainer.hitSound != SoundType.None) {
                     AudioManager.PlaySound(m_WeaponAttributeContainer.hitSound, in_Collider.transform.position);
                 }
 

@@ -5,7 +5,6 @@ using DorneBex.BaF.UI;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.UnityServices;
 using DorneBex.Utils;
-using DorneBex.BaF.Tutorial;
 using UnityEngine;
 
 namespace DorneBex.BaF.Units

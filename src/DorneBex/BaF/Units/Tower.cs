@@ -293,7 +293,7 @@ namespace DorneBex.BaF.Units
                 else
                 {
                     // Utilize the closest free tile as a target spawn cell.
-                    TargetCoords = m_HexGrid.FindFreeHexTile(coords).coords;
+                    TargetCoords = m_HexGrid.FindFreeHexTile(coords, false).coords;
                 }
 
                 // Set the position of the WorkerBee to a location on the screen next to the tower

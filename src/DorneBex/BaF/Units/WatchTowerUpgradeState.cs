@@ -1,4 +1,3 @@
-using DorneBex.Maps;
 using DorneBex.Utils.ObjectPooling;
 using UnityEngine;
 

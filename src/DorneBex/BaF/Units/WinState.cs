@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using DorneBex.BaF.Hex;
 using DorneBex.Utils.FSM;
-using DorneBex.Maps;
 using DorneBex.Utils;
 using DorneBex.BaF.Game;
 

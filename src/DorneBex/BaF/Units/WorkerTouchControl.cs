@@ -7,7 +7,6 @@
 using UnityEngine;
 
 using DorneBex.BaF.Game;
-using DorneBex.BaF.Input;
 using DorneBex.BaF.Audio;
 using DorneBex.BaF.Hex;
 

@@ -1,6 +1,5 @@
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.UI;
-using DorneBex.Maps;
 using DorneBex.Utils.ObjectPooling;
 using System.Collections;
 using System.Collections.Generic;

@@ -36,7 +36,7 @@ namespace DorneBex.Utils.ObjectPooling
 
         private void Awake()
         {
-            if (m_ID != ObjectPoolID.NONE && !g_Instances.ContainsKey(m_ID))
+            if (m_ID != ObjectPoolID.None && !g_Instances.ContainsKey(m_ID))
             {
                 this.InitialiseObjectPools();
                 g_Instances.Add(m_ID, this);
@@ -49,7 +49,7 @@ namespace DorneBex.Utils.ObjectPooling
 
         private void OnDestroy()
         {
-            if (m_ID != ObjectPoolID.NONE && g_Instances.ContainsKey(m_ID))
+            if (m_ID != ObjectPoolID.None && g_Instances.ContainsKey(m_ID))
             {
                 g_Instances.Remove(m_ID);
             }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DorneBex.Utils.PathFinding;
 using DorneBex.Utils;
-using DorneBex.Utils.Steering;
 using DorneBex.BaF.Hex;
 
 namespace DorneBex.BaF.Units.Steering

@@ -5,7 +5,6 @@ using DorneBex.Utils;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.Config;
-using Priority_Queue;
 
 namespace DorneBex.BaF.Units.Steering
 {

@@ -1,4 +1,3 @@
-using DorneBex.Utils.Steering;
 using DorneBex.BaF.Hex;
 using UnityEngine;
 

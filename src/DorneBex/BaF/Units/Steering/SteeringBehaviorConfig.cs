@@ -1,4 +1,3 @@
-using ClipperLib;
 using UnityEngine;
 
 namespace DorneBex.BaF.Units.Steering

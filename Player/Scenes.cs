@@ -1,0 +1,27 @@
+using UnityEngine;
+
+namespace Player
+{
+    // The host's scene set-up: each scene is a short list of prefabs from Assets/Resources, instantiated in this order.
+    public static class Scenes
+    {
+        public static readonly string[] Menu = { };
+
+        public static readonly string[] Main = { };
+
+        public static void Register()
+        {
+            EngineHost.RegisterScene("menu", Menu);
+            EngineHost.RegisterScene("main", Main);
+        }
+
+        // Sets up the engine with the given save folder and loads the first scene, as the device does at start.
+        public static void Start(string in_SaveFolder)
+        {
+            if (in_SaveFolder != null)
+                EngineHost.persistentDataPath = in_SaveFolder;
+            Register();
+            EngineHost.LoadScene("menu");
+        }
+    }
+}
