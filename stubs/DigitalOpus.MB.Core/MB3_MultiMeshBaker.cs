@@ -154,10 +154,14 @@ namespace DigitalOpus.MB.Core
             MeshFilter resultFilter = result.GetComponent<MeshFilter>();
             if (resultFilter != null)
             {
-                Mesh combined = new Mesh();
-                combined.name = result.name;
+                Mesh combined = resultFilter.sharedMesh;
+                if (combined == null)
+                {
+                    combined = new Mesh();
+                    combined.name = result.name;
+                    resultFilter.sharedMesh = combined;
+                }
                 combined.colors = colors.ToArray();
-                resultFilter.sharedMesh = combined;
             }
             MeshRenderer resultRenderer = result.GetComponent<MeshRenderer>();
             if (resultRenderer != null)

@@ -96,7 +96,7 @@ namespace UnityEngine
                 Dictionary<string, Entry> entries = Entries;
                 using (MemoryStream stream = new MemoryStream())
                 {
-                    using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true }))
+                    using (Utf8JsonWriter writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
                     {
                         writer.WriteStartObject();
                         foreach (KeyValuePair<string, Entry> pair in entries)

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
-        [SerializeField] private AudioClip m_audioClip;
+        [SerializeField] private AudioClip m_Clip;
         [SerializeField] private float m_Volume = 1f;
         [SerializeField] private float m_Pitch = 1f;
         [SerializeField] private bool m_Loop;
@@ -16,7 +16,7 @@ namespace UnityEngine
 
         private void OnEnable()
         {
-            if (m_PlayOnAwake && m_audioClip != null)
+            if (m_PlayOnAwake && m_Clip != null)
                 Play();
         }
 
@@ -28,13 +28,13 @@ namespace UnityEngine
         // Changing the clip stops the sound, as in Unity.
         public AudioClip clip
         {
-            get { return m_audioClip; }
+            get { return m_Clip; }
             set
             {
-                if (ReferenceEquals(value, m_audioClip))
+                if (ReferenceEquals(value, m_Clip))
                     return;
                 m_Playing = false;
-                m_audioClip = value;
+                m_Clip = value;
             }
         }
 
@@ -68,7 +68,7 @@ namespace UnityEngine
         // Starts the clip from the beginning; without a clip (or on an inactive source) nothing plays.
         public void Play()
         {
-            if (m_audioClip == null || !isActiveAndEnabled)
+            if (m_Clip == null || !isActiveAndEnabled)
             {
                 m_Playing = false;
                 return;
@@ -93,14 +93,14 @@ namespace UnityEngine
                 m_Stamp = now;
                 return;
             }
-            if (m_audioClip == null)
+            if (m_Clip == null)
             {
                 m_Playing = false;
                 return;
             }
             m_Position += (now - m_Stamp) * Mathf.Abs(m_Pitch);
             m_Stamp = now;
-            float length = m_audioClip.length;
+            float length = m_Clip.length;
             if (m_Loop)
             {
                 if (length > 0f)

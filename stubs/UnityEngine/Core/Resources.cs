@@ -365,7 +365,10 @@ namespace UnityEngine
                 if (t == null)
                     throw new ArgumentException("Asset " + in_Context.path + ": no child " + path);
                 if (in_Value.TryGetProperty("component", out value))
-                    return t.m_GameObject.GetComponent(Serializer.FindType(value.GetString()));
+                {
+                    Type componentType = Serializer.FindType(value.GetString());
+                    return componentType == typeof(GameObject) ? (Object)t.m_GameObject : t.m_GameObject.GetComponent(componentType);
+                }
                 if (in_Type == typeof(GameObject) || in_Type == typeof(Object))
                     return t.m_GameObject;
                 return t.m_GameObject.GetComponent(in_Type);

@@ -42,7 +42,7 @@ namespace UnityEngine
         }
 
         [SerializeField] private float m_Duration = 5f;
-        [SerializeField] private bool m_Looping = true;
+        [SerializeField] private bool m_Loop = true;
         [SerializeField] private bool m_PlayOnAwake = true;
         [SerializeField] private float m_StartLifetime = 5f;
         [SerializeField] private float m_StartSpeed = 5f;
@@ -293,7 +293,7 @@ namespace UnityEngine
 
             if (m_Playing && m_Emitting)
             {
-                float end = m_Looping ? now : Math.Min(now, m_PlayTime + m_Duration);
+                float end = m_Loop ? now : Math.Min(now, m_PlayTime + m_Duration);
                 if (m_EnableEmission && m_EmissionRate > 0f && end > from)
                 {
                     float owed = m_EmitDebt + (end - from) * m_EmissionRate;
@@ -309,7 +309,7 @@ namespace UnityEngine
                         Add(p);
                     }
                 }
-                if (!m_Looping && now >= m_PlayTime + m_Duration)
+                if (!m_Loop && now >= m_PlayTime + m_Duration)
                     m_Emitting = false;
             }
             EndIfDone();

@@ -83,8 +83,7 @@ namespace DorneBex.BaF.SFX
 
         /// <summary>
         /// Returns a live, active instance of the effect for in_Type at in_Position. A default
-        /// (all zero) rotation keeps the prefab's own rotation. None gives null; a type without a
-        /// prefab gives an empty object with a stopped ParticleSystem, as callers use one.
+        /// (all zero) rotation keeps the prefab's own rotation. None gives null.
         /// </summary>
         public static GameObject GetFXInstance(FXTypes in_Type, Vector3 in_Position, Quaternion in_Rotation = default(Quaternion))
         {
@@ -93,30 +92,14 @@ namespace DorneBex.BaF.SFX
 
             g_LiveInstances.RemoveWhere(n => n == null);
 
-            FXManager manager = Instance();
-            FXConfig config = null;
-            if (manager != null)
-                manager.m_EffectsByType.TryGetValue(in_Type, out config);
+            FXConfig config = Instance().m_EffectsByType[in_Type];
 
-            GameObject instance = null;
-            if (config != null && config.prefab != null)
-            {
-                Quaternion rotation = IsUnset(in_Rotation) ? config.prefab.transform.rotation : in_Rotation;
-                instance = Instantiate(config.prefab, in_Position, rotation) as GameObject;
-                instance.SetActive(true);
+            Quaternion rotation = IsUnset(in_Rotation) ? config.prefab.transform.rotation : in_Rotation;
+            GameObject instance = Instantiate(config.prefab, in_Position, rotation) as GameObject;
+            instance.SetActive(true);
 
-                if (config.lifetime > 0.0f)
-                    Destroy(instance, config.lifetime);
-            }
-            else
-            {
-                Debug.LogError("FXManager: no effect prefab configured for " + in_Type);
-                instance = new GameObject("FX_" + in_Type);
-                instance.transform.position = in_Position;
-                if (!IsUnset(in_Rotation))
-                    instance.transform.rotation = in_Rotation;
-                instance.AddComponent<ParticleSystem>().Stop();
-            }
+            if (config.lifetime > 0.0f)
+                Destroy(instance, config.lifetime);
 
             g_LiveInstances.Add(instance);
             return instance;
@@ -152,19 +135,9 @@ namespace DorneBex.BaF.SFX
         private void MapEffects()
         {
             m_EffectsByType.Clear();
-            if (m_Effects == null)
-                return;
-
             for (int iIndex = 0; iIndex < m_Effects.Length; ++iIndex)
             {
-                FXConfig config = m_Effects[iIndex];
-                if (config == null || config.type == FXTypes.None)
-                    continue;
-
-                if (m_EffectsByType.ContainsKey(config.type))
-                    Debug.LogError("FXManager: effect " + config.type + " is configured twice; the first one is used.");
-                else
-                    m_EffectsByType.Add(config.type, config);
+                m_EffectsByType[m_Effects[iIndex].type] = m_Effects[iIndex];
             }
         }
 
