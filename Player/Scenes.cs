@@ -7,7 +7,7 @@ namespace Player
     {
         public static readonly string[] Menu = { };
 
-        public static readonly string[] Main = { };
+        public static readonly string[] Main = { "Scenes/GameParams", "Scenes/MainWorld", "Scenes/MainCamera", "Scenes/MainUI", "Scenes/MainMenus", "Scenes/MainLevel" };
 
         public static void Register()
         {

@@ -1,4 +1,4 @@
-// Stand-in for I2 Localization's LocalizationManager (the library can't be had here): looks terms up in the language source Assets/Resources/I2Languages.json in the current language.
+// Stand-in for I2 Localization's LocalizationManager (the library can't be had here): looks terms up in the language source Assets/Resources/I2Languages.json in the current language, which it remembers in PlayerPrefs, and tells the Localize components when the language changes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,18 +13,37 @@ namespace I2.Loc
         private static Dictionary<string, string[]> g_Terms;
         private static string g_CurrentLanguageCode = "en";
 
+        // The PlayerPrefs key under which the chosen language is remembered between runs.
+        private const string PREFS_KEY = "I2 Language";
+
+        public delegate void OnLocalizeCallback();
+
+        // Raised after the language changed, so that the texts on screen follow.
+        public static event OnLocalizeCallback OnLocalizeEvent;
+
         /// <summary>
         /// The code of the language terms are translated into. Setting a code the source doesn't
-        /// have keeps the current language.
+        /// have keeps the current language. The language set is remembered for the next run.
         /// </summary>
         public static string CurrentLanguageCode
         {
-            get { return g_CurrentLanguageCode; }
+            get
+            {
+                EnsureLoaded();
+                return g_CurrentLanguageCode;
+            }
             set
             {
                 EnsureLoaded();
                 if (value != null && g_Languages.Contains(value))
+                {
+                    bool changed = value != g_CurrentLanguageCode;
                     g_CurrentLanguageCode = value;
+                    UnityEngine.PlayerPrefs.SetString(PREFS_KEY, value);
+                    UnityEngine.PlayerPrefs.Save();
+                    if (changed && OnLocalizeEvent != null)
+                        OnLocalizeEvent();
+                }
                 else
                     UnityEngine.Debug.LogWarning("LocalizationManager: language '" + value + "' isn't in the language source; keeping '" + g_CurrentLanguageCode + "'");
             }
@@ -113,6 +132,9 @@ namespace I2.Loc
             }
             g_Languages = languages;
             g_Terms = terms;
+            string remembered = UnityEngine.PlayerPrefs.GetString(PREFS_KEY, "");
+            if (languages.Contains(remembered))
+                g_CurrentLanguageCode = remembered;
         }
     }
 }

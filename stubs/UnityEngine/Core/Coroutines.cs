@@ -133,6 +133,11 @@ namespace UnityEngine
                 Coroutine child = Start(co.m_Owner, (IEnumerator)current, co);
                 co.m_Waiting = child;
             }
+            else if (current is Coroutine && ((Coroutine)current).m_Parent == null)
+            {
+                // yield return StartCoroutine(...): the started routine resumes this one when it ends
+                ((Coroutine)current).m_Parent = co;
+            }
         }
 
         private static void Finish(Coroutine co)
@@ -164,7 +169,7 @@ namespace UnityEngine
                 else if (w is CustomYieldInstruction)
                     resume = !((CustomYieldInstruction)w).keepWaiting;
                 else if (w is Coroutine)
-                    resume = false;   // the child resumes its parent when it ends
+                    resume = ((Coroutine)w).m_Done;   // a running child resumes its parent when it ends
                 else if (w is AsyncOperation)
                     resume = ((AsyncOperation)w).isDone;
                 else

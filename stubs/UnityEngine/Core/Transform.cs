@@ -62,7 +62,8 @@ namespace UnityEngine
         public Quaternion localRotation
         {
             get { return m_LocalRotation; }
-            set { m_LocalRotation = value; hasChanged = true; }
+            // Stored normalised, as Unity does; an all-zero quaternion (default(Quaternion)) becomes identity.
+            set { m_LocalRotation = Quaternion.Normalize(value); hasChanged = true; }
         }
 
         public Vector3 localScale

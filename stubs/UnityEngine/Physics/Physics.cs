@@ -31,6 +31,9 @@ namespace UnityEngine
         [SerializeField] internal bool m_IsTrigger;
         [SerializeField] internal Vector3 m_Center;
 
+        // Triggers are simulated from the first collider on, whether or not anything queries physics.
+        public Collider() { Physics.HookTriggers(); }
+
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
         public PhysicMaterial material { get; set; }
@@ -164,7 +167,7 @@ namespace UnityEngine
             }
         }
 
-        private static void HookTriggers()
+        internal static void HookTriggers()
         {
             if (g_Hooked)
                 return;

@@ -54,7 +54,8 @@ namespace DorneBex.BaF.ScriptSequence{
 			return PersistenceManager.WasTutorialEventTriggered(m_TutorialEventID);
 		}
 
-		public void Init(TutorialEventManager in_Manager, RuntimeAnimatorController in_Controller){
+		public void Init(TutorialEventManager in_Manager, RuntimeAnimatorController in_Controller, TutorialEventType in_Type){
+			m_TutorialEventID = in_Type;
 			if (WasTriggered() && m_TriggerOnlyOnce){
 				return;
 			}

@@ -44,7 +44,7 @@ namespace DorneBex.BaF.ScriptSequence{
 				if (t_Event == null){
 					continue;
 				}
-				t_Event.Init(this, m_Controller[i].controller);
+				t_Event.Init(this, m_Controller[i].controller, m_Controller[i].type);
 			}
 		}
 
