@@ -5,12 +5,14 @@ namespace Player
     // The host's scene set-up: each scene is a short list of prefabs from Assets/Resources, instantiated in this order.
     public static class Scenes
     {
-        public static readonly string[] Menu = { };
+        public static readonly string[] Menu = { "Scenes/MenuScene", "Scenes/MainMenus", "Scenes/GameParams", "Scenes/AudioManager", "Scenes/MenuServices" };
 
         public static readonly string[] Main = { "Scenes/GameParams", "Scenes/MainWorld", "Scenes/MainCamera", "Scenes/MainUI", "Scenes/MainMenus", "Scenes/MainLevel" };
 
         public static void Register()
         {
+            // The data names the game's components by type: the engine finds them among the loaded assemblies.
+            System.Reflection.Assembly.Load("Assembly-CSharp");
             EngineHost.RegisterScene("menu", Menu);
             EngineHost.RegisterScene("main", Main);
         }
