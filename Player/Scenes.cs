@@ -7,7 +7,7 @@ namespace Player
     {
         public static readonly string[] Menu = { "Scenes/MenuScene", "Scenes/MainMenus", "Scenes/GameParams", "Scenes/AudioManager", "Scenes/MenuServices" };
 
-        public static readonly string[] Main = { "Scenes/GameParams", "Scenes/MainWorld", "Scenes/MainCamera", "Scenes/MainUI", "Scenes/MainMenus", "Scenes/MainLevel" };
+        public static readonly string[] Main = { "Scenes/GameParams", "Scenes/MainWorld", "Scenes/MainCamera", "Scenes/MainUI", "UI/TutorialUI", "Scenes/MainMenus", "Scenes/MainLevel" };
 
         public static void Register()
         {

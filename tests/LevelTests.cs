@@ -19,17 +19,15 @@ namespace Tests
     {
         private static readonly Device g_Device = new Device(TextWriter.Null);
 
-        // Starts the program on "main", which plays the start level; another level is loaded from there as Level.Restart does.
+        // Starts the program (the "menu" scene) and loads a level as a level button does.
         private static void StartLevel(string in_LevelPath = "Levels/Level01")
         {
             Scenes.Register();
-            EngineHost.LoadScene("main");
+            EngineHost.LoadScene("menu");
             EngineHost.RunFrames(2);
-            if (in_LevelPath != "Levels/Level01")
-            {
-                LevelManager.Instance.LoadLevel(Resources.Load<LevelFile>(in_LevelPath));
-                RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile.name == Path.GetFileName(in_LevelPath), 10f);
-            }
+            LevelFile file = Resources.Load<LevelFile>(in_LevelPath);
+            LevelManager.Instance.LoadLevel(file);
+            RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile == file && Level.Instance().isLevelStarted, 10f);
         }
 
         private static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds)
@@ -44,6 +42,8 @@ namespace Tests
         private static string TextOf(string in_Name) { return Device.FindUI(in_Name).GetComponent<Text>().text; }
 
         private static bool IsShown(string in_Name) { return EngineHost.ActiveObjects().Any(g => g.name == in_Name); }
+
+        private static bool IsOpen(MenuID in_Menu) { return MenuManager.Instance() != null && MenuManager.Instance().GetActiveMenuID() == in_Menu; }
 
         [Fact]
         public void TheLevelIsBuiltFromItsFile()
@@ -101,6 +101,143 @@ namespace Tests
                 Assert.Equal(3, Level.Instance().currentHealthPoints);
 
                 RunUntil(() => waves.state == WaveLogic.State.Spawning, 4f);
+            }
+        }
+
+        [Fact]
+        public void LevelSelectionShowsTheUnlockedLevelAndLoadsIt()
+        {
+            using (new GameHost())
+            {
+                PersistenceManager.Store("FirstTimePlayPressed", true);
+                Scenes.Register();
+                EngineHost.LoadScene("menu");
+                EngineHost.RunFrames(2);
+                g_Device.Click("Play");
+                RunUntil(() => IsOpen(MenuID.LevelSelection), 3f);
+                EngineHost.RunSeconds(1f);
+                Assert.Equal("1", TextOf("Level1/ButtonAnchor/LevelButton(Clone)/Number"));
+                Assert.True(Device.FindUI("Level1/ButtonAnchor/LevelButton(Clone)").GetComponent<Button>().interactable);
+                Assert.False(Device.FindUI("Level2/ButtonAnchor/LevelButton(Clone)").GetComponent<Button>().interactable);
+
+                g_Device.Click("Level1/ButtonAnchor/LevelButton(Clone)");
+                Assert.True(IsOpen(MenuID.LoadingScreen));
+                Assert.Equal("menu", SceneManager.GetActiveScene().name);
+                RunUntil(() => SceneManager.GetActiveScene().name == "main", 10f);
+                Assert.Equal("IntroLevel", Level.Instance().CurrentLevelFile.id);
+                Assert.False(IsOpen(MenuID.LoadingScreen));
+            }
+        }
+
+        [Fact]
+        public void AtZeroHoneyPotsTheLevelFailsAndCanBeReplayedOrLeft()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level02");
+                Level level = Level.Instance();
+                RunUntil(() => IsShown("Defeat"), 40f);
+                Assert.False(level.running);
+                Assert.Equal(0, level.currentHealthPoints);
+                Assert.Equal("0", TextOf("HoneyPots"));
+                Assert.False(IsShown("Victory"));
+
+                g_Device.Click("Replay");
+                RunUntil(() => Level.Instance() != level && Level.Instance() != null && Level.Instance().running, 10f);
+                Assert.Equal("TutorialLevel2", Level.Instance().CurrentLevelFile.id);
+                Assert.Equal(3, Level.Instance().currentHealthPoints);
+
+                RunUntil(() => IsShown("Defeat"), 40f);
+                g_Device.Click("LevelSelection");
+                RunUntil(() => IsOpen(MenuID.LevelSelection), 3f);
+                Assert.Equal("menu", SceneManager.GetActiveScene().name);
+            }
+        }
+
+        [Fact]
+        public void VictorySavesTheStarsAndUnlocksTheNextLevel()
+        {
+            using (GameHost host = new GameHost())
+            {
+                Scenes.Register();
+                EngineHost.LoadScene("menu");
+                EngineHost.RunFrames(2);
+                g_Device.Click("Play");
+                RunUntil(() => Level.Instance() != null && Level.Instance().completed, 40f);
+                RunUntil(() => IsOpen(MenuID.LevelEvaluation), 3f);
+                Assert.True(IsShown("Intro"));
+                LevelCompletionData data;
+                Assert.True(PersistenceManager.GetLevelCompletionData("IntroLevel", out data));
+                Assert.Equal(3, data.stars);
+                Assert.Equal(3, data.remainigHoneyPots);
+                Assert.Equal(20, PersistenceManager.GetHoneyDewAmount());
+
+                // The program starts again over the same save folder.
+                EngineHost.Reset();
+                GameHost.UseStorage(new FileStreamStorage());
+                Scenes.Start(host.saveFolder);
+                EngineHost.RunFrames(2);
+                g_Device.Click("Play");
+                RunUntil(() => IsOpen(MenuID.LevelSelection), 3f);
+                EngineHost.RunSeconds(1f);
+                Assert.True(Device.FindUI("Level2/ButtonAnchor/LevelButton(Clone)").GetComponent<Button>().interactable);
+                g_Device.Click("Level2/ButtonAnchor/LevelButton(Clone)");
+                Assert.Equal("Two Roads", TextOf("LevelPreviewMenu(Clone)/Title"));
+                Assert.Equal("2/3", TextOf("RequiredHoneyPots"));
+                Assert.Equal("01:30", TextOf("RequiredPlayTime"));
+                g_Device.Click("Unlocked/Play");
+                RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile.id == "TutorialLevel2", 10f);
+            }
+        }
+
+        [Fact]
+        public void AStarIsSavedOnlyForEachCriterionMet()
+        {
+            using (new GameHost())
+            {
+                StartLevel();
+                Tower tower = (Tower)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.MGTower);
+                MobileUnit bee = tower.workerBee;
+                tower.DemountWorkerBee();
+                RunUntil(() => Level.Instance().waveLogic.currentWaveIndex == 1 && Level.Instance().waveLogic.state == WaveLogic.State.WaitingForWave, 20f);
+                Assert.Equal(1, Level.Instance().currentHealthPoints);
+                tower.MountWorkerBee(bee);
+                RunUntil(() => Level.Instance().completed, 20f);
+
+                LevelCompletionData data;
+                Assert.True(PersistenceManager.GetLevelCompletionData("IntroLevel", out data));
+                Assert.Equal(2, data.stars);
+                Assert.False(data.starData.honeyPotStarUnlocked);
+                Assert.True(data.starData.playTimeStarUnlocked);
+            }
+        }
+
+        [Fact]
+        public void PauseStopsTimeAndResumesRestartsOrExits()
+        {
+            using (new GameHost())
+            {
+                StartLevel();
+                g_Device.Click("Pause");
+                Assert.True(IsOpen(MenuID.Pause));
+                Assert.Equal(0f, Time.timeScale);
+                g_Device.Click("Resume");
+                RunUntil(() => !IsOpen(MenuID.Pause), 2f);
+                Assert.Equal(1f, Time.timeScale);
+
+                g_Device.Key("Escape");
+                Assert.True(IsOpen(MenuID.Pause));
+                g_Device.Click("Restart");
+                g_Device.Click("Yes");
+                Level level = Level.Instance();
+                RunUntil(() => Level.Instance() != level && Level.Instance() != null && Level.Instance().isLevelStarted, 10f);
+                Assert.Equal(1f, Time.timeScale);
+
+                g_Device.Click("Pause");
+                g_Device.Click("Exit");
+                g_Device.Click("Yes");
+                RunUntil(() => IsOpen(MenuID.LevelSelection), 3f);
+                Assert.Equal("menu", SceneManager.GetActiveScene().name);
             }
         }
     }

@@ -87,8 +87,13 @@ namespace UnityEngine.SceneManagement
                 GameObject prefab = Resources.Load<GameObject>(prefabPath);
                 if (prefab == null)
                     throw new ArgumentException("Scene " + in_Name + ": missing prefab " + prefabPath);
+                // Scene objects carry their own names when they wake (DontDestroyOnLoad finds its twin by name).
+                bool active = prefab.activeSelf;
+                prefab.m_ActiveSelf = false;
                 GameObject instance = Object.Instantiate(prefab);
+                prefab.m_ActiveSelf = active;
                 instance.name = prefab.name;
+                instance.SetActive(active);
             }
             Time.LevelLoaded();
             Engine.SendToAll("OnLevelWasLoaded", index);

@@ -158,6 +158,7 @@ namespace UnityEngine
             GameObject go = in_Target as GameObject;
             if (go != null)
             {
+                DisableTree(go);
                 DestroyGameObject(go);
                 if (go.m_Transform.m_Parent != null)
                     go.m_Transform.m_Parent.m_Children.Remove(go.m_Transform);
@@ -178,6 +179,23 @@ namespace UnityEngine
             if (in_Target is ScriptableObject)
                 Messages.Send(in_Target, "OnDestroy");
             in_Target.m_Destroyed = true;
+        }
+
+        // Unity deactivates an object before destroying it: every OnDisable in the tree runs before any OnDestroy.
+        private static void DisableTree(GameObject in_GameObject)
+        {
+            foreach (Component c in in_GameObject.m_Components.ToArray())
+            {
+                Behaviour b = c as Behaviour;
+                if (b == null || !b.m_IsLive || b.m_Destroyed)
+                    continue;
+                b.m_IsLive = false;
+                if (b is MonoBehaviour)
+                    Coroutines.StopAll((MonoBehaviour)b);
+                Messages.Send(b, "OnDisable");
+            }
+            foreach (Transform child in in_GameObject.m_Transform.m_Children.ToArray())
+                DisableTree(child.m_GameObject);
         }
 
         private static void DestroyGameObject(GameObject in_GameObject)

@@ -211,8 +211,11 @@ namespace UnityEngine
         private static void SetMember(object in_Target, string in_Name, JsonElement in_Value, Context in_Context)
         {
             Type type = in_Target.GetType();
+            // The key "type" names an object's class, so a field named type is given by the name
+            // the inspector shows for it: "Type".
             FieldInfo field = FindField(type, in_Name)
-                ?? FindField(type, "m_" + char.ToUpperInvariant(in_Name[0]) + in_Name.Substring(1));
+                ?? FindField(type, "m_" + char.ToUpperInvariant(in_Name[0]) + in_Name.Substring(1))
+                ?? (in_Name == "Type" ? FindField(type, "type") : null);
             if (field != null)
             {
                 field.SetValue(in_Target, ToValue(in_Value, field.FieldType, in_Context, field.GetValue(in_Target)));
