@@ -14,7 +14,7 @@ namespace Tests
         public GameHost()
         {
             EngineHost.Reset();
-            saveFolder = Path.Combine(Path.GetTempPath(), "beefense-test-" + Guid.NewGuid().ToString("N"));
+            saveFolder = Path.Combine(Path.GetTempPath(), "bee-hive-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(saveFolder);
             EngineHost.persistentDataPath = saveFolder;
             UseStorage(new FileStreamStorage());

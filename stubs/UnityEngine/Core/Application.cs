@@ -40,7 +40,7 @@ namespace UnityEngine
             get
             {
                 if (g_PersistentDataPath == null)
-                    g_PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".beefense-player");
+                    g_PersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".bee-hive-player");
                 Directory.CreateDirectory(g_PersistentDataPath);
                 return g_PersistentDataPath;
             }
