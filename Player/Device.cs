@@ -12,7 +12,7 @@ namespace Player
     // The device: turns typed commands into the player's input and prints what the screen shows.
     public class Device
     {
-        public const string HELP = "click NAME | tap NAME | hold NAME SECONDS | drag FROM TO | wheel AMOUNT | key NAME | wait SECONDS | screen | quit";
+        public const string HELP = "click NAME | tap NAME | hold NAME SECONDS | drag FROM TO [SECONDS] | pinch AMOUNT | wheel AMOUNT | key NAME | wait SECONDS | screen | quit";
 
         private readonly TextWriter m_Out;
         private string m_OpenedURL;
@@ -22,6 +22,8 @@ namespace Player
         public Device(TextWriter in_Out)
         {
             m_Out = in_Out;
+            // A touchscreen: Unity reports no mouse, and the first finger as mouse button 0.
+            EngineHost.SetMousePresent(false);
             EngineHost.OnOpenURL += url => m_OpenedURL = url;
         }
 
@@ -56,10 +58,13 @@ namespace Player
                     Hold(Argument(in_Args, 0, "hold NAME SECONDS"), Number(Argument(in_Args, 1, "hold NAME SECONDS")));
                     break;
                 case "drag":
-                    Drag(Argument(in_Args, 0, "drag FROM TO"), Argument(in_Args, 1, "drag FROM TO"));
+                    Drag(Argument(in_Args, 0, "drag FROM TO [SECONDS]"), Argument(in_Args, 1, "drag FROM TO [SECONDS]"), in_Args.Length > 2 ? Number(in_Args[2]) : 0f);
+                    break;
+                case "pinch":
+                    Pinch(Amount(Argument(in_Args, 0, "pinch AMOUNT")));
                     break;
                 case "wheel":
-                    Wheel(Number(Argument(in_Args, 0, "wheel AMOUNT")));
+                    Wheel(Amount(Argument(in_Args, 0, "wheel AMOUNT")));
                     break;
                 case "key":
                     Key(Argument(in_Args, 0, "key NAME"));
@@ -93,6 +98,15 @@ namespace Player
             return value;
         }
 
+        // A signed amount (wheel, pinch).
+        private static float Amount(string in_Text)
+        {
+            float value;
+            if (!float.TryParse(in_Text, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                throw new DeviceException("'" + in_Text + "' is not a number");
+            return value;
+        }
+
         // Press the active UI object of that name, as a finger on its middle.
         public void Click(string in_Name)
         {
@@ -117,9 +131,22 @@ namespace Player
             EngineHost.RunFrame();
         }
 
-        // A press held in place (long touch).
+        // A press held in place (long touch), on a UI object of that name if there is one, else on the world object.
         public void Hold(string in_Name, float in_Seconds)
         {
+            GameObject ui = EngineHost.ActiveObjects().Any(g => g.transform is RectTransform && Matches(g, in_Name)) ? FindUI(in_Name) : null;
+            if (ui != null)
+            {
+                Vector2 press = ScreenPointOf(ui);
+                EngineHost.SetMouse(press, true);
+                EventSystem.HostPointerDown(ui, press);
+                EngineHost.RunSeconds(in_Seconds);
+                EngineHost.SetMouse(press, false);
+                EventSystem.HostPointerUp(ui, press);
+                EngineHost.RunFrame();
+                EventSystem.HostClearPointerOverUI();
+                return;
+            }
             Vector2 point = WorldScreenPoint(in_Name);
             EngineHost.SetMouse(point, true);
             EngineHost.RunSeconds(in_Seconds);
@@ -127,19 +154,39 @@ namespace Player
             EngineHost.RunFrame();
         }
 
-        // A press dragged from one world object to another (swipe), in small steps.
-        public void Drag(string in_From, string in_To)
+        // A press dragged from one world object to another (swipe), in small steps; held in place first for that many seconds (a long touch, then the drag).
+        public void Drag(string in_From, string in_To, float in_HoldSeconds = 0f)
         {
             Vector2 from = WorldScreenPoint(in_From), to = WorldScreenPoint(in_To);
             const int STEPS = 10;
             EngineHost.SetMouse(from, true);
             EngineHost.RunFrame();
+            if (in_HoldSeconds > 0f)
+                EngineHost.RunSeconds(in_HoldSeconds);
             for (int i = 1; i <= STEPS; ++i)
             {
                 EngineHost.SetMouse(Vector2.Lerp(from, to, i / (float)STEPS), true);
                 EngineHost.RunFrame();
             }
             EngineHost.SetMouse(to, false);
+            EngineHost.RunFrame();
+        }
+
+        // Two fingers about the screen centre, the second moved away from the first by AMOUNT pixels (closer if negative), in small steps.
+        public void Pinch(float in_Amount)
+        {
+            Vector2 first = new Vector2(Screen.width / 2f - 100f, Screen.height / 2f);
+            const int STEPS = 10;
+            for (int i = 0; i <= STEPS + 1; ++i)
+            {
+                TouchPhase phase = i == 0 ? TouchPhase.Began : i > STEPS ? TouchPhase.Ended : TouchPhase.Moved;
+                Vector2 second = first + new Vector2(200f + in_Amount * Mathf.Min(i, STEPS) / STEPS, 0f);
+                EngineHost.SetTouches(new Touch { fingerId = 0, position = first, phase = phase == TouchPhase.Moved ? TouchPhase.Stationary : phase },
+                    new Touch { fingerId = 1, position = second, phase = phase });
+                EngineHost.SetMouse(first, i <= STEPS);
+                EngineHost.RunFrame();
+            }
+            EngineHost.SetTouches();
             EngineHost.RunFrame();
         }
 

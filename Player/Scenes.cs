@@ -5,7 +5,7 @@ namespace Player
     // The host's scene set-up: each scene is a short list of prefabs from Assets/Resources, instantiated in this order.
     public static class Scenes
     {
-        public static readonly string[] Menu = { "Scenes/MenuScene", "Scenes/MainMenus", "Scenes/GameParams", "Scenes/AudioManager", "Scenes/MenuServices" };
+        public static readonly string[] Menu = { "Scenes/MenuScene", "Scenes/MainMenus", "Scenes/GameParams", "Scenes/AudioManager", "Scenes/MenuServices", "Scenes/PremiumServices" };
 
         public static readonly string[] Main = { "Scenes/GameParams", "Scenes/MainWorld", "Scenes/MainCamera", "Scenes/MainUI", "UI/TutorialUI", "Scenes/MainMenus", "Scenes/MainLevel" };
 

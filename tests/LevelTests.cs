@@ -27,7 +27,15 @@ namespace Tests
             EngineHost.RunFrames(2);
             LevelFile file = Resources.Load<LevelFile>(in_LevelPath);
             LevelManager.Instance.LoadLevel(file);
+            SkipIntroDialog();
             RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile == file && Level.Instance().isLevelStarted, 10f);
+        }
+
+        // A level opens with the queen's intro dialog (issue 8): skip it as soon as it shows.
+        private static void SkipIntroDialog()
+        {
+            RunUntil(() => IsShown("SpeechBox"), 10f);
+            g_Device.Click("SkipDialogButton");
         }
 
         private static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds)
@@ -51,7 +59,7 @@ namespace Tests
             using (new GameHost())
             {
                 StartLevel();
-                EngineHost.RunSeconds(1f);
+                EngineHost.RunSeconds(0.5f);
 
                 Level level = Level.Instance();
                 HexGrid grid = level.GetHexGrid();
@@ -144,6 +152,7 @@ namespace Tests
 
                 g_Device.Click("Replay");
                 RunUntil(() => Level.Instance() != level && Level.Instance() != null && Level.Instance().running, 10f);
+                SkipIntroDialog();
                 Assert.Equal("TutorialLevel2", Level.Instance().CurrentLevelFile.id);
                 Assert.Equal(3, Level.Instance().currentHealthPoints);
 
@@ -163,6 +172,7 @@ namespace Tests
                 EngineHost.LoadScene("menu");
                 EngineHost.RunFrames(2);
                 g_Device.Click("Play");
+                SkipIntroDialog();
                 RunUntil(() => Level.Instance() != null && Level.Instance().completed, 40f);
                 RunUntil(() => IsOpen(MenuID.LevelEvaluation), 3f);
                 Assert.True(IsShown("Intro"));
@@ -230,6 +240,7 @@ namespace Tests
                 g_Device.Click("Restart");
                 g_Device.Click("Yes");
                 Level level = Level.Instance();
+                SkipIntroDialog();
                 RunUntil(() => Level.Instance() != level && Level.Instance() != null && Level.Instance().isLevelStarted, 10f);
                 Assert.Equal(1f, Time.timeScale);
 

@@ -1,37 +1,342 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using DorneBex.BaF.Game;
+using DorneBex.BaF.Hex;
+using DorneBex.BaF.Persistence;
+using DorneBex.BaF.Premium;
 using DorneBex.BaF.ScriptSequence;
 using DorneBex.BaF.UI;
+using DorneBex.BaF.Units;
+using Player;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
+    // Script sequences (issue 8): the intro dialog, the start level's tutorial, victory and defeat, tutorial events, special tasks.
     public class ScriptSequenceTests
     {
-        private readonly ITestOutputHelper m_Out;
-        public ScriptSequenceTests(ITestOutputHelper o) { m_Out = o; }
+        private static readonly Device g_Device = new Device(TextWriter.Null);
+
+        // Loads a level as a level button does and runs until its intro dialog shows.
+        private static void StartLevel(string in_LevelPath, int in_LevelNumber = 0)
+        {
+            Scenes.Register();
+            EngineHost.LoadScene("menu");
+            EngineHost.RunFrames(2);
+            LevelFile file = Resources.Load<LevelFile>(in_LevelPath);
+            if (in_LevelNumber > 0)
+                file.levelNumber = in_LevelNumber;
+            LevelManager.Instance.LoadLevel(file);
+            RunUntil(() => IsShown("SpeechBox"), 10f);
+        }
+
+        // Skips the intro dialog; input is refused for a while after a sequence ends.
+        private static void SkipIntro()
+        {
+            g_Device.Click("SkipDialogButton");
+            RunUntil(() => Level.Instance().isLevelStarted, 3f);
+            EngineHost.RunSeconds(2f);
+        }
+
+        private static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds)
+        {
+            for (int frame = 0; !in_Condition(); ++frame)
+            {
+                Assert.True(frame < in_MaxSeconds * 30f, "condition not met within " + in_MaxSeconds + " s");
+                EngineHost.RunFrame();
+            }
+        }
+
+        private static bool IsShown(string in_Name) { return EngineHost.ActiveObjects().Any(g => g.name == in_Name); }
+
+        // The running sequences, bottom to top, by controller name.
+        private static string Sequences()
+        {
+            return string.Join(",", GameObject.Find("ScriptSequenceManager").GetComponentsInChildren<ScriptSequence>().Select(s => s.name));
+        }
+
+        private static string Task() { return Device.FindUI("PlayerTaskEntry(Clone)/Task").GetComponent<Text>().text; }
+
+        private static int Bees() { return UnitManager.Instance().GetUnitsOfType(UnitManager.UnitType.WorkerBee).Count; }
+
+        private static ResourceContainer Stock() { return Level.Instance().GetResources(); }
 
         [Fact]
-        public void Scratch()
+        public void TheIntroDialogTypesItsPagesTurnsThemOnATapAndCanBeSkipped()
         {
             using (new GameHost())
             {
-                EngineHost.RegisterScene("scratch", "UI/TutorialUI", "Scratch/Managers");
-                EngineHost.LoadScene("scratch");
-                EngineHost.RunFrames(2);
-                var dev = new Player.Device(System.Console.Out);
-                ScriptSequenceManager.SetLevelScriptSequence_(Resources.Load<RuntimeAnimatorController>("Animators/ScriptSequences/TutorialEvents/FirstHeavyTower"));
-                Text label = GameObject.Find("CharacterDialog").transform.Find("Left/SpeechBox/Label").GetComponent<Text>();
-                TypedTextEffect effect = label.GetComponent<TypedTextEffect>();
-                System.Action dump = () => { m_Out.WriteLine(" '" + label.text + "' " + effect.CharacterCount + " active=" + CharacterDialog.isActive + " seq=" + string.Join(",", GameObject.Find("Managers").GetComponentsInChildren<ScriptSequence>().Select(s => s.name))); };
-                EngineHost.RunSeconds(1.2f); dump();
-                dev.Click("SpeechBox"); dump();
-                EngineHost.RunSeconds(0.2f); dump();
-                dev.Click("SpeechBox"); dump();
-                EngineHost.RunSeconds(1f); dump();
-                foreach (var l in EngineHost.log) m_Out.WriteLine(l);
+                StartLevel("Levels/Level01");
+                Text label = Device.FindUI("SpeechBox").GetComponentInChildren<Text>();
+                TypedTextEffect typed = label.GetComponent<TypedTextEffect>();
+                EngineHost.RunSeconds(1.5f);
+                string page = label.text;
+                Assert.StartsWith("Welcome, keeper of the hive!", page);
+                Assert.InRange(typed.CharacterCount, 1, page.Length - 1);
+                Assert.False(Level.Instance().isLevelStarted);
+
+                g_Device.Click("SpeechBox");
+                EngineHost.RunSeconds(0.6f);
+                Assert.Equal(page.Length, typed.CharacterCount);
+                g_Device.Click("SpeechBox");
+                EngineHost.RunSeconds(0.2f);
+                Assert.StartsWith("towers along the path", label.text);
+                Assert.InRange(typed.CharacterCount, 1, 10);
+
+                g_Device.Click("SkipDialogButton");
+                RunUntil(() => Level.Instance().isLevelStarted, 3f);
+                Assert.False(IsShown("SpeechBox"));
+                Assert.False(CharacterDialog.isActive);
+                RunUntil(() => Sequences() == "Tutorial", 1f);
+            }
+        }
+
+        [Fact]
+        public void TheStartLevelTutorialRefusesOtherActionsStepByStepThenLeavesFreePlay()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level01");
+                Vector3 camera = Camera.main.transform.position;
+                SkipIntro();
+                Assert.Equal("Start the first wave.", Task());
+                Assert.NotEqual(camera, Camera.main.transform.position);
+                Assert.True(GameObject.Find("Highlight").GetComponent<RawImage>().enabled);
+                int bees = Bees();
+                g_Device.Click("CreateWorker");
+                Assert.Equal(bees, Bees());
+
+                g_Device.Click("StartWave");
+                RunUntil(() => Task() == "Your tower stops the hornets.", 10f);
+                RunUntil(() => Task() == "Collect 60 nectar.", 30f);
+                Assert.Equal(1, Level.Instance().waveLogic.currentWaveIndex);
+                Assert.Equal(bees + 1, Bees());
+
+                Stock().AddResources(FieldResource.ResourceType.Nectar, 20f);
+                RunUntil(() => Task() == "", 5f);
+                g_Device.Click("CreateWorker");
+                Assert.Equal(bees + 2, Bees());
+            }
+        }
+
+        [Fact]
+        public void VictoryAndDefeatPushTheirSequencesAndContinuingPopsTheFailedOne()
+        {
+            using (new GameHost())
+            {
+                PersistenceManager.SetHoneyDewAmount(100);
+                StartLevel("Levels/Level02");
+                SkipIntro();
+                Assert.Equal("LevelScript", Sequences());
+                Level.Instance().LevelFailed();
+                RunUntil(() => IsShown("Defeat"), 3f);
+                Assert.Equal("LevelScript,Failed", Sequences());
+
+                g_Device.Click("PayHoneyDew");
+                RunUntil(() => Sequences() == "LevelScript", 3f);
+                Assert.True(Level.Instance().running);
+
+                Level.Instance().LevelCompleted();
+                Assert.Equal("LevelScript,Victory", Sequences());
+            }
+        }
+
+        [Fact]
+        public void TutorialEventsFireOnceOnTheirGameEventsWaitWhileTheDialogTalksAndAreSaved()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level02");
+                SkipIntro();
+                Stock().SetAvailableResources(FieldResource.ResourceType.Nectar, 3f);
+                EngineHost.RunSeconds(1f);
+                Assert.Equal("LevelScript,FirstNectarShort", Sequences());
+                Assert.True(PersistenceManager.WasTutorialEventTriggered(TutorialEvent.TutorialEventType.FirstNectarShort));
+
+                Stock().AddResources(FieldResource.ResourceType.Water, 50f);
+                Stock().SetAvailableResources(FieldResource.ResourceType.Nectar, 0f);
+                Stock().SetAvailableResources(FieldResource.ResourceType.Nectar, 10f);
+                Stock().SetAvailableResources(FieldResource.ResourceType.Nectar, 3f);
+                EngineHost.RunSeconds(3f);
+                Assert.Equal("LevelScript,FirstNectarShort", Sequences());
+                Assert.True(PersistenceManager.WasTutorialEventTriggered(TutorialEvent.TutorialEventType.FirstWaterBoost));
+                Assert.True(PersistenceManager.WasTutorialEventTriggered(TutorialEvent.TutorialEventType.FirstNectarEmpty));
+                Assert.False(PersistenceManager.WasTutorialEventTriggered(TutorialEvent.TutorialEventType.FirstHeavyTower));
+
+                RunUntil(() => EngineHost.ActiveObjects().Any(g => g.name == "Continue" && g.transform.parent.name == "SpeechBox"), 10f);
+                g_Device.Click("SpeechBox");
+                RunUntil(() => Sequences() != "LevelScript,FirstNectarShort", 3f);
+                Assert.EndsWith("FirstWaterBoost,FirstNectarEmpty", Sequences());
+            }
+        }
+
+        [Fact]
+        public void TutorialEventsFollowTheLevelNumber()
+        {
+            using (new GameHost())
+            {
+                // the start level has none
+                StartLevel("Levels/Level01");
+                SkipIntro();
+                Stock().SetAvailableResources(FieldResource.ResourceType.Nectar, 3f);
+                EngineHost.RunSeconds(1f);
+                Assert.Equal("Tutorial", Sequences());
+
+                // level 3 hints at towers without a bee when a wave starts
+                StartLevel("Levels/Level02", 3);
+                SkipIntro();
+                ((Tower)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.MGTower)).DemountWorkerBee();
+                RunUntil(() => Sequences().EndsWith("MountTowerHint"), 10f);
+
+                // levels 8 and 14 give their premium item once
+                StartLevel("Levels/Level02", 8);
+                StartLevel("Levels/Level02", 8);
+                Assert.Equal(1, PersistenceManager.GetPremiumItemAmount(PremiumItemType.DungBeetleBall));
+                StartLevel("Levels/Level02", 14);
+                Assert.Equal(1, PersistenceManager.GetPremiumItemAmount(PremiumItemType.BlackNinjaWasp));
+                Assert.Equal(1, PersistenceManager.GetPremiumItemAmount(PremiumItemType.DungBeetleBall));
+            }
+        }
+
+        [Fact]
+        public void TheSpecialTaskGivesTheThirdStarOnlyWhenItIsMet()
+        {
+            // The start level's task: two new worker bees; the tutorial gives one, the player builds the other.
+            foreach (bool build in new[] { true, false })
+            {
+                using (new GameHost())
+                {
+                    StartLevel("Levels/Level01");
+                    SkipIntro();
+                    g_Device.Click("StartWave");
+                    RunUntil(() => Task() != "Start the first wave.", 10f);
+                    if (build)
+                        g_Device.Click("CreateWorker");
+                    RunUntil(() => Level.Instance().completed, 40f);
+                    LevelCompletionData data;
+                    Assert.True(PersistenceManager.GetLevelCompletionData("IntroLevel", out data));
+                    Assert.Equal(build, data.starData.specialTaskStarUnlocked);
+                }
+            }
+        }
+
+        // Sends a game event (a static one of a type, or one of an object) to the special task only, as its source raises it.
+        private static void Send(SpecialTaskBase in_Task, object in_Source, string in_Event, params object[] in_Args)
+        {
+            Type type = in_Source as Type ?? in_Source.GetType();
+            Delegate handlers = (Delegate)type.GetField(in_Event, BindingFlags.Static | BindingFlags.Instance | BindingFlags.NonPublic).GetValue(in_Source is Type ? null : in_Source);
+            foreach (Delegate handler in handlers.GetInvocationList().Where(d => d.Target == (object)in_Task))
+                handler.DynamicInvoke(in_Args);
+        }
+
+        private static Building Tower(string in_Type) { return Resources.Load<GameObject>("Units/" + in_Type).GetComponent<Building>(); }
+
+        [Fact]
+        public void EachSpecialTaskCountsWhatItsClassCounts()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level01");
+                SkipIntro();
+                HexTile[] tiles = UnityEngine.Object.FindObjectsOfType<HexTile>();
+                HexTile field = tiles.First(t => t.hexTileType == HexTile.TileType.Field), desert = tiles.First(t => t.hexTileType == HexTile.TileType.Desert);
+                MobileUnit bee = (MobileUnit)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.WorkerBee);
+                DungBeetleBall ball = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Game/DungBeetleBall")).GetComponent<DungBeetleBall>();
+                Type um = typeof(UnitManager), level = typeof(Level);
+                Func<string, SpecialTaskBase> load = name =>
+                {
+                    SpecialTaskBase loaded = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Levels/SpecialTasks/" + name)).GetComponent<SpecialTaskBase>();
+                    EngineHost.RunFrame();
+                    return loaded;
+                };
+                Action<SpecialTaskBase, bool> expect = (t, met) => Assert.True(t.CheckTaskCompleted() == met, t.name + " should be " + (met ? "met" : "not met"));
+
+                SpecialTaskBase task = load("TestTask");
+                Send(task, um, "OnUnitRegistered", bee); expect(task, false);
+                Send(task, um, "OnBuildingRegistered", Tower("HeavyTower")); expect(task, true);
+                task = load("SpecialTaskLevel2");
+                Send(task, um, "OnUnitRegistered", bee); expect(task, false);
+                Send(task, um, "OnUnitRegistered", bee); expect(task, true);
+                task = load("SpecialTaskLevel3");
+                Building tower = (Building)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.MGTower);
+                Send(task, um, "OnBuildingRegistered", tower);
+                for (int i = 0; i < 3; i++)
+                {
+                    expect(task, false);
+                    Send(task, tower.unitData, "OnUnitLevelUp", tower.unitData, 3);
+                }
+                expect(task, true);
+                task = load("SpecialTaskLevel4");
+                Send(task, level, "OnHoneyDewAdded", 99f); expect(task, false);
+                Send(task, level, "OnHoneyDewAdded", 100f); expect(task, true);
+                task = load("SpecialTaskLevel05");
+                for (int i = 0; i < 14; i++)
+                    Send(task, typeof(PollinateNeighbor), "OnPollinate", field);
+                expect(task, false);
+                Send(task, typeof(PollinateNeighbor), "OnPollinate", field); expect(task, true);
+                task = load("SpecialTaskLevel06");
+                expect(task, false);
+                Send(task, level, "OnBoostStarted"); expect(task, true);
+                task = load("SpecialTaskLevel07");
+                Send(task, ball, "OnDungBallLaunched"); expect(task, true);
+                Send(task, ball, "OnDungBallLaunched"); expect(task, false);
+                task = load("SpecialTaskLevel08");
+                Send(task, typeof(WorkerBee), "OnBeeInCage", bee); expect(task, true);
+                Send(task, typeof(WorkerBee), "OnBeeInCage", bee); expect(task, false);
+                task = load("SpecialTaskLevel09");
+                Send(task, um, "OnBuildingRegistered", Tower("MGTower_Upgrade1")); expect(task, true);
+                Send(task, um, "OnBuildingRegistered", Tower("HeavyTower")); expect(task, false);
+                task = load("SpecialTaskLevel10");
+                for (int i = 0; i < 5; i++)
+                    Send(task, um, "OnBuildingRegistered", Tower("MGTower"));
+                Send(task, um, "OnBuildingDeregistered", Tower("MGTower"));
+                Send(task, um, "OnBuildingRegistered", Tower("MGTower")); expect(task, true);
+                Send(task, um, "OnBuildingRegistered", Tower("MGTower")); expect(task, false);
+                task = load("SpecialTaskLevel11");
+                Send(task, level, "OnBeeTransferedResource", bee, FieldResource.ResourceType.HoneyDew);
+                Send(task, level, "OnBeeTransferedResource", bee, FieldResource.ResourceType.Nectar); expect(task, false);
+                Send(task, level, "OnBeeTransferedResource", bee, FieldResource.ResourceType.HoneyDew); expect(task, true);
+                task = load("SpecialTaskLevel12");
+                Send(task, level, "OnWaveStarted", 2); expect(task, false);
+                Send(task, level, "OnBoostStarted");
+                Send(task, level, "OnWaveStarted", 2); expect(task, true);
+                Send(task, level, "OnBoostEnded"); expect(task, false);
+                task = load("SpecialTaskLevel13");
+                Send(task, typeof(BuildTowerButton), "OnTowerBuiltOnHexTile", Tower("MGTower"), desert); expect(task, true);
+                Send(task, typeof(BuildTowerButton), "OnTowerBuiltOnHexTile", Tower("MGTower"), field); expect(task, false);
+                task = load("SpecialTaskLevel14");
+                for (int i = 0; i < 36; i++)
+                    Send(task, typeof(PollinateNeighbor), "OnPollinate", field);
+                expect(task, false);
+                Send(task, typeof(BuildTowerButton), "OnTowerBuiltOnHexTile", Tower("MGTower"), desert); expect(task, true);
+                task = load("SpecialTaskLevel15");
+                Send(task, typeof(Tower), "OnTowerMounted", Tower("HeavyTower")); expect(task, true);
+                Send(task, typeof(Tower), "OnTowerMounted", Tower("SlowDownTower_Upgrade1")); expect(task, false);
+                task = load("SpecialTaskLevel16");
+                foreach (string t in new[] { "MGTower", "HeavyTower", "BombardierBeetle", "MineThrower", "WatchTower" })
+                    Send(task, um, "OnBuildingRegistered", Tower(t));
+                expect(task, false);
+                Send(task, um, "OnBuildingRegistered", Tower("SlowDownTower")); expect(task, true);
+                task = load("SpecialTaskLevel17");
+                Send(task, level, "OnBeeTransferedResource", bee, FieldResource.ResourceType.Pollen); expect(task, true);
+                Send(task, level, "OnBeeTransferedResource", bee, FieldResource.ResourceType.Nectar); expect(task, false);
+                task = load("SpecialTaskLevel18");
+                for (int i = 0; i < 9; i++)
+                    Send(task, typeof(ResourceLevelVisualization), "OnResourceEmpty", FieldResource.ResourceType.Pollen);
+                Send(task, typeof(ResourceLevelVisualization), "OnResourceEmpty", FieldResource.ResourceType.Nectar); expect(task, false);
+                Send(task, typeof(ResourceLevelVisualization), "OnResourceEmpty", FieldResource.ResourceType.Pollen); expect(task, true);
+                task = load("SpecialTaskLevel19");
+                Send(task, level, "OnWaveStarted", 4); expect(task, true);
+                Send(task, level, "OnWaveStarted", 5); expect(task, false);
+                task = load("SpecialTaskLevel20");
+                Send(task, level, "OnWaveCompleted", 4);
+                Send(task, typeof(EnemyBuilding), "OnEnemyBuildingDestroyed", (EnemyBuilding)null); expect(task, false);
+                Send(task, level, "OnWaveCompleted", 5);
+                Send(task, typeof(EnemyBuilding), "OnEnemyBuildingDestroyed", (EnemyBuilding)null); expect(task, true);
             }
         }
     }
