@@ -141,9 +141,11 @@ namespace Tests
                 Assert.Equal(20, PersistenceManager.GetHoneyDewAmount());
                 Assert.NotNull(PremiumPurchaseManager.GetResearchItemCountdown("BeeHarvestSpeed"));
                 Assert.Contains("RemainingTime: \"00:00:00 h\"", Screen());
-                Type("wait 1.5");
+                Type("wait 2.5");
                 Assert.Equal(1, PersistenceManager.GetUnlockedPermanentUpgradeLevel(PermanentUpgradeType.BeeHarvestSpeed));
                 Assert.Null(PremiumPurchaseManager.GetResearchItemCountdown("BeeHarvestSpeed"));
+                Assert.Contains("Message: \"Research completed!\"", Screen());
+                Type("click Ok", "wait 0.5");
 
                 // The next level costs 250: refused.
                 Type("click Unlock", "wait 0.5", "click Yes", "wait 1.5");

@@ -102,7 +102,9 @@ namespace DorneBex.BaF.Premium
 		}
 
 		private void Update() {
-			
+			if (m_CanShowResearchCompletedDialog && m_CompletedResearches.Count > 0) {
+				StartCoroutine(ShowDelayedResearchCompleteDialog(1f));
+			}
 		}
 
 		//---------------------------------------------------------------------
