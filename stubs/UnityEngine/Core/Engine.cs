@@ -97,14 +97,38 @@ namespace UnityEngine
         }
 
         // Brings each behaviour of the tree in line with its GameObject's activity: Awake once, then OnEnable/OnDisable.
+        // The tree's behaviours go in the project's script execution order, then in hierarchy order.
         internal static void UpdateActivation(GameObject in_GameObject)
         {
             if (in_GameObject == null || in_GameObject.m_IsAsset || in_GameObject.m_Destroyed)
                 return;
-            foreach (Component c in in_GameObject.m_Components.ToArray())
+            List<Component> tree = new List<Component>();
+            CollectTree(in_GameObject, tree);
+            foreach (Component c in tree.OrderBy(c => ExecutionOrder(c.GetType())).ToArray())
                 ActivateComponent(c);
-            foreach (Transform child in in_GameObject.m_Transform.m_Children.ToArray())
-                UpdateActivation(child.m_GameObject);
+        }
+
+        private static void CollectTree(GameObject in_GameObject, List<Component> out_Components)
+        {
+            out_Components.AddRange(in_GameObject.m_Components);
+            foreach (Transform child in in_GameObject.m_Transform.m_Children)
+                CollectTree(child.m_GameObject, out_Components);
+        }
+
+        private static Dictionary<string, int> g_ExecutionOrder;
+
+        // The project's script execution order settings: Assets/Resources/ScriptExecutionOrder.json, {"Full.Type.Name": order}; others are 0.
+        private static int ExecutionOrder(Type in_Type)
+        {
+            if (g_ExecutionOrder == null)
+            {
+                string file = System.IO.Path.Combine(Application.dataPath, "Resources", "ScriptExecutionOrder.json");
+                g_ExecutionOrder = System.IO.File.Exists(file)
+                    ? System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, int>>(System.IO.File.ReadAllText(file))
+                    : new Dictionary<string, int>();
+            }
+            int order;
+            return g_ExecutionOrder.TryGetValue(in_Type.FullName, out order) ? order : 0;
         }
 
         internal static void ActivateComponent(Component in_Component)
@@ -345,6 +369,7 @@ namespace UnityEngine
             g_ScriptableObjects.Clear();
             Coroutines.g_All.Clear();
             g_FixedTimeAccumulator = 0f;
+            g_ExecutionOrder = null;
         }
     }
 }
