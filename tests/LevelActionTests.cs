@@ -79,10 +79,10 @@ namespace Tests
                 HexTile tile = Tile(3, 3);
                 Tap(tile.name);
                 Assert.True(GUIManager.Instance().IsHexMenuOpen());
-                Assert.Equal("50", Device.FindUI("BuildTowerButton(Clone)").GetComponentInChildren<Text>().text);
-                Assert.False(IsGreyed("BuildTowerButton(Clone)"));
+                Assert.Equal("50", Device.FindUI("Anchor_0/BuildTowerButton(Clone)").GetComponentInChildren<Text>().text);
+                Assert.False(IsGreyed("Anchor_0/BuildTowerButton(Clone)"));
 
-                Click("BuildTowerButton(Clone)");
+                Click("Anchor_0/BuildTowerButton(Clone)");
 
                 Assert.Equal(100f, Pollen);
                 Assert.NotSame(tile, Tile(3, 3));
@@ -94,16 +94,20 @@ namespace Tests
         }
 
         [Fact]
-        public void ATowerTooDearShowsGreyedAndBuildsNothing()
+        public void ALockedOrTooDearTowerShowsGreyedAndBuildsNothing()
         {
             using (new GameHost())
             {
                 Level level = StartLevel();
                 level.RemoveResources(new ResourcePackage(0f, 120f, 0f, 0f));
                 Tap(Tile(3, 3).name);
-                Assert.True(IsGreyed("BuildTowerButton(Clone)"));
+                Assert.True(IsGreyed("Anchor_0/BuildTowerButton(Clone)"));   // MGTower, too dear
+                GameObject heavy = Device.FindUI("Anchor_1/BuildTowerButton(Clone)");   // HeavyTower, locked in this level
+                Assert.Equal(0.5f, heavy.transform.Find("Frame").GetComponent<Image>().color.a);
+                Assert.False(heavy.transform.Find("Price").GetComponent<Text>().enabled);
 
-                Click("BuildTowerButton(Clone)");
+                Click("Anchor_0/BuildTowerButton(Clone)");
+                Click("Anchor_1/BuildTowerButton(Clone)");
 
                 Assert.Equal(30f, Pollen);
                 Assert.Equal(HexTile.TileType.Tower, Tile(3, 3).hexTileType);
@@ -203,7 +207,7 @@ namespace Tests
                 StartLevel();
                 string tile = Tile(3, 3).name;
                 Tap(tile);
-                Click("BuildTowerButton(Clone)");
+                Click("Anchor_0/BuildTowerButton(Clone)");
                 Tower tower = TowerAt(3, 3);
                 Assert.IsType<TowerSleepState>(tower.AIController.GetCurrentState());
 
