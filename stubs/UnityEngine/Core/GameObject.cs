@@ -77,6 +77,8 @@ namespace UnityEngine
             if (m_ActiveSelf == value)
                 return;
             m_ActiveSelf = value;
+            if (!value)
+                Physics.ForgetContacts(this);
             Engine.UpdateActivation(this);
         }
 

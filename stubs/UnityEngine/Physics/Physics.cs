@@ -1,4 +1,4 @@
-// Stand-in for Unity's 3D physics queries and triggers (Unity can't run here): sphere, box and capsule colliders with layers, Raycast, RaycastAll and OverlapSphere, and trigger enter/stay/exit each fixed step when one side has a Rigidbody. Boxes are tested by their world-aligned bounds.
+// Stand-in for Unity's 3D physics queries and triggers (Unity can't run here): sphere, box and capsule colliders with layers, Raycast, RaycastAll and OverlapSphere, and trigger enter/stay/exit each fixed step when one side has a Rigidbody and the layer collision matrix lets the two layers touch. Boxes are tested by their world-aligned bounds.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,6 +148,29 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
 
+        // The project's layer collision matrix (its physics settings): per layer, the layers its colliders never touch.
+        // Cloaked enemies stay out of the towers' reach (Ignore Raycast) and of the projectiles (Default); TransparentFX,
+        // the layer of mines, gas and the towers' support weapons, touches enemies only, cloaked or not.
+        private static readonly int[] g_IgnoredLayers = new int[32];
+
+        static Physics()
+        {
+            IgnoreLayers(LayerMask.NameToLayer("EnemyUnitCloaked"), LayerMask.GetMask("Default", "Ignore Raycast"));
+            IgnoreLayers(LayerMask.NameToLayer("TransparentFX"), ~LayerMask.GetMask("EnemyUnit", "EnemyUnitCloaked"));
+        }
+
+        private static void IgnoreLayers(int in_Layer, int in_Mask)
+        {
+            for (int other = 0; other < 32; ++other)
+            {
+                if ((in_Mask & (1 << other)) != 0)
+                {
+                    g_IgnoredLayers[in_Layer] |= 1 << other;
+                    g_IgnoredLayers[other] |= 1 << in_Layer;
+                }
+            }
+        }
+
         private static readonly HashSet<(Collider, Collider)> g_Touching = new HashSet<(Collider, Collider)>();
         private static bool g_Hooked;
 
@@ -175,7 +198,13 @@ namespace UnityEngine
             Engine.OnFixedStep += SimulateTriggers;
         }
 
-        internal static void Reset() { g_Touching.Clear(); }
+        internal static void Reset() { g_Touching.Clear(); g_Deactivated.Clear(); }
+
+        // Objects deactivated since the last step: their colliders left the physics scene, so their contacts are gone
+        // and they trigger anew once active again (even when that happens within the same frame).
+        private static readonly HashSet<GameObject> g_Deactivated = new HashSet<GameObject>();
+
+        internal static void ForgetContacts(GameObject in_GameObject) { g_Deactivated.Add(in_GameObject); }
 
         internal static bool Overlaps(Collider a, Collider b)
         {
@@ -199,9 +228,14 @@ namespace UnityEngine
             return (c.WorldCenter - in_Center).sqrMagnitude <= r * r;
         }
 
-        // Each fixed step: trigger messages between overlapping colliders when one is a trigger and one side has a Rigidbody.
+        // Each fixed step: trigger messages between overlapping colliders when one is a trigger, one side has a Rigidbody and their layers touch.
         private static void SimulateTriggers()
         {
+            if (g_Deactivated.Count > 0)
+            {
+                g_Touching.RemoveWhere(p => g_Deactivated.Any(go => p.Item1.transform.IsChildOf(go.transform) || p.Item2.transform.IsChildOf(go.transform)));
+                g_Deactivated.Clear();
+            }
             Collider[] all = ActiveColliders(AllLayers).ToArray();
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
             Rigidbody[] bodies = all.Select(c => c.attachedRigidbody).ToArray();
@@ -215,6 +249,8 @@ namespace UnityEngine
                     if (bodies[i] == null && bodies[j] == null)
                         continue;
                     if (bodies[i] != null && bodies[i] == bodies[j])
+                        continue;
+                    if ((g_IgnoredLayers[a.m_GameObject.m_Layer] & (1 << b.m_GameObject.m_Layer)) != 0)
                         continue;
                     if (Overlaps(a, b))
                         now.Add(a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a));
