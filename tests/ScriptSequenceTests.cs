@@ -175,6 +175,55 @@ namespace Tests
         }
 
         [Fact]
+        public void TheHeavyTowerPollinationAndCageTutorialsFireOnceOnPlayAndAreSaved()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level03");
+                SkipIntro();
+                Level.Instance().SetSpawnUpdatingEnabled(false);
+                HexGrid grid = Level.Instance().GetHexGrid();
+                Action<string, TutorialEvent.TutorialEventType> shownOnce = (name, type) =>
+                {
+                    RunUntil(() => Sequences() == "Level03Script," + name, 20f);
+                    Assert.True(PersistenceManager.WasTutorialEventTriggered(type));
+                    g_Device.Click("SkipDialogButton");
+                    RunUntil(() => Sequences() == "Level03Script", 3f);
+                    EngineHost.RunSeconds(2f);
+                };
+
+                // a bee mans a heavy tower
+                Tower heavy = (Tower)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.HeavyTower);
+                MobileUnit bee = heavy.workerBee;
+                heavy.DemountWorkerBee();
+                bee.AIController.ExecuteTaskCommand(new MountTowerTaskCommand(heavy));
+                shownOnce("FirstHeavyTower", TutorialEvent.TutorialEventType.FirstHeavyTower);
+
+                // a bee harvests a meadow until it pollinates the desert beside it
+                HexTile meadow = grid.GetHexTile(AxialCoords.FromOffsetCoords(new OffsetCoords(5, 1)));
+                WorkerBee worker = (WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[0];
+                worker.AIController.ExecuteTaskCommand(new HarvestResourcesTaskCommand(meadow));
+                shownOnce("FirstPollinate", TutorialEvent.TutorialEventType.FirstPollinate);
+
+                // a hornet on a bee's tile cages it
+                WorkerBee caged = (WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[0];
+                UnitManager.Instance().CreateEnemyUnit(UnitManager.UnitType.Enemy_HornetSoldier).coords = caged.coords;
+                shownOnce("BeeInCage", TutorialEvent.TutorialEventType.BeeInCave);
+                Assert.True(caged.isCaged);
+
+                // none fires again
+                heavy.DemountWorkerBee();
+                heavy.MountWorkerBee(bee);
+                grid.GetHexTile(meadow.coords).resources.SetAvailableResourceLevel(1f);
+                EngineHost.RunSeconds(15f);
+                worker.PutInCage(worker.transform);
+                EngineHost.RunSeconds(1f);
+                Assert.Equal("Level03Script", Sequences());
+                Assert.True(worker.isCaged);
+            }
+        }
+
+        [Fact]
         public void TutorialEventsFollowTheLevelNumber()
         {
             using (new GameHost())
