@@ -26,6 +26,18 @@ namespace Tests
             typeof(PersistenceManager).GetField("m_Storage", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, in_Storage);
         }
 
+        // Runs frames until the condition holds; fails past that much game time.
+        public static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds)
+        {
+            for (int frame = 0; !in_Condition(); ++frame)
+            {
+                Xunit.Assert.True(frame < in_MaxSeconds * 30f, "condition not met within " + in_MaxSeconds + " s");
+                EngineHost.RunFrame();
+            }
+        }
+
+        public static bool IsShown(string in_Name) { return System.Linq.Enumerable.Any(EngineHost.ActiveObjects(), g => g.name == in_Name); }
+
         public void Dispose()
         {
             EngineHost.Reset();

@@ -12,6 +12,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+using static Tests.GameHost;
+
 namespace Tests
 {
     // The player's actions in a level (issue 6): hex menus, worker bees, harvesting, towers, waves, pickups, camera.
@@ -33,15 +35,6 @@ namespace Tests
             RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile == file && Level.Instance().isLevelStarted, 10f);
             EngineHost.RunSeconds(in_Settle);
             return Level.Instance();
-        }
-
-        private static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds)
-        {
-            for (int frame = 0; !in_Condition(); ++frame)
-            {
-                Assert.True(frame < in_MaxSeconds * 30f, "condition not met within " + in_MaxSeconds + " s");
-                EngineHost.RunFrame();
-            }
         }
 
         private static float Resource(FieldResource.ResourceType in_Type) { return Level.Instance().GetResources().GetAvailableResources(in_Type); }

@@ -12,6 +12,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
+using static Tests.GameHost;
+
 namespace Tests
 {
     // The playable level (issue 5): the "main" scene built from a level file, its waves, defeat, victory and pause.
@@ -38,18 +40,7 @@ namespace Tests
             g_Device.Click("SkipDialogButton");
         }
 
-        private static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds)
-        {
-            for (int frame = 0; !in_Condition(); ++frame)
-            {
-                Assert.True(frame < in_MaxSeconds * 30f, "condition not met within " + in_MaxSeconds + " s");
-                EngineHost.RunFrame();
-            }
-        }
-
         private static string TextOf(string in_Name) { return Device.FindUI(in_Name).GetComponent<Text>().text; }
-
-        private static bool IsShown(string in_Name) { return EngineHost.ActiveObjects().Any(g => g.name == in_Name); }
 
         private static bool IsOpen(MenuID in_Menu) { return MenuManager.Instance() != null && MenuManager.Instance().GetActiveMenuID() == in_Menu; }
 

@@ -14,6 +14,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
+using static Tests.GameHost;
+
 namespace Tests
 {
     // Script sequences (issue 8): the intro dialog, the start level's tutorial, victory and defeat, tutorial events, special tasks.
@@ -41,17 +43,6 @@ namespace Tests
             RunUntil(() => Level.Instance().isLevelStarted, 3f);
             EngineHost.RunSeconds(2f);
         }
-
-        private static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds)
-        {
-            for (int frame = 0; !in_Condition(); ++frame)
-            {
-                Assert.True(frame < in_MaxSeconds * 30f, "condition not met within " + in_MaxSeconds + " s");
-                EngineHost.RunFrame();
-            }
-        }
-
-        private static bool IsShown(string in_Name) { return EngineHost.ActiveObjects().Any(g => g.name == in_Name); }
 
         // The running sequences, bottom to top, by controller name.
         private static string Sequences()

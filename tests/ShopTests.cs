@@ -13,6 +13,8 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
+using static Tests.GameHost;
+
 namespace Tests
 {
     // The shop, the store, research and the premium items (issue 7), typed into the Player's device.
@@ -46,17 +48,6 @@ namespace Tests
             Type("click SkipDialogButton");
             RunUntil(() => Level.Instance() != null && Level.Instance().isLevelStarted, 10f);
             Type("wait 3");
-        }
-
-        private static bool IsShown(string in_Name) { return EngineHost.ActiveObjects().Any(g => g.name == in_Name); }
-
-        private static void RunUntil(System.Func<bool> in_Condition, float in_MaxSeconds)
-        {
-            for (int frame = 0; !in_Condition(); ++frame)
-            {
-                Assert.True(frame < in_MaxSeconds * 30f, "condition not met within " + in_MaxSeconds + " s");
-                EngineHost.RunFrame();
-            }
         }
 
         private static void Type(params string[] in_Lines)
