@@ -58,14 +58,11 @@ namespace UnityEngine.EventSystems
         //  HostPointerUp(target, pos)    release: IPointerUpHandler on the pressed object, then
         //                                IPointerClickHandler on it if the release is over the same
         //                                click handler (target up).
-        //  HostClick(target, pos)        HostPointerDown + HostPointerUp at one place: down, up, click.
-        //  HostClick(target)             the same at the centre of the target's screen rect.
-        //  HostPointerHeld               whether a press is in progress.
         //  HostClearPointerOverUI()      the host calls it after running the frame of a release:
         //                                IsPointerOverGameObject() goes false unless a press is still held.
         //  HostRaycastUI(pos)            the topmost UI object the pointer would hit there, or null.
         //  HostScreenRect/HostScreenPoint where a UI object lies on the screen.
-        //  HostReset()                   forget the pointer (e.g. between tests).
+        //  HostReset()                   forget the pointer (EngineHost.Reset calls it).
         //
         // A null target means "whatever HostRaycastUI(pos) finds"; a press that finds nothing is no UI
         // press (returns false, IsPointerOverGameObject() false) and the game may treat it as a world touch.
@@ -132,27 +129,10 @@ namespace UnityEngine.EventSystems
             return clicked;
         }
 
-        // Down, up, click on the target (bubbling to the first parent with each kind of handler).
-        // Returns true when a click handler ran.
-        public static bool HostClick(GameObject target, Vector2 screenPos)
-        {
-            if (!HostPointerDown(target, screenPos))
-                return false;
-            return HostPointerUp(target, screenPos);
-        }
-
-        // Same, at the screen centre of the target.
-        public static bool HostClick(GameObject target)
-        {
-            return HostClick(target, target != null ? HostScreenPoint(target) : Vector2.zero);
-        }
-
         public static void HostClearPointerOverUI()
         {
             g_PointerOverUI = g_Pointer != null;
         }
-
-        public static bool HostPointerHeld { get { return g_Pointer != null; } }
 
         public static void HostReset()
         {

@@ -80,8 +80,6 @@ namespace UnityEngine
         internal AnimatorStateData FindState(string in_Name) { return states.FirstOrDefault(s => s.name == in_Name); }
     }
 
-    public class AnimatorOverrideController : RuntimeAnimatorController { }
-
     public struct AnimatorStateInfo
     {
         internal string m_Name;
@@ -95,9 +93,6 @@ namespace UnityEngine
         public float normalizedTime { get { return m_NormalizedTime; } }
         public float length { get { return m_Length; } }
         public bool loop { get { return m_Loop; } }
-        public int shortNameHash { get { return Animator.StringToHash(m_Name ?? ""); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + (m_Name ?? "")); } }
-        public float speed { get { return 1f; } }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -150,11 +145,6 @@ namespace UnityEngine
         public AnimatorCullingMode cullingMode { get { return m_CullingMode; } set { m_CullingMode = value; } }
         public bool applyRootMotion { get { return m_ApplyRootMotion; } set { m_ApplyRootMotion = value; } }
         public bool isInitialized { get { return m_Initialized; } }
-        public bool hasBoundPlayables { get { return m_Controller != null; } }
-        public int layerCount { get { return 1; } }
-        public bool keepAnimatorControllerStateOnDisable { get; set; }
-
-        public static int StringToHash(string name) { return name.GetHashCode(); }
 
         private void OnEnable()
         {
@@ -183,7 +173,6 @@ namespace UnityEngine
                 m_Triggers.Add(name);
         }
 
-        public void SetTrigger(int id) { }
         public void ResetTrigger(string name) { m_Triggers.Remove(name); }
         public void SetBool(string name, bool value) { m_Bools[name] = value; }
 
@@ -229,38 +218,7 @@ namespace UnityEngine
             m_Initialized = false;
         }
 
-        public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
-
-        public void Play(string stateName, int layer, float normalizedTime)
-        {
-            EnsureController();
-            AnimatorStateData next = m_Controller == null ? null : m_Controller.FindState(stateName.Split('.').Last());
-            if (next != null)
-                ChangeState(next, normalizedTime);
-        }
-
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
-        public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-        public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-
-        public void Update(float deltaTime) { Tick(deltaTime); }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return StateInfo(m_State, m_StateTime); }
-
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
-
-        public bool IsInTransition(int layerIndex) { return false; }
-
-        public bool HasState(int layerIndex, int stateID) { return m_Controller != null && m_Controller.states.Any(s => StringToHash(s.name) == stateID); }
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour { return GetBehaviours<T>().FirstOrDefault(); }
-
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            EnsureController();
-            return m_Controller == null ? new T[0] : m_Controller.states.SelectMany(s => BehavioursOf(s)).OfType<T>().ToArray();
-        }
 
         private static AnimatorStateInfo StateInfo(AnimatorStateData in_State, float in_Time)
         {

@@ -24,12 +24,5 @@ namespace UnityEngine
             if (completed != null)
                 completed(this);
         }
-
-        internal static AsyncOperation Done()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
     }
 }

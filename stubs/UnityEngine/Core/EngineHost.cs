@@ -113,12 +113,6 @@ namespace UnityEngine
 
         public static void SetAxis(string in_Axis, float in_Value) { Input.g_Axes[in_Axis] = in_Value; }
 
-        public static void SetScreenSize(int in_Width, int in_Height)
-        {
-            Screen.width = in_Width;
-            Screen.height = in_Height;
-        }
-
         // Forgets all objects, assets, scenes' contents, time and input: a fresh start in the same process (tests).
         public static void Reset()
         {
@@ -131,6 +125,8 @@ namespace UnityEngine
             for (int i = 0; i < 3; ++i)
                 Input.g_Mouse[i] = false;
             Input.EndFrame();
+            EventSystems.EventSystem.HostReset();
+            Physics.Reset();
             Debug.g_Lines.Clear();
         }
     }

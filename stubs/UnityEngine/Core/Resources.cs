@@ -16,20 +16,6 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static Object Load(string path, Type systemTypeInstance) { return AssetLoader.Load(path, systemTypeInstance); }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string folder = Path.Combine(Application.dataPath, "Resources", path);
-            if (!Directory.Exists(folder))
-                return new T[0];
-            return Directory.GetFiles(folder, "*.json").OrderBy(f => f, StringComparer.Ordinal)
-                .Select(f => Load<T>(Path.Combine(path, Path.GetFileNameWithoutExtension(f)).Replace('\\', '/')))
-                .Where(a => a != null).ToArray();
-        }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-
-        public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Done(); }
     }
 
     internal static class AssetLoader

@@ -46,12 +46,6 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value) { Set(name, PropertyKind.Float, new Vector4(value, 0f, 0f, 0f)); }
 
-        public float GetFloat(string name)
-        {
-            Property p = Find(name, PropertyKind.Float);
-            return p != null ? p.value.x : 0f;
-        }
-
         public void SetColor(string name, Color value) { Set(name, PropertyKind.Vector, value); }
 
         // An unset _Color reads white, the default of Unity's shaders; any other unset colour reads clear.
@@ -64,12 +58,6 @@ namespace UnityEngine
         }
 
         public void SetVector(string name, Vector4 value) { Set(name, PropertyKind.Vector, value); }
-
-        public Vector4 GetVector(string name)
-        {
-            Property p = Find(name, PropertyKind.Vector);
-            return p != null ? p.value : new Vector4(0f, 0f, 0f, 0f);
-        }
 
         public Vector2 GetTextureOffset(string name)
         {
@@ -120,11 +108,5 @@ namespace UnityEngine
         }
 
         public static void SetGlobalColor(string propertyName, Color color) { g_GlobalVectors[propertyName] = color; }
-
-        public static Color GetGlobalColor(string propertyName)
-        {
-            Vector4 value;
-            return g_GlobalVectors.TryGetValue(propertyName, out value) ? (Color)value : new Color(0f, 0f, 0f, 0f);
-        }
     }
 }

@@ -65,8 +65,6 @@ namespace UnityEngine
 
         public bool isStopped { get { Sync(); return !m_Playing; } }
 
-        public int particleCount { get { Sync(); return m_Particles.Count; } }
-
         public float duration { get { return m_Duration; } }
 
         public float startLifetime
