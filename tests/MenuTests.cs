@@ -200,6 +200,34 @@ namespace Tests
         }
 
         [Fact]
+        public void TowerAndEnemyGuidesOpenFromResearchAndHelpAndLockedTowersOpenNothing()
+        {
+            using (GameHost host = new GameHost())
+            {
+                PersistenceManager.SetLevelCompleted("IntroLevel", new LevelCompletionData { stars = 3 });
+                StartMenu(host);
+                Type("click Tech", "wait 0.5", "click Preview", "wait 0.5");
+                Assert.Equal(MenuID.TowerHelp, ActiveMenu);
+                Assert.Contains("Name: \"Fire stinger tower\"\nParentTower: \"Stinger tower\"\nPriceCaption: \"Price\"\nPrice: \"75\"", Screen());
+
+                Type("click CloseTowerHelp", "wait 0.5", "click CloseResearch", "wait 0.5", "click Help", "click TowersTab", "wait 1", "click HeavyTower");
+                Assert.Equal(MenuID.Help, ActiveMenu);
+                Assert.Contains("<HeavyTower> (disabled)", Screen());
+
+                Type("click MGTower", "wait 0.5");
+                Assert.Contains("Description: \"Fires stingers fast at a single enemy.\"\nNameLabel: \"Range:\"", Screen());
+                Type("click BestTargets/EnemyHelpButton(Clone)", "wait 0.5");
+                Assert.Equal(MenuID.EnemyHelp, ActiveMenu);
+                Assert.Contains("Name: \"Hornet thief\"\nDescription: \"A quick thief that flies straight for your honey.\"\nNameLabel: \"Health:\"", Screen());
+
+                Type("click CloseEnemyHelp", "wait 0.5", "click CloseTowerHelp", "wait 0.5", "click EnemiesTab", "wait 1", "click HornetFighter", "wait 0.5");
+                Assert.Contains("Name: \"Hornet fighter\"", Screen());
+                Type("click CloseEnemyHelp", "wait 0.5");
+                Assert.Equal(MenuID.Help, ActiveMenu);
+            }
+        }
+
+        [Fact]
         public void RatingIsRecordedAndRewardedOnReturningToTheGame()
         {
             using (GameHost host = new GameHost())
