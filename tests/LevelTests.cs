@@ -164,6 +164,8 @@ namespace Tests
                 EngineHost.RunFrames(2);
                 g_Device.Click("Play");
                 SkipIntroDialog();
+                EngineHost.RunSeconds(2f);
+                g_Device.Click("StartWave");
                 RunUntil(() => Level.Instance() != null && Level.Instance().completed, 40f);
                 RunUntil(() => IsOpen(MenuID.LevelEvaluation), 3f);
                 Assert.True(IsShown("Intro"));
@@ -200,6 +202,8 @@ namespace Tests
                 Tower tower = (Tower)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.MGTower);
                 MobileUnit bee = tower.workerBee;
                 tower.DemountWorkerBee();
+                EngineHost.RunSeconds(2f);
+                g_Device.Click("StartWave");
                 RunUntil(() => Level.Instance().waveLogic.currentWaveIndex == 1 && Level.Instance().waveLogic.state == WaveLogic.State.WaitingForWave, 20f);
                 Assert.Equal(1, Level.Instance().currentHealthPoints);
                 tower.MountWorkerBee(bee);
@@ -218,7 +222,7 @@ namespace Tests
         {
             using (new GameHost())
             {
-                StartLevel();
+                StartLevel("Levels/Level02");
                 g_Device.Click("Pause");
                 Assert.True(IsOpen(MenuID.Pause));
                 Assert.Equal(0f, Time.timeScale);

@@ -96,6 +96,11 @@ namespace Tests
                 SkipIntro();
                 Assert.Equal("Start the first wave.", Task());
                 Assert.NotEqual(camera, Camera.main.transform.position);
+                // the first wave waits however long the player takes to start it
+                EngineHost.RunSeconds(30f);
+                Assert.Equal(WaveLogic.State.WaitingForWave, Level.Instance().waveLogic.state);
+                Assert.Equal("Start the first wave.", Task());
+                Assert.True(Device.FindUI("StartWave").GetComponent<Button>().interactable);
                 Assert.True(GameObject.Find("Highlight").GetComponent<RawImage>().enabled);
                 int bees = Bees();
                 g_Device.Click("CreateWorker");
