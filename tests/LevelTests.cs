@@ -133,7 +133,10 @@ namespace Tests
         {
             using (new GameHost())
             {
+                // With honey dew and the second stinger upgrade, leaving a lost level first tallies its honey dew.
                 StartLevel("Levels/Level02");
+                PersistenceManager.UnlockFeature(FeatureType.HoneyDew);
+                PersistenceManager.UnlockTower(UnitManager.UnitType.MGTower_Upgrade2);
                 Level level = Level.Instance();
                 RunUntil(() => IsShown("Defeat"), 40f);
                 Assert.False(level.running);
@@ -148,9 +151,15 @@ namespace Tests
                 Assert.Equal(3, Level.Instance().currentHealthPoints);
 
                 RunUntil(() => IsShown("Defeat"), 40f);
+                EngineHost.RunFrame();
+                Assert.Equal(1, Level.Instance().honeyDewMultiplier);
+                Assert.Equal("0", TextOf("TotalHoneyDew"));
+                Assert.Equal("+10", TextOf("HarvestedHoneyDew"));
                 g_Device.Click("LevelSelection");
-                RunUntil(() => IsOpen(MenuID.LevelSelection), 3f);
+                RunUntil(() => TextOf("TotalHoneyDew") == "10", 5f);
+                RunUntil(() => IsOpen(MenuID.LevelSelection), 5f);
                 Assert.Equal("menu", SceneManager.GetActiveScene().name);
+                Assert.Equal(10, PersistenceManager.GetHoneyDewAmount());
             }
         }
 
@@ -190,6 +199,18 @@ namespace Tests
                 Assert.Equal("01:30", TextOf("RequiredPlayTime"));
                 g_Device.Click("Unlocked/Play");
                 RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile.id == "TutorialLevel2", 10f);
+
+                // Once honey dew is unlocked, the rating ends with the tally: the honey dew held, times the waves won.
+                SkipIntroDialog();
+                PersistenceManager.UnlockFeature(FeatureType.HoneyDew);
+                RunUntil(() => Level.Instance().honeyDewMultiplier == 1, 30f);
+                Level.Instance().LevelCompleted();
+                RunUntil(() => IsOpen(MenuID.LevelEvaluation), 5f);
+                EngineHost.RunFrame();
+                Assert.Equal("20", TextOf("TotalHoneyDew"));
+                Assert.Equal("x1", TextOf("HoneyDew/HoneyDewMultiplier"));
+                RunUntil(() => TextOf("TotalHoneyDew") == "30", 15f);
+                Assert.Equal(30, PersistenceManager.GetHoneyDewAmount());
             }
         }
 

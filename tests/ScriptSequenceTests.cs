@@ -120,6 +120,32 @@ namespace Tests
         }
 
         [Fact]
+        public void TheHoneyDewForestsScriptUnlocksTheFeaturesItBringsIn()
+        {
+            using (new GameHost())
+            {
+                FeatureType[] features = { FeatureType.HoneyDew, FeatureType.UpgradeTowerHexButton, FeatureType.ScorpionButton, FeatureType.DungBallButton,
+                    FeatureType.NinjaWaspButton, FeatureType.Shop, FeatureType.Shop_Keys, FeatureType.Shop_DungBeetleBall, FeatureType.Shop_BlackNinjaWasp,
+                    FeatureType.Research, FeatureType.Research_Permanent };
+                StartLevel("Levels/Level03");
+                Assert.Equal("HoneyDewForest", Level.Instance().CurrentLevelFile.id);
+                Assert.DoesNotContain(features, PersistenceManager.IsFeatureUnlocked);
+                SkipIntro();
+                Assert.All(features, feature => Assert.True(PersistenceManager.IsFeatureUnlocked(feature), feature.ToString()));
+                Assert.True(IsShown("Scorpion") && IsShown("DungBeetleBall") && IsShown("BlackNinjaWasp"));
+                HexGrid grid = Level.Instance().GetHexGrid();
+                g_Device.Tap(grid.GetHexTile(UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.WatchTower).coords).name);
+                EngineHost.RunSeconds(0.5f);
+                Assert.True(IsShown("UpgradeTowerButton(Clone)"));
+
+                // honey dew harvested in the forest shows in the HUD
+                HexTile forest = grid.GetHexTile(new AxialCoords(10, 1));
+                ((WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[0]).AIController.ExecuteTaskCommand(new HarvestResourcesTaskCommand(forest));
+                RunUntil(() => Device.FindUI("HoneyDewGain").GetComponent<Text>().text == "+10", 30f);
+            }
+        }
+
+        [Fact]
         public void VictoryAndDefeatPushTheirSequencesAndContinuingPopsTheFailedOne()
         {
             using (new GameHost())
