@@ -96,6 +96,11 @@ namespace Tests
                 SkipIntro();
                 Assert.Equal("Start the first wave.", Task());
                 Assert.NotEqual(camera, Camera.main.transform.position);
+                // the first wave waits however long the player takes to start it
+                EngineHost.RunSeconds(30f);
+                Assert.Equal(WaveLogic.State.WaitingForWave, Level.Instance().waveLogic.state);
+                Assert.Equal("Start the first wave.", Task());
+                Assert.True(Device.FindUI("StartWave").GetComponent<Button>().interactable);
                 Assert.True(GameObject.Find("Highlight").GetComponent<RawImage>().enabled);
                 int bees = Bees();
                 g_Device.Click("CreateWorker");
@@ -111,6 +116,32 @@ namespace Tests
                 RunUntil(() => Task() == "", 5f);
                 g_Device.Click("CreateWorker");
                 Assert.Equal(bees + 2, Bees());
+            }
+        }
+
+        [Fact]
+        public void TheHoneyDewForestsScriptUnlocksTheFeaturesItBringsIn()
+        {
+            using (new GameHost())
+            {
+                FeatureType[] features = { FeatureType.HoneyDew, FeatureType.UpgradeTowerHexButton, FeatureType.ScorpionButton, FeatureType.DungBallButton,
+                    FeatureType.NinjaWaspButton, FeatureType.Shop, FeatureType.Shop_Keys, FeatureType.Shop_DungBeetleBall, FeatureType.Shop_BlackNinjaWasp,
+                    FeatureType.Research, FeatureType.Research_Permanent };
+                StartLevel("Levels/Level03");
+                Assert.Equal("HoneyDewForest", Level.Instance().CurrentLevelFile.id);
+                Assert.DoesNotContain(features, PersistenceManager.IsFeatureUnlocked);
+                SkipIntro();
+                Assert.All(features, feature => Assert.True(PersistenceManager.IsFeatureUnlocked(feature), feature.ToString()));
+                Assert.True(IsShown("Scorpion") && IsShown("DungBeetleBall") && IsShown("BlackNinjaWasp"));
+                HexGrid grid = Level.Instance().GetHexGrid();
+                g_Device.Tap(grid.GetHexTile(UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.WatchTower).coords).name);
+                EngineHost.RunSeconds(0.5f);
+                Assert.True(IsShown("UpgradeTowerButton(Clone)"));
+
+                // honey dew harvested in the forest shows in the HUD
+                HexTile forest = grid.GetHexTile(new AxialCoords(10, 1));
+                ((WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[0]).AIController.ExecuteTaskCommand(new HarvestResourcesTaskCommand(forest));
+                RunUntil(() => Device.FindUI("HoneyDewGain").GetComponent<Text>().text == "+10", 30f);
             }
         }
 
