@@ -112,13 +112,29 @@ namespace Player
         {
             GameObject target = FindUI(in_Name);
             Vector2 point = ScreenPointOf(target);
-            EngineHost.SetMouse(point, true);
-            EventSystem.HostPointerDown(target, point);
+            PressUI(target, point);
             EngineHost.RunFrame();
             EngineHost.SetMouse(point, false);
             EventSystem.HostPointerUp(target, point);
             EngineHost.RunFrame();
             EventSystem.HostClearPointerOverUI();
+        }
+
+        // A finger onto a UI object: the game sees it come to that point first, then the event system takes the press at once.
+        private static void PressUI(GameObject in_Target, Vector2 in_Point)
+        {
+            if ((Vector2)Input.mousePosition != in_Point)
+            {
+                EngineHost.SetMouse(in_Point, false);
+                EngineHost.RunFrame();
+            }
+            EngineHost.SetMouse(in_Point, true);
+            EventSystem.HostPointerDown(in_Target, in_Point);
+        }
+
+        private static GameObject FindUIIfAny(string in_Name)
+        {
+            return EngineHost.ActiveObjects().Any(g => g.transform is RectTransform && Matches(g, in_Name)) ? FindUI(in_Name) : null;
         }
 
         // Touch the screen where a world object is seen.
@@ -134,12 +150,11 @@ namespace Player
         // A press held in place (long touch), on a UI object of that name if there is one, else on the world object.
         public void Hold(string in_Name, float in_Seconds)
         {
-            GameObject ui = EngineHost.ActiveObjects().Any(g => g.transform is RectTransform && Matches(g, in_Name)) ? FindUI(in_Name) : null;
+            GameObject ui = FindUIIfAny(in_Name);
             if (ui != null)
             {
                 Vector2 press = ScreenPointOf(ui);
-                EngineHost.SetMouse(press, true);
-                EventSystem.HostPointerDown(ui, press);
+                PressUI(ui, press);
                 EngineHost.RunSeconds(in_Seconds);
                 EngineHost.SetMouse(press, false);
                 EventSystem.HostPointerUp(ui, press);
@@ -154,12 +169,16 @@ namespace Player
             EngineHost.RunFrame();
         }
 
-        // A press dragged from one world object to another (swipe), in small steps; held in place first for that many seconds (a long touch, then the drag).
+        // A press dragged from a UI object or a world object to a world object (swipe), in small steps; held in place first for that many seconds (a long touch, then the drag).
         public void Drag(string in_From, string in_To, float in_HoldSeconds = 0f)
         {
-            Vector2 from = WorldScreenPoint(in_From), to = WorldScreenPoint(in_To);
+            GameObject ui = FindUIIfAny(in_From);
+            Vector2 from = ui != null ? ScreenPointOf(ui) : WorldScreenPoint(in_From), to = WorldScreenPoint(in_To);
             const int STEPS = 10;
-            EngineHost.SetMouse(from, true);
+            if (ui != null)
+                PressUI(ui, from);
+            else
+                EngineHost.SetMouse(from, true);
             EngineHost.RunFrame();
             if (in_HoldSeconds > 0f)
                 EngineHost.RunSeconds(in_HoldSeconds);
@@ -169,7 +188,10 @@ namespace Player
                 EngineHost.RunFrame();
             }
             EngineHost.SetMouse(to, false);
+            if (ui != null)
+                EventSystem.HostPointerUp(null, to);
             EngineHost.RunFrame();
+            EventSystem.HostClearPointerOverUI();
         }
 
         // Two fingers about the screen centre, the second moved away from the first by AMOUNT pixels (closer if negative), in small steps.

@@ -41,8 +41,8 @@ namespace UnityEngine.EventSystems
             base.OnDisable();
         }
 
-        // True while a pointer press that hit a UI object is in progress, and after its release until the
-        // host calls HostClearPointerOverUI() (so the frame that sees the click also sees the UI under it).
+        // True while a pointer press that hit a UI object is in progress, and after its release over a UI object
+        // until the host calls HostClearPointerOverUI() (so the frame that sees the click also sees the UI under it).
         // Every pointer id answers the same: the host feeds one pointer.
         public bool IsPointerOverGameObject() { return g_PointerOverUI; }
         public bool IsPointerOverGameObject(int pointerId) { return g_PointerOverUI; }
@@ -57,7 +57,8 @@ namespace UnityEngine.EventSystems
         //                                the press); IsPointerOverGameObject() becomes true.
         //  HostPointerUp(target, pos)    release: IPointerUpHandler on the pressed object, then
         //                                IPointerClickHandler on it if the release is over the same
-        //                                click handler (target up).
+        //                                click handler (target up); IsPointerOverGameObject() tells
+        //                                whether the release is over a UI object.
         //  HostClearPointerOverUI()      the host calls it after running the frame of a release:
         //                                IsPointerOverGameObject() goes false unless a press is still held.
         //  HostRaycastUI(pos)            the topmost UI object the pointer would hit there, or null.
@@ -113,6 +114,7 @@ namespace UnityEngine.EventSystems
             data.position = screenPos;
             GameObject over = target != null ? target : HostRaycastUI(screenPos);
             data.pointerEnter = over;
+            g_PointerOverUI = over != null;
 
             GameObject pressed = data.pointerPress;
             if (pressed != null)
