@@ -285,7 +285,7 @@ namespace Player
             return new Vector2(screen.x, screen.y);
         }
 
-        // The renderer: the active UI, in hierarchy order, with texts, buttons and their states.
+        // The renderer: the active UI, in hierarchy order, with texts, buttons and their states, and how full a partly filled image (a bar) is.
         public void PrintScreen()
         {
             foreach (GameObject root in EngineHost.ActiveObjects().Where(g => g.transform.parent == null && g.GetComponentInChildren<Canvas>() != null).ToArray())
@@ -319,6 +319,9 @@ namespace Player
             Slider slider = in_Object.GetComponent<Slider>();
             if (slider != null && slider.enabled)
                 return in_Object.name + ": " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
+            Image image = in_Object.GetComponent<Image>();
+            if (image != null && image.enabled && image.fillAmount > 0f && image.fillAmount < 1f)
+                return in_Object.name + ": " + (image.fillAmount * 100f).ToString("0", CultureInfo.InvariantCulture) + "%";
             Text text = in_Object.GetComponent<Text>();
             if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && in_Object.GetComponentInParent<Button>() == null)
                 return in_Object.name + ": \"" + text.text.Replace("\n", "\\n") + "\"";
