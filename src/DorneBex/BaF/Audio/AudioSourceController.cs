@@ -47,17 +47,17 @@ namespace DorneBex.BaF.Audio
 
 		private void Update()
 		{
-			// m_CurrentSound is cleared afterwards, so the event fires once per ended sound.
+			// m_CurrentSound is cleared first, so the event fires once per ended sound and a sound it starts stays current.
 			if (m_CurrentSound != null && !m_AudioSource.isPlaying) {
+				SoundData endedSound = m_CurrentSound;
+				m_CurrentSound = null;
 				// Clip has ended if not looped. Otherwise there is a clean loop handling in LoopEndCheck
 				if(!m_AudioSource.loop) {
 					if(OnAudioClipEnded != null)
-						OnAudioClipEnded(this, m_CurrentSound);
+						OnAudioClipEnded(this, endedSound);
 				} else {
 					StopAllCoroutines();
 				}
-
-				m_CurrentSound = null;
 			}
 		}
 		#endregion
