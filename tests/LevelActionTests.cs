@@ -23,7 +23,7 @@ namespace Tests
 
         // Level02 plays freely (no tutorial holds the player back); its tower stands at (1,2), manned.
         // The level takes input a moment after it starts.
-        private static Level StartLevel(string in_LevelPath = "Levels/Level02", float in_Settle = 3f)
+        internal static Level StartLevel(string in_LevelPath = "Levels/Level02", float in_Settle = 3f)
         {
             Scenes.Register();
             EngineHost.LoadScene("menu");
@@ -143,6 +143,7 @@ namespace Tests
             {
                 Level level = StartLevel();
                 Assert.Equal("2", Device.FindUI("IdleBees").GetComponent<Text>().text);
+                Assert.False(IsGreyed("CreateWorker"));
                 Tap("BeeHive");
                 Click("CreateWorkerButton(Clone)");
 
@@ -156,6 +157,10 @@ namespace Tests
                 Click("CreateWorkerButton(Clone)");
                 Assert.Equal(140f, Pollen);
                 Assert.Equal(4, UnitManager.Instance().GetRegisteredUnitCount(UnitManager.UnitType.WorkerBee));
+
+                // The HUD's button greys out when the pollen is too short for another bee.
+                Level.Instance().GetResources().SetAvailableResources(FieldResource.ResourceType.Pollen, 0f);
+                RunUntil(() => IsGreyed("CreateWorker"), 30f);
             }
         }
 
@@ -166,6 +171,10 @@ namespace Tests
             {
                 StartLevel();
                 float nectar = Resource(FieldResource.ResourceType.Nectar);
+                // The HUD shows the nectar store's fill and that the towers' upkeep drains it.
+                Assert.Equal(nectar / Level.Instance().GetResources().GetResourceCapacity(FieldResource.ResourceType.Nectar), Device.FindUI("NectarFill").GetComponent<Image>().fillAmount, 2);
+                Assert.True(IsShown("NectarFalling"));
+                Assert.False(IsShown("NectarRising"));
                 Tap(Tile(1, 0).name);
                 Click("HarvestButton(Clone)");
                 Assert.Single(UnitManager.Instance().GetIdleWorkerBees());
@@ -175,6 +184,8 @@ namespace Tests
                 Assert.Equal(0f, Tile(1, 0).resources.GetAvailableResources(FieldResource.ResourceType.Nectar));
                 Assert.Single(UnitManager.Instance().GetIdleWorkerBees());
                 Assert.True(Tile(2, 0).selected);   // the next meadow
+                RunUntil(() => IsShown("NectarRising"), 10f);
+                Assert.False(IsShown("NectarFalling"));
             }
         }
 

@@ -72,6 +72,9 @@ namespace Tests
                 Assert.Equal("3", TextOf("HoneyPots"));
                 Assert.Equal("1", TextOf("WaveNumber"));
                 Assert.Equal("2", TextOf("WaveCount"));
+                // The tutorial's finger hint and highlight marker come from GUIManager's prefabs.
+                Assert.NotNull(GUIManager.Instance().CreateTouchGestureVisualization());
+                Assert.Equal("TutorialHighlight", GUIManager.Instance().CreateTutorialHighlight(Vector3.zero).tag);
             }
         }
 
@@ -93,6 +96,11 @@ namespace Tests
                 EngineHost.RunSeconds(1f);
                 Assert.True(Vector3.Distance(enemy.transform.position, BeeHive.Instance().transform.position) < distance);
 
+                // A hit enemy shows its health bar, down to what it has left.
+                Assert.False(IsShown("HealthBar"));
+                RunUntil(() => enemy.unitData.healthPoints < enemy.unitData.maxHealthPoints, 10f);
+                EngineHost.RunFrame();
+                Assert.Contains(UnityEngine.Object.FindObjectsOfType<Image>(), i => i.name == "HealthBar" && i.fillAmount == enemy.unitData.healthPoints / enemy.unitData.maxHealthPoints);
                 RunUntil(() => !enemy.gameObject.activeSelf, 10f);
                 Assert.Equal(0f, enemy.unitData.healthPoints);
                 RunUntil(() => waves.currentWaveIndex == 1 && waves.state == WaveLogic.State.WaitingForWave, 10f);

@@ -204,7 +204,10 @@ namespace Tests
             {
                 StartLevel(host, 0, FeatureType.DungBallButton);
                 PersistenceManager.SetPremiumItemAmount(PremiumItemType.DungBeetleBall, 1);
+                // The newly unlocked button wears the "new" badge until it is first pressed.
+                Assert.True(IsShown("NewContentBadge(Clone)"));
                 Type("click DungBeetleBall", "drag HexTileRoot/12 HexTileRoot/13");
+                Assert.False(IsShown("NewContentBadge(Clone)"));
 
                 Assert.Contains("Analytics: DungBallUsed LevelID=Level_2", EngineHost.log);
                 Assert.Equal(0, PersistenceManager.GetPremiumItemAmount(PremiumItemType.DungBeetleBall));

@@ -100,6 +100,10 @@ namespace Tests
                     DebuffEffect.EffectType.OverTimeStun, DebuffEffect.EffectType.OnOffDecloak, DebuffEffect.EffectType.OnOffSensibilityIncrease })
                     Assert.True(effects.Contains(e), "effect " + e);
                 Assert.True(marked);
+                // Each mine thrower shows how many mines it has ready.
+                MineThrowState[] throwers = UnityEngine.Object.FindObjectsOfType<MineThrowState>();
+                Assert.NotEmpty(throwers);
+                Assert.All(throwers, m => Assert.Equal(m.readyMines.ToString(), m.transform.parent.Find("MineCounter").GetComponent<UnityEngine.UI.Text>().text));
                 // Every spider is hurt; the last one is in no tower's reach, only in the fighter bee's (its punch lives for a single step).
                 Assert.All(spiders, s => Assert.True(!s.gameObject.activeSelf || s.unitData.healthPoints < s.unitData.maxHealthPoints, "unhurt at " + s.transform.position));
 
@@ -165,12 +169,15 @@ namespace Tests
                                 seen.Add(u.unitType + " finds its way");
                         }
                     };
+                    // A bee sent onto the path beside the hive is caged by the first enemy that walks by.
+                    UnitManager.Instance().GetIdleMobileUnit().AIController.ExecuteTaskCommand(new GoToTileTaskCommand(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(10, 6))));
                     RunUntil(() => caged.Count > 0 && Level.Instance().waveLogic.state == WaveLogic.State.WaitingForWave && Level.Instance().waveLogic.currentWaveIndex == 1, 60f, track);
 
-                    // Once the hornets of the first wave are gone, a free bee sent to the caged one opens its cage,
+                    // Once the hornets of the first wave are gone, a new bee from the hive sent to the caged one opens its cage,
                     // and a heavy tower built and manned beside the hornet HQ destroys it.
                     WorkerBee prisoner = caged[0];
-                    WorkerBee rescuer = UnityEngine.Object.FindObjectsOfType<WorkerBee>().First(b => b.unitType == UnitType.WorkerBee && !b.isCaged);
+                    WorkerBee rescuer = (WorkerBee)UnitManager.Instance().CreateFriendlyUnit(UnitType.WorkerBee);
+                    rescuer.coords = BeeHive.Instance().coords;
                     rescuer.AIController.ExecuteTaskCommand(new ReleaseBeeTaskCommand(prisoner));
                     Tower tower = (Tower)Level.Instance().ProduceBuilding(UnitType.HeavyTower);
                     tower.coords = At(12, 9);
