@@ -17,7 +17,7 @@ using static Tests.GameHost;
 
 namespace Tests
 {
-    // The level's screens (issue 14): wave preview, worker overview, pause menu and music, on the free second level.
+    // The level's screens (issue 14): wave preview (and its enemies' guides), worker overview, pause menu and music, on the free second level.
     public class HudTests
     {
         private static readonly Device g_Device = new Device(TextWriter.Null);
@@ -41,6 +41,11 @@ namespace Tests
                 Assert.Matches("^[0-9]s$", TextOf("WaveCountdownItem(Clone)/Label"));
                 Assert.False(GUIManager.Instance().IsHexMenuOpen());
 
+                g_Device.Click("WavePreviewItem(Clone)");
+                EngineHost.RunSeconds(0.5f);
+                Assert.True(IsOpen(MenuID.EnemyHelp));
+                g_Device.Click("CloseEnemyHelp");
+                EngineHost.RunSeconds(0.5f);
                 g_Device.Click("Timer");
                 EngineHost.RunSeconds(1f);
                 Assert.False(IsShown("WavePreviewItem(Clone)"));
