@@ -293,6 +293,27 @@ namespace Tests
                     Assert.Equal(build, data.starData.specialTaskStarUnlocked);
                 }
             }
+            // Level02's task: pollen fields harvested bare ten times; two bees sent to its fields go from field to field.
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level02");
+                SkipIntro();
+                Level.Instance().SetSpawnUpdatingEnabled(false);
+                SpecialTaskBase task = GameObject.Find("SpecialLevelTask").GetComponent<SpecialTaskLevel18>();
+                for (int q = 4; q < 6; q++)
+                {
+                    g_Device.Tap(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(q, 3)).name);
+                    EngineHost.RunSeconds(0.5f);
+                    g_Device.Click("HarvestButton(Clone)");
+                    EngineHost.RunSeconds(1f);
+                }
+                Assert.False(task.CheckTaskCompleted());
+                RunUntil(() => task.CheckTaskCompleted(), 60f);
+                Level.Instance().LevelCompleted();
+                LevelCompletionData data;
+                Assert.True(PersistenceManager.GetLevelCompletionData("TutorialLevel2", out data));
+                Assert.True(data.starData.specialTaskStarUnlocked);
+            }
         }
 
         // Sends a game event (a static one of a type, or one of an object) to the special task only, as its source raises it.
