@@ -163,6 +163,8 @@ namespace Tests
                                 seen.Add(u.unitType + " jumps");
                             if (u.AIController.GetCurrentState() is MothState)
                                 seen.Add(u.unitType + " finds its way");
+                            if (u.coords == At(11, 8))
+                                seen.Add("around the big mountain");
                         }
                     };
                     RunUntil(() => caged.Count > 0 && Level.Instance().waveLogic.state == WaveLogic.State.WaitingForWave && Level.Instance().waveLogic.currentWaveIndex == 1, 60f, track);
@@ -173,7 +175,7 @@ namespace Tests
                     WorkerBee rescuer = UnityEngine.Object.FindObjectsOfType<WorkerBee>().First(b => b.unitType == UnitType.WorkerBee && !b.isCaged);
                     rescuer.AIController.ExecuteTaskCommand(new ReleaseBeeTaskCommand(prisoner));
                     Tower tower = (Tower)Level.Instance().ProduceBuilding(UnitType.HeavyTower);
-                    tower.coords = At(12, 9);
+                    tower.coords = At(14, 10);
                     tower.MountWorkerBee(Level.Instance().ProduceMobileUnit(UnitType.WorkerBee));
                     RunUntil(() => !Level.Instance().running, 90f, () =>
                     {
@@ -198,6 +200,8 @@ namespace Tests
                 Assert.Contains("Enemy_Flea jumps", seen);
                 Assert.Contains("Enemy_RhinoBeetle armored", seen);
                 Assert.Contains("Enemy_Moth finds its way", seen);
+                // The big mountain on the hornet HQ's road makes its enemies walk around it.
+                Assert.Contains("around the big mountain", seen);
                 // One soldier comes from the hornet HQ, the other from the queen when she dies.
                 Assert.Equal(2, spawned.Count(t => t == UnitType.Enemy_HornetSoldier));
                 Assert.Contains(UnitType.Enemy_ZombeeHood, destroyedBuildings);
@@ -268,6 +272,7 @@ namespace Tests
                 // The infested bee from the hornet HQ infects the bees it meets on its way and the hive it reaches.
                 WorkerBee bee = null;
                 RunUntil(() => level.IsInfected() && (bee = UnityEngine.Object.FindObjectsOfType<WorkerBee>().FirstOrDefault(b => b.isInfected)) != null, 30f);
+                EngineHost.RunSeconds(2f);   // the cage's tutorial dialog has just ended, and input is refused a moment after it
                 float pollen = level.GetResources().GetAvailableResources(FieldResource.ResourceType.Pollen);
 
                 g_Device.Click("Scorpion");
