@@ -169,7 +169,7 @@ namespace Tests
         {
             using (new GameHost())
             {
-                StartLevel();
+                StartLevel().SetSpawnUpdatingEnabled(false);   // no hornet catches the bee
                 float nectar = Resource(FieldResource.ResourceType.Nectar);
                 // The HUD shows the nectar store's fill and that the towers' upkeep drains it.
                 Assert.Equal(nectar / Level.Instance().GetResources().GetResourceCapacity(FieldResource.ResourceType.Nectar), Device.FindUI("NectarFill").GetComponent<Image>().fillAmount, 2);
