@@ -1,8 +1,13 @@
 using System;
 using System.IO;
 using System.Reflection;
+using DorneBex.BaF.Game;
+using DorneBex.BaF.Hex;
 using DorneBex.BaF.Persistence;
+using DorneBex.BaF.Units;
+using Player;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Tests
 {
@@ -37,6 +42,29 @@ namespace Tests
         }
 
         public static bool IsShown(string in_Name) { return System.Linq.Enumerable.Any(EngineHost.ActiveObjects(), g => g.name == in_Name); }
+
+        // The start level's tutorial first asks to find the hornets: the map is dragged from their hill onto the hive.
+        public static void FindTheHornets(Device in_Device)
+        {
+            HexGrid grid = Level.Instance().GetHexGrid();
+            in_Device.Drag(grid.GetHexTile(new AxialCoords(-1, 2)).name, grid.GetHexTile(BeeHive.Instance().coords).name);
+            EngineHost.RunSeconds(1f);
+        }
+
+        public static string Task() { return Device.FindUI("PlayerTaskEntry(Clone)/Task").GetComponent<Text>().text; }
+
+        // Plays the start level's tutorial on once its first wave is called: the marked bee onto a meadow, the nectar topped up,
+        // the next wave called; runs until the level is won.
+        public static void FinishTheTutorial(Device in_Device)
+        {
+            RunUntil(() => Task() == "Touch and hold the marked bee.", 40f);
+            in_Device.Drag("WorkerBee(Clone)/Marker", Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(2, 4)).name, 0.3f);
+            RunUntil(() => Task() == "Collect 60 nectar.", 3f);
+            Level.Instance().GetResources().AddResources(FieldResource.ResourceType.Nectar, 60f);
+            RunUntil(() => Task() == "Start the next wave.", 5f);
+            in_Device.Click("StartWave");
+            RunUntil(() => Level.Instance().completed, 20f);
+        }
 
         public void Dispose()
         {

@@ -124,7 +124,7 @@ namespace Tests
         {
             using (new GameHost())
             {
-                StartLevel("Levels/Level01", 2f);   // its tutorial asks for the first wave only, which comes at 3 s
+                StartLevel("Levels/Level01", 2f);   // its tutorial first asks to find the hornets, with the camera alone
                 int bees = UnitManager.Instance().GetRegisteredUnitCount(UnitManager.UnitType.WorkerBee);
                 float pollen = Pollen;
                 Tap("BeeHive");

@@ -88,6 +88,7 @@ namespace Tests
                 WaveLogic waves = Level.Instance().waveLogic;
                 Assert.Equal(WaveLogic.State.WaitingForWave, waves.state);
 
+                FindTheHornets(g_Device);
                 g_Device.Click("StartWave");
                 Assert.Equal(WaveLogic.State.Spawning, waves.state);
                 EngineHost.RunFrame();
@@ -107,7 +108,7 @@ namespace Tests
                 Assert.Empty(UnitManager.Instance().GetUnitsOfType(UnitManager.UnitType.Enemy_HornetThief));
                 Assert.Equal(3, Level.Instance().currentHealthPoints);
 
-                RunUntil(() => waves.state == WaveLogic.State.Spawning, 4f);
+                RunUntil(() => waves.state == WaveLogic.State.Spawning, 301f);
             }
         }
 
@@ -182,15 +183,14 @@ namespace Tests
                 g_Device.Click("Play");
                 SkipIntroDialog();
                 EngineHost.RunSeconds(2f);
+                FindTheHornets(g_Device);
                 g_Device.Click("StartWave");
-                RunUntil(() => Level.Instance() != null && Level.Instance().completed, 40f);
-                RunUntil(() => IsOpen(MenuID.LevelEvaluation), 3f);
-                Assert.True(IsShown("Intro"));
+                FinishTheTutorial(g_Device);
                 LevelCompletionData data;
                 Assert.True(PersistenceManager.GetLevelCompletionData("IntroLevel", out data));
                 Assert.Equal(3, data.stars);
                 Assert.Equal(3, data.remainigHoneyPots);
-                Assert.Equal(20, PersistenceManager.GetHoneyDewAmount());
+                Assert.Equal(10, PersistenceManager.GetHoneyDewAmount());
 
                 // The program starts again over the same save folder.
                 EngineHost.Reset();
@@ -215,10 +215,10 @@ namespace Tests
                 Level.Instance().LevelCompleted();
                 RunUntil(() => IsOpen(MenuID.LevelEvaluation), 5f);
                 EngineHost.RunFrame();
-                Assert.Equal("20", TextOf("TotalHoneyDew"));
+                Assert.Equal("10", TextOf("TotalHoneyDew"));
                 Assert.Equal("x1", TextOf("HoneyDew/HoneyDewMultiplier"));
-                RunUntil(() => TextOf("TotalHoneyDew") == "30", 15f);
-                Assert.Equal(30, PersistenceManager.GetHoneyDewAmount());
+                RunUntil(() => TextOf("TotalHoneyDew") == "20", 15f);
+                Assert.Equal(20, PersistenceManager.GetHoneyDewAmount());
             }
         }
 
@@ -232,11 +232,12 @@ namespace Tests
                 MobileUnit bee = tower.workerBee;
                 tower.DemountWorkerBee();
                 EngineHost.RunSeconds(2f);
+                FindTheHornets(g_Device);
                 g_Device.Click("StartWave");
                 RunUntil(() => Level.Instance().waveLogic.currentWaveIndex == 1 && Level.Instance().waveLogic.state == WaveLogic.State.WaitingForWave, 20f);
                 Assert.Equal(1, Level.Instance().currentHealthPoints);
                 tower.MountWorkerBee(bee);
-                RunUntil(() => Level.Instance().completed, 20f);
+                FinishTheTutorial(g_Device);
 
                 LevelCompletionData data;
                 Assert.True(PersistenceManager.GetLevelCompletionData("IntroLevel", out data));

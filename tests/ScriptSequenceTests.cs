@@ -50,8 +50,6 @@ namespace Tests
             return string.Join(",", GameObject.Find("ScriptSequenceManager").GetComponentsInChildren<ScriptSequence>().Select(s => s.name));
         }
 
-        private static string Task() { return Device.FindUI("PlayerTaskEntry(Clone)/Task").GetComponent<Text>().text; }
-
         private static int Bees() { return UnitManager.Instance().GetUnitsOfType(UnitManager.UnitType.WorkerBee).Count; }
 
         private static ResourceContainer Stock() { return Level.Instance().GetResources(); }
@@ -87,35 +85,108 @@ namespace Tests
         }
 
         [Fact]
-        public void TheStartLevelTutorialRefusesOtherActionsStepByStepThenLeavesFreePlay()
+        public void TheStartLevelTutorialWaitsForTheHornetsInViewTeachesTheLongTouchRescuesTheBeesWinsFadesAndLoadsTheNextLevelWhereTheFirstBoostWaits()
         {
             using (new GameHost())
             {
                 StartLevel("Levels/Level01");
-                Vector3 camera = Camera.main.transform.position;
                 SkipIntro();
-                Assert.Equal("Start the first wave.", Task());
-                Assert.NotEqual(camera, Camera.main.transform.position);
+                // only the camera moves until the hornets' hill is near the middle of the view; the clock waits meanwhile
+                Assert.Equal("Find the hornets: drag the map until their hill is in the middle.", Task());
+                int bees = Bees();
+                g_Device.Click("StartWave");
+                g_Device.Click("CreateWorker");
+                EngineHost.RunSeconds(30f);
+                Assert.Equal(WaveLogic.State.WaitingForWave, Level.Instance().waveLogic.state);
+                Assert.Equal("Find the hornets: drag the map until their hill is in the middle.", Task());
+                Assert.Equal(bees, Bees());
+                FindTheHornets(g_Device);
+                RunUntil(() => Task() == "Start the first wave.", 3f);
+
                 // the first wave waits however long the player takes to start it
                 EngineHost.RunSeconds(30f);
                 Assert.Equal(WaveLogic.State.WaitingForWave, Level.Instance().waveLogic.state);
-                Assert.Equal("Start the first wave.", Task());
                 Assert.True(Device.FindUI("StartWave").GetComponent<Button>().interactable);
                 Assert.True(GameObject.Find("Highlight").GetComponent<RawImage>().enabled);
-                int bees = Bees();
                 g_Device.Click("CreateWorker");
                 Assert.Equal(bees, Bees());
-
                 g_Device.Click("StartWave");
                 RunUntil(() => Task() == "Your tower stops the hornets.", 10f);
-                RunUntil(() => Task() == "Collect 60 nectar.", 30f);
+
+                // the new bee is marked; holding it shows the finger hint from it to the meadow, letting go hides it
+                RunUntil(() => Task() == "Touch and hold the marked bee.", 30f);
                 Assert.Equal(1, Level.Instance().waveLogic.currentWaveIndex);
                 Assert.Equal(bees + 1, Bees());
+                MobileUnit marked = (MobileUnit)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.WorkerBee, true);
+                Vector3 bee = Camera.main.WorldToScreenPoint(marked.GetComponent<Collider>().bounds.center);
+                EngineHost.SetMouse(bee, true);
+                RunUntil(() => Task() == "Now drag it onto a meadow.", 3f);
+                TouchGestureVisualization finger = UnityEngine.Object.FindObjectOfType<TouchGestureVisualization>();
+                Vector3 meadow = Camera.main.WorldToScreenPoint(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(2, 4)).transform.position);
+                RunUntil(() => Vector3.Distance(finger.transform.position, new Vector3(meadow.x, meadow.y, 0f)) < 1f, 3f);
+                EngineHost.SetMouse(bee, false);
+                RunUntil(() => Task() == "Touch and hold the marked bee.", 3f);
+                Assert.True(finger == null);
+                g_Device.Drag("WorkerBee(Clone)/Marker", Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(2, 4)).name, 0.3f);
+                RunUntil(() => Task() == "Collect 60 nectar.", 3f);
 
-                Stock().AddResources(FieldResource.ResourceType.Nectar, 20f);
-                RunUntil(() => Task() == "", 5f);
-                g_Device.Click("CreateWorker");
-                Assert.Equal(bees + 2, Bees());
+                // once the bee has brought the nectar, the next wave is called and every bee, the tower's too, flies to the rescue on the field
+                RunUntil(() => Task() == "Start the next wave.", 60f);
+                Tower tower = (Tower)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.MGTower);
+                g_Device.Click("StartWave");
+                RunUntil(() => Task() == "A hornet fighter! Bees still to bring to safety: 4", 3f);
+                Assert.False(tower.isMounted);
+                GameObject rescue = GameObject.Find("BeeRescue(Clone)");
+                Assert.Equal(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(4, 3)).transform.position, rescue.transform.position);
+                RunUntil(() => Task() == "A hornet fighter! Bees still to bring to safety: 0", 20f);
+                Assert.Equal(0, Bees());
+
+                // the level is saved as won without the victory screen, the screen fades out and the next level loads
+                RunUntil(() => Level.Instance().completed, 1f);
+                Assert.True(PersistenceManager.IsLevelCompleted("IntroLevel"));
+                Assert.Equal("Tutorial", Sequences());
+                RunUntil(() => EngineHost.ActiveObjects().Any(g => g.name == "FadeOverlay" && g.GetComponent<Image>().color.a == 1f), 5f);
+                RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile.id == "TutorialLevel2", 15f);
+
+                // there the first water boost's hint asks for the boost after its talk and waits until the level is boosted
+                RunUntil(() => IsShown("SpeechBox"), 10f);
+                SkipIntro();
+                Stock().AddResources(FieldResource.ResourceType.Water, 50f);
+                RunUntil(() => Sequences() == "LevelScript,FirstWaterBoost", 3f);
+                g_Device.Click("SkipDialogButton");
+                RunUntil(() => Task() == "Tap the boost button.", 3f);
+                EngineHost.RunSeconds(3f);
+                Assert.Equal("LevelScript,FirstWaterBoost", Sequences());
+                g_Device.Click("Boost");
+                RunUntil(() => Sequences() == "LevelScript", 3f);
+                Assert.True(Level.Instance().IsBoosted());
+            }
+        }
+
+        [Fact]
+        public void TheRescueTakesInTheWorkerBeesThatReachIt()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level02");
+                SkipIntro();
+                HexTile meadow = Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(2, 4));
+                UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Game/BeeRescue"), meadow.transform.position, Quaternion.identity);
+                int rescued = 0;
+                BeeRescueController.DelegateOnBeeRescued count = b => rescued++;
+                BeeRescueController.OnBeeRescued += count;
+                try
+                {
+                    WorkerBee bee = (WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[0], other = (WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[1];
+                    bee.AIController.ExecuteTaskCommand(new GoToTileTaskCommand(meadow));
+                    RunUntil(() => !bee.gameObject.activeSelf, 15f);
+                    Assert.Equal(1, rescued);
+                    Assert.True(other.gameObject.activeSelf);
+                }
+                finally
+                {
+                    BeeRescueController.OnBeeRescued -= count;
+                }
             }
         }
 
@@ -283,11 +354,12 @@ namespace Tests
                 {
                     StartLevel("Levels/Level01");
                     SkipIntro();
+                    FindTheHornets(g_Device);
                     g_Device.Click("StartWave");
-                    RunUntil(() => Task() != "Start the first wave.", 10f);
+                    RunUntil(() => Task() == "Your tower stops the hornets.", 10f);
                     if (build)
                         g_Device.Click("CreateWorker");
-                    RunUntil(() => Level.Instance().completed, 40f);
+                    FinishTheTutorial(g_Device);
                     LevelCompletionData data;
                     Assert.True(PersistenceManager.GetLevelCompletionData("IntroLevel", out data));
                     Assert.Equal(build, data.starData.specialTaskStarUnlocked);
