@@ -193,6 +193,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AHarvestLastsItsHarvestTimeHoweverLongTheGameHasRun()
+        {
+            using (new GameHost())
+            {
+                // well past the first seconds of the program, as in a second level played in one session
+                StartLevel(in_Settle: 12f);
+                WorkerBee bee = (WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[0];
+                bee.AIController.ExecuteTaskCommand(new HarvestResourcesTaskCommand(Tile(1, 4)));
+                RunUntil(() => bee.AIController.GetCurrentState() is HarvestResourcesState, 10f);
+                float start = Time.time;
+                RunUntil(() => !(bee.AIController.GetCurrentState() is HarvestResourcesState), 5f);
+                Assert.Equal(GameParams.globalParameters.GetHarvestParameters(FieldResource.ResourceType.Nectar).harvestTime, Time.time - start, 1);
+            }
+        }
+
+        [Fact]
         public void ABeeDraggedOntoATowerMansItAndTheDemountButtonFreesIt()
         {
             using (new GameHost())

@@ -165,6 +165,8 @@ namespace Tests
                                 seen.Add(u.unitType + " finds its way");
                         }
                     };
+                    // a bee waits on the hornets' way from their HQ to the hive, where the first wave cages it
+                    ((WorkerBee)UnitManager.Instance().GetIdleWorkerBees()[0]).AIController.ExecuteTaskCommand(new GoToTileTaskCommand(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(10, 7))));
                     RunUntil(() => caged.Count > 0 && Level.Instance().waveLogic.state == WaveLogic.State.WaitingForWave && Level.Instance().waveLogic.currentWaveIndex == 1, 60f, track);
 
                     // Once the hornets of the first wave are gone, a free bee sent to the caged one opens its cage,

@@ -13,7 +13,7 @@ namespace UnityEngine
         internal IEnumerator m_Routine;
         internal string m_MethodName;
         internal object m_Waiting;        // what the routine waits on
-        internal float m_WaitUntil;
+        internal double m_WaitUntil;
         internal int m_WaitFrame;
         internal bool m_Done;
         internal Coroutine m_Parent;      // resumed when this one ends
@@ -126,7 +126,7 @@ namespace UnityEngine
             co.m_WaitFrame = Time.frameCount;
             if (current is WaitForSeconds)
             {
-                co.m_WaitUntil = Time.time + ((WaitForSeconds)current).m_Seconds;
+                co.m_WaitUntil = Time.g_Time + ((WaitForSeconds)current).m_Seconds;
             }
             else if (current is IEnumerator && !(current is CustomYieldInstruction))
             {
@@ -165,7 +165,7 @@ namespace UnityEngine
                 else if (in_Phase != Phase.Update || Time.frameCount <= co.m_WaitFrame)
                     resume = false;
                 else if (w is WaitForSeconds)
-                    resume = Time.time >= co.m_WaitUntil;
+                    resume = Time.g_Time >= co.m_WaitUntil;
                 else if (w is CustomYieldInstruction)
                     resume = !((CustomYieldInstruction)w).keepWaiting;
                 else if (w is Coroutine)

@@ -10,14 +10,14 @@ namespace UnityEngine
         internal class InvokeEntry
         {
             public string method;
-            public float time;
+            public double time;
             public float repeatRate;
         }
 
         private struct PendingDestroy
         {
             public Object target;
-            public float time;
+            public double time;
         }
 
         private static readonly List<GameObject> g_GameObjects = new List<GameObject>();
@@ -26,7 +26,7 @@ namespace UnityEngine
         internal static readonly List<ScriptableObject> g_ScriptableObjects = new List<ScriptableObject>();
         internal static event Action OnFixedStep;        // physics
         internal static event Action OnAfterLateUpdate;  // animators
-        private static float g_FixedTimeAccumulator;
+        private static double g_FixedTimeAccumulator;
 
         internal static void Register(GameObject in_GameObject) { g_GameObjects.Add(in_GameObject); }
 
@@ -172,7 +172,7 @@ namespace UnityEngine
         {
             if (Object.IsNull(in_Target))
                 return;
-            g_PendingDestroys.Add(new PendingDestroy { target = in_Target, time = Time.time + in_Delay });
+            g_PendingDestroys.Add(new PendingDestroy { target = in_Target, time = Time.g_Time + in_Delay });
         }
 
         internal static void DestroyNow(Object in_Target)
@@ -309,7 +309,7 @@ namespace UnityEngine
                     continue;
                 foreach (InvokeEntry entry in mb.m_Invokes.ToArray())
                 {
-                    if (Time.time < entry.time || !mb.m_Invokes.Contains(entry))
+                    if (Time.g_Time < entry.time || !mb.m_Invokes.Contains(entry))
                         continue;
                     if (entry.repeatRate > 0f)
                         entry.time += entry.repeatRate;
@@ -327,7 +327,7 @@ namespace UnityEngine
         {
             foreach (PendingDestroy p in g_PendingDestroys.ToArray())
             {
-                if (p.time <= Time.time)
+                if (p.time <= Time.g_Time)
                 {
                     g_PendingDestroys.Remove(p);
                     DestroyNow(p.target);

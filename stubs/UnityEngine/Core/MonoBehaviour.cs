@@ -73,12 +73,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            m_Invokes.Add(new Engine.InvokeEntry { method = methodName, time = Time.time + time, repeatRate = -1f });
+            m_Invokes.Add(new Engine.InvokeEntry { method = methodName, time = Time.g_Time + time, repeatRate = -1f });
         }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            m_Invokes.Add(new Engine.InvokeEntry { method = methodName, time = Time.time + time, repeatRate = repeatRate });
+            m_Invokes.Add(new Engine.InvokeEntry { method = methodName, time = Time.g_Time + time, repeatRate = repeatRate });
         }
 
         public void CancelInvoke() { m_Invokes.Clear(); }

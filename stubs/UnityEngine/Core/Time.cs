@@ -6,8 +6,10 @@ namespace UnityEngine
         internal const float FRAME_SECONDS = 1f / 30f;
         private static float g_TimeScale = 1f;
 
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        // Unity keeps its clocks in double and hands them out as float: a frame's 1/30 s adds up exactly however long the game has run.
+        internal static double g_Time, g_UnscaledTime;
+        public static float time { get { return (float)g_Time; } }
+        public static float unscaledTime { get { return (float)g_UnscaledTime; } }
         public static float deltaTime { get { return inFixedTimeStep ? fixedDeltaTime : unscaledDeltaTime * g_TimeScale; } }
         public static float unscaledDeltaTime { get; private set; }
         public static float smoothDeltaTime { get { return deltaTime; } }
@@ -15,13 +17,13 @@ namespace UnityEngine
         public static float fixedTime { get; private set; }
         public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - g_LevelLoadTime; } }
+        public static float realtimeSinceStartup { get { return (float)g_UnscaledTime; } }
+        public static float timeSinceLevelLoad { get { return (float)(g_Time - g_LevelLoadTime); } }
         public static int frameCount { get; private set; }
         public static int renderedFrameCount { get { return frameCount; } }
         public static int captureFramerate { get; set; }
         public static bool inFixedTimeStep { get; internal set; }
-        private static float g_LevelLoadTime;
+        private static double g_LevelLoadTime;
 
         public static float timeScale
         {
@@ -41,18 +43,18 @@ namespace UnityEngine
         {
             frameCount++;
             unscaledDeltaTime = FRAME_SECONDS;
-            unscaledTime += FRAME_SECONDS;
-            realtimeSinceStartup += FRAME_SECONDS;
-            time += FRAME_SECONDS * g_TimeScale;
+            g_UnscaledTime += FRAME_SECONDS;
+            g_Time += FRAME_SECONDS * g_TimeScale;
         }
 
         internal static void AdvanceFixed() { fixedTime += fixedDeltaTime; }
 
-        internal static void LevelLoaded() { g_LevelLoadTime = time; }
+        internal static void LevelLoaded() { g_LevelLoadTime = g_Time; }
 
         internal static void Reset()
         {
-            time = unscaledTime = realtimeSinceStartup = fixedTime = g_LevelLoadTime = 0f;
+            g_Time = g_UnscaledTime = g_LevelLoadTime = 0.0;
+            fixedTime = 0f;
             frameCount = 0;
             g_TimeScale = 1f;
             unscaledDeltaTime = 0f;
