@@ -171,8 +171,8 @@ namespace Tests
                                 seen.Add("around the big mountain");
                         }
                     };
-                    // A bee sent onto the path beside the hive is caged by the first enemy that walks by.
-                    UnitManager.Instance().GetIdleMobileUnit().AIController.ExecuteTaskCommand(new GoToTileTaskCommand(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(10, 6))));
+                    // A bee sent onto the hornets' way from their HQ to the hive is caged by the first enemy that walks by.
+                    UnitManager.Instance().GetIdleMobileUnit().AIController.ExecuteTaskCommand(new GoToTileTaskCommand(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(10, 7))));
                     RunUntil(() => caged.Count > 0 && Level.Instance().waveLogic.state == WaveLogic.State.WaitingForWave && Level.Instance().waveLogic.currentWaveIndex == 1, 60f, track);
 
                     // Once the hornets of the first wave are gone, a new bee from the hive sent to the caged one opens its cage,
