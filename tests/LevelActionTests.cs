@@ -170,6 +170,7 @@ namespace Tests
             using (new GameHost())
             {
                 StartLevel();
+                Level.Instance().SetSpawnUpdatingEnabled(false);   // no hornet of the waves cages the bee on its way
                 float nectar = Resource(FieldResource.ResourceType.Nectar);
                 // The HUD shows the nectar store's fill and that the towers' upkeep drains it.
                 Assert.Equal(nectar / Level.Instance().GetResources().GetResourceCapacity(FieldResource.ResourceType.Nectar), Device.FindUI("NectarFill").GetComponent<Image>().fillAmount, 2);

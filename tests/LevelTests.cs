@@ -160,14 +160,14 @@ namespace Tests
 
                 RunUntil(() => IsShown("Defeat"), 40f);
                 EngineHost.RunFrame();
-                Assert.Equal(1, Level.Instance().honeyDewMultiplier);
+                Assert.Equal(2, Level.Instance().honeyDewMultiplier);
                 Assert.Equal("0", TextOf("TotalHoneyDew"));
                 Assert.Equal("+10", TextOf("HarvestedHoneyDew"));
                 g_Device.Click("LevelSelection");
-                RunUntil(() => TextOf("TotalHoneyDew") == "10", 5f);
+                RunUntil(() => TextOf("TotalHoneyDew") == "20", 5f);
                 RunUntil(() => IsOpen(MenuID.LevelSelection), 5f);
                 Assert.Equal("menu", SceneManager.GetActiveScene().name);
-                Assert.Equal(10, PersistenceManager.GetHoneyDewAmount());
+                Assert.Equal(20, PersistenceManager.GetHoneyDewAmount());
             }
         }
 

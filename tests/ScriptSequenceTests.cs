@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using DorneBex.BaF.Audio;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Hex;
 using DorneBex.BaF.Persistence;
@@ -146,6 +147,42 @@ namespace Tests
         }
 
         [Fact]
+        public void TheTwoRoadsScriptSendsHornetsDownTheSecondRoadUntilATowerStandsThenWarnsAndSendsTheNinjaWasp()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level02");
+                EnemySpawner second = UnityEngine.Object.FindObjectsOfType<EnemySpawner>().Single(s => s.ID == 2);
+                int thieves = 0;
+                second.OnUnitSpawned += (unit, spawner) => thieves += unit.unitType == UnitManager.UnitType.Enemy_HornetThief ? 1 : 0;
+                SkipIntro();
+                // before the first wave, two thieves come down the second road; once they are gone the task asks for a tower
+                Assert.Equal(0, Level.Instance().waveLogic.currentWaveIndex);
+                Assert.Equal(2, thieves);
+                RunUntil(() => Task() == "Build a tower by the second road.", 10f);
+                // until one is built, another thief follows each one that is gone
+                RunUntil(() => thieves == 4, 30f);
+                HexTile tile = Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(3, 3));
+                g_Device.Tap(tile.name);
+                EngineHost.RunSeconds(0.5f);
+                g_Device.Click("Anchor_0/BuildTowerButton(Clone)");
+                RunUntil(() => Task() == "", 5f);
+
+                // the new tower has no bee: the first honey pot lost brings the warning with its sound, and the game waits for its answer
+                RunUntil(() => IsShown("OK"), 60f);
+                Assert.Equal(2, Level.Instance().currentHealthPoints);
+                Assert.StartsWith("The hornets carried off a honey pot!", Device.FindUI("ModalDialog(Clone)/Message").GetComponent<Text>().text);
+                Assert.Contains(AudioManager.GetActiveAudioSourceControllers(SoundCategory.CategoryType.UI), c => c.currentSoundType == SoundType.UI_LowNectarWarning);
+                Assert.Equal(0f, Time.timeScale);
+                g_Device.Click("OK");
+                // the last honey pot but one: the ninja wasp attacks for free and one more is given
+                RunUntil(() => PersistenceManager.GetPremiumItemAmount(PremiumItemType.BlackNinjaWasp) == 1, 60f);
+                Assert.Equal(1, Level.Instance().currentHealthPoints);
+                Assert.Contains(AudioManager.GetActiveAudioSourceControllers(SoundCategory.CategoryType.Game), c => c.currentSoundType == SoundType.Game_NinjaWasp_Start);
+            }
+        }
+
+        [Fact]
         public void VictoryAndDefeatPushTheirSequencesAndContinuingPopsTheFailedOne()
         {
             using (new GameHost())
@@ -257,7 +294,8 @@ namespace Tests
                 EngineHost.RunSeconds(1f);
                 Assert.Equal("Tutorial", Sequences());
 
-                // level 3 hints at towers without a bee when a wave starts
+                // level 3 hints at towers without a bee when a wave starts (the script's hornets may cage that bee first)
+                PersistenceManager.SetTutorialEventTriggered(TutorialEvent.TutorialEventType.BeeInCave, true);
                 StartLevel("Levels/Level02", 3);
                 SkipIntro();
                 ((Tower)UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.MGTower)).DemountWorkerBee();
