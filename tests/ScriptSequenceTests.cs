@@ -183,6 +183,66 @@ namespace Tests
         }
 
         [Fact]
+        public void TheHoneyDewForestsScriptTakesThePlayerFromTheFactoryToTheHornetHeadquartersAndWins()
+        {
+            using (new GameHost())
+            {
+                StartLevel("Levels/Level03");
+                SkipIntro();
+                Level level = Level.Instance();
+                HexGrid grid = level.GetHexGrid();
+                Func<int, int, HexTile> at = (x, y) => grid.GetHexTile(AxialCoords.FromOffsetCoords(new OffsetCoords(x, y)));
+                // (tutorial dialogs are skipped as they show)
+                Action<string, float> taskShows = (text, seconds) => UnitTests.RunUntil(() => Task() == text, seconds);
+                WorkerBee[] bees = UnityEngine.Object.FindObjectsOfType<WorkerBee>();
+                bees[0].AIController.ExecuteTaskCommand(new HarvestResourcesTaskCommand(at(5, 1)));
+                bees[1].AIController.ExecuteTaskCommand(new HarvestResourcesTaskCommand(at(8, 1)));
+                bees[2].AIController.ExecuteTaskCommand(new HarvestResourcesTaskCommand(at(10, 1)));
+                ScorpionButton.isActivated = false;
+
+                // the factory goes up; once it stands, its pesticide starts at once; the plane then sprays the fields
+                Assert.Equal("A factory is going up in the south-west.", Task());
+                Assert.Equal(HexTile.TileType.Forest, at(3, 10).hexTileType);
+                taskShows("A plane sprays pesticide on the fields!", 60f);
+                Assert.Equal(HexTile.TileType.PollutedDesert, at(3, 8).hexTileType);
+                taskShows("Roll the dung ball into the hornets.", 30f);
+                Assert.Equal(HexTile.TileType.PollutedForest, at(3, 10).hexTileType);
+                Assert.True(grid.IsTileBlocked(new AxialCoords(1, 2), BlockFlags.BLOCKED_BY_PESTICIDE));
+
+                // the infested bee has come by: after the ball, the scorpion is called for
+                g_Device.Drag("DungBeetleBall(Clone)", at(5, 5).name);
+                taskShows("The infection spreads: send the scorpion to heal the bees.", 5f);
+                Assert.True(ScorpionButton.isActivated);
+                EngineHost.RunSeconds(2f);
+                g_Device.Click("Scorpion");
+                UnitTests.RunUntil(() => Task().StartsWith("Pollinate"), 5f);
+                Assert.Equal("Pollinate 3 fields.", Task());
+                taskShows("Pollinate 2 fields.", 90f);
+
+                // the honey dew from the forest is enough: the saved honey dew is topped up for an upgrade, and an upgrade pressed
+                taskShows("Build a heavy tower and press its upgrade button.", 120f);
+                Assert.True(level.GetResources().GetAvailableResources(FieldResource.ResourceType.HoneyDew) >= 10f);
+                Assert.Equal(80, PersistenceManager.GetHoneyDewAmount());
+                EngineHost.RunSeconds(2f);
+                g_Device.Tap(at(12, 9).name);
+                EngineHost.RunSeconds(0.5f);
+                g_Device.Click("Anchor_1/BuildTowerButton(Clone)");
+                EngineHost.RunSeconds(1f);
+                g_Device.Tap(at(12, 9).name);
+                EngineHost.RunSeconds(0.5f);
+                g_Device.Click("Anchor_2/UpgradeTowerButton(Clone)");
+                taskShows("Destroy the hornets' headquarters in the south-east.", 5f);
+                g_Device.Click("CloseResearch");
+
+                // a bee in the new tower destroys the headquarters, which wins the level before its last wave
+                ((Tower)UnityEngine.Object.FindObjectsOfType<Tower>().Single(t => t.coords == at(12, 9).coords)).MountWorkerBee(level.ProduceMobileUnit(UnitManager.UnitType.WorkerBee));
+                UnitTests.RunUntil(() => level.completed, 30f);
+                Assert.Equal(1, level.waveLogic.currentWaveIndex);
+                Assert.True(IsShown("Victory"));
+            }
+        }
+
+        [Fact]
         public void VictoryAndDefeatPushTheirSequencesAndContinuingPopsTheFailedOne()
         {
             using (new GameHost())

@@ -32,7 +32,7 @@ namespace Tests
         }
 
         // Runs frames until the condition holds; the dialogs of the tutorial events (which hold the waves) are skipped as they show.
-        private static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds, Action in_EachFrame = null)
+        internal static void RunUntil(Func<bool> in_Condition, float in_MaxSeconds, Action in_EachFrame = null)
         {
             for (int frame = 0; !in_Condition(); ++frame)
             {
@@ -182,6 +182,7 @@ namespace Tests
                     Tower tower = (Tower)Level.Instance().ProduceBuilding(UnitType.HeavyTower);
                     tower.coords = At(12, 9);
                     tower.MountWorkerBee(Level.Instance().ProduceMobileUnit(UnitType.WorkerBee));
+                    Level.Instance().waveLogic.StartNextWave();
                     RunUntil(() => !Level.Instance().running, 90f, () =>
                     {
                         track();
@@ -256,12 +257,12 @@ namespace Tests
                 Assert.False(forest.GetComponent<HoneyDewFog>().fogged);
                 Assert.Contains(besideMeadow, c => grid.GetHexTile(c).hexTileType == HexTile.TileType.Meadow);
 
-                // The plane sprays its target field and the fields beside it; the factory pollutes the land around it.
+                // The plane sprays its target field and the fields beside it; the factory, once built, pollutes the land around it when the level's script starts it.
                 Assert.NotNull(UnityEngine.Object.FindObjectOfType<PesticideCloudController>());
                 Assert.True(grid.IsTileBlocked(At(2, 1), BlockFlags.BLOCKED_BY_PESTICIDE));
                 Assert.True(grid.IsTileBlocked(At(1, 2), BlockFlags.BLOCKED_BY_PESTICIDE));
+                RunUntil(() => grid.GetHexTile(At(3, 10)).hexTileType == HexTile.TileType.PollutedForest, 40f);
                 Assert.Equal(HexTile.TileType.PollutedDesert, grid.GetHexTile(At(3, 8)).hexTileType);
-                Assert.Equal(HexTile.TileType.PollutedForest, grid.GetHexTile(At(3, 10)).hexTileType);
             }
         }
 
@@ -275,6 +276,7 @@ namespace Tests
                 // The infested bee from the hornet HQ infects the bees it meets on its way and the hive it reaches.
                 WorkerBee bee = null;
                 RunUntil(() => level.IsInfected() && (bee = UnityEngine.Object.FindObjectsOfType<WorkerBee>().FirstOrDefault(b => b.isInfected)) != null, 30f);
+                EngineHost.RunSeconds(2f);   // input is refused for a moment after a dialog ends
                 float pollen = level.GetResources().GetAvailableResources(FieldResource.ResourceType.Pollen);
 
                 g_Device.Click("Scorpion");
