@@ -282,6 +282,8 @@ namespace Player
             Collider collider = target.GetComponentInChildren<Collider>();
             Vector3 world = collider != null ? collider.bounds.center : renderer != null ? renderer.bounds.center : target.transform.position;
             Vector3 screen = camera.WorldToScreenPoint(world);
+            if (screen.z <= 0f || screen.x < 0f || screen.y < 0f || screen.x > Screen.width || screen.y > Screen.height)
+                throw new DeviceException("'" + in_Name + "' is off the screen: drag the map to bring it in");
             return new Vector2(screen.x, screen.y);
         }
 

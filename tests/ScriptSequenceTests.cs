@@ -206,9 +206,14 @@ namespace Tests
                 Assert.All(features, feature => Assert.True(PersistenceManager.IsFeatureUnlocked(feature), feature.ToString()));
                 Assert.True(IsShown("Scorpion") && IsShown("DungBeetleBall") && IsShown("BlackNinjaWasp"));
                 HexGrid grid = Level.Instance().GetHexGrid();
-                g_Device.Tap(grid.GetHexTile(UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.WatchTower).coords).name);
+                Unit watchTower = UnitManager.Instance().GetUnitOfType(UnitManager.UnitType.WatchTower);
+                // the towers in the west are off the screen at first (a tap there would meet the tower east of it): the map is dragged to them
+                Assert.Throws<DeviceException>(() => g_Device.Tap(grid.GetHexTile(watchTower.coords).name));
+                g_Device.Drag(grid.GetHexTile(new AxialCoords(6, 4)).name, grid.GetHexTile(new AxialCoords(13, 4)).name);
+                EngineHost.RunSeconds(1f);
+                g_Device.Tap(grid.GetHexTile(watchTower.coords).name);
                 EngineHost.RunSeconds(0.5f);
-                Assert.True(IsShown("UpgradeTowerButton(Clone)"));
+                Assert.True(IsShown("UpgradeTowerButton(Clone)") && watchTower.GetComponent<HexMenuContextObject>().hexMenu != null);
 
                 // honey dew harvested in the forest shows in the HUD
                 HexTile forest = grid.GetHexTile(new AxialCoords(10, 1));
@@ -281,6 +286,7 @@ namespace Tests
                 Assert.True(grid.IsTileBlocked(new AxialCoords(1, 2), BlockFlags.BLOCKED_BY_PESTICIDE));
 
                 // the infested bee has come by: after the ball, the scorpion is called for
+                g_Device.Drag(grid.GetHexTile(new AxialCoords(6, 5)).name, grid.GetHexTile(new AxialCoords(10, 5)).name); // the ball's target into view
                 g_Device.Drag("DungBeetleBall(Clone)", at(5, 5).name);
                 taskShows("The infection spreads: send the scorpion to heal the bees.", 5f);
                 Assert.True(ScorpionButton.isActivated);
@@ -295,6 +301,8 @@ namespace Tests
                 Assert.True(level.GetResources().GetAvailableResources(FieldResource.ResourceType.HoneyDew) >= 10f);
                 Assert.Equal(80, PersistenceManager.GetHoneyDewAmount());
                 EngineHost.RunSeconds(2f);
+                g_Device.Drag(at(12, 7).name, at(8, 2).name); // the headquarters' side into view
+                EngineHost.RunSeconds(1f);
                 g_Device.Tap(at(14, 10).name);
                 EngineHost.RunSeconds(0.5f);
                 g_Device.Click("Anchor_1/BuildTowerButton(Clone)");
@@ -470,6 +478,8 @@ namespace Tests
                 SkipIntro();
                 Level.Instance().SetSpawnUpdatingEnabled(false);
                 SpecialTaskBase task = GameObject.Find("SpecialLevelTask").GetComponent<SpecialTaskLevel18>();
+                g_Device.Drag(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(4, 3)).name, BeeHive.Instance().name); // both fields into view
+                EngineHost.RunSeconds(1f);
                 for (int q = 4; q < 6; q++)
                 {
                     g_Device.Tap(Level.Instance().GetHexGrid().GetHexTile(new AxialCoords(q, 3)).name);
