@@ -340,6 +340,8 @@ namespace Tests
 
                 Level.Instance().LevelCompleted();
                 Assert.Equal("LevelScript,Victory", Sequences());
+                // the label that brought up the defeat screen brings up the victory's too
+                RunUntil(() => IsShown("LevelSelection"), 5f);
             }
         }
 
