@@ -248,9 +248,17 @@ namespace Player
             return found.FirstOrDefault(g => g.GetComponent<Selectable>() != null || g.GetComponent<IPointerClickHandler>() != null) ?? found.Last();
         }
 
+        // "NAME#N" is the N-th active world object of that name; without it, the first.
         public static GameObject FindWorld(string in_Name)
         {
-            GameObject found = EngineHost.ActiveObjects().FirstOrDefault(g => !(g.transform is RectTransform) && Matches(g, in_Name));
+            int hash = in_Name.LastIndexOf('#'), nth;
+            if (hash < 0 || !int.TryParse(in_Name.Substring(hash + 1), NumberStyles.None, CultureInfo.InvariantCulture, out nth) || nth < 1)
+            {
+                hash = in_Name.Length;
+                nth = 1;
+            }
+            string name = in_Name.Substring(0, hash);
+            GameObject found = EngineHost.ActiveObjects().Where(g => !(g.transform is RectTransform) && Matches(g, name)).Skip(nth - 1).FirstOrDefault();
             if (found == null)
                 throw new DeviceException("No active world object named '" + in_Name + "'");
             return found;
