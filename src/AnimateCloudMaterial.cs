@@ -33,7 +33,7 @@ public class AnimateCloudMaterial : MonoBehaviour {
 		bool	mShowCloud = true;
 		// F1 rounds the ratio, so a 16:9 screen (1.777…) becomes "1.8" and hides the clouds, while
 		// any ratio not listed keeps them visible.
-		string	mAspectRatio = Camera.main.aspect.ToString("F1");
+		string	mAspectRatio = Camera.main.aspect.ToString("F1", System.Globalization.CultureInfo.InvariantCulture);
 
 		m_LoadCount++;
 
