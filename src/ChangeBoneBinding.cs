@@ -60,6 +60,8 @@ public class ChangeBoneBinding : MonoBehaviour {
             bindPoses[i] = Matrix4x4.identity;
         }
 
+        m_Renderer.bones = currentOldBoneTransformHierarchy;
+
         /*  assign the bind poses of the new mesh to the shared mesh of this GameObject  */
         m_Renderer.sharedMesh.bindposes = m_NewMeshForBindPose.bindposes;
     }
