@@ -63,7 +63,7 @@ namespace DorneBex.BaF.Audio
 
 		/// <summary>
 		/// Pending sounds, each waiting for its own source to end; the queue is shared by all
-		/// sources, so only its head entry is ever considered.
+		/// sources, so the first entry for the ending source is the one considered.
 		/// </summary>
 		private Queue<SoundQueueEntry> m_SoundQueue	= new Queue<SoundQueueEntry>();
 
@@ -77,7 +77,7 @@ namespace DorneBex.BaF.Audio
 		private void Awake(){
 			// Any later manager destroys its own object, so the first one stays the single
 			// instance across scene loads.
-			if (g_Instance == null) {
+			if (g_Instance == null || g_Instance == this) {
 				g_Instance = this;
 				DontDestroyOnLoad(gameObject);
 			} else {
@@ -296,12 +296,16 @@ namespace DorneBex.BaF.Audio
 
 		private void UpdateSoundQueue(AudioSourceController in_Controller)
 		{
-			// Only the head entry is looked at, and it is removed even when it belongs to another
-			// source, in which case nothing plays.
+			// The first entry for this source is removed and played; entries for other sources
+			// keep their place.
 			if (m_SoundQueue.Count > 0) {
-				SoundQueueEntry entry = m_SoundQueue.Dequeue();
-				if (entry != null && entry.audioSourceController == in_Controller) {
+				SoundQueueEntry entry = m_SoundQueue.FirstOrDefault(n => n != null && n.audioSourceController == in_Controller);
+				if (entry != null) {
+					m_SoundQueue = new Queue<SoundQueueEntry>(m_SoundQueue.Where(n => n != entry));
 					Play (entry.audioSourceController, entry.soundData, entry.parent, entry.position, entry.loop, entry.pitch);
+					if (m_SoundQueue.Any(n => n != null && n.audioSourceController == in_Controller)) {
+						in_Controller.OnAudioClipEnded += HandleAudioClipEnded;
+					}
 				}
 			}
 		}
@@ -399,6 +403,12 @@ namespace DorneBex.BaF.Audio
 				List<AudioSourceController> soundList = null;
 				m_AudioSources.TryGetValue(in_SoundData.categoryType, out soundList);
 				if (soundList != null) {
+					// Sources destroyed together with an object they were attached to are replaced.
+					for (int i = 0; i < soundList.Count; i++) {
+						if (soundList[i] == null) {
+							soundList[i] = AddAudioSource(GetCategory(in_SoundData.categoryType));
+						}
+					}
 					// Counts sources still holding this sound, including one whose clip has just
 					// ended but whose Update has not yet cleared it.
 					int numRunning = soundList.Count(n => n.currentSoundType == in_SoundData.type);
