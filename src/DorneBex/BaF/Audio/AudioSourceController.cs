@@ -133,9 +133,10 @@ namespace DorneBex.BaF.Audio
 		private IEnumerator LoopEndCheck()
 		{
 			SoundData soundData = m_CurrentSound;
+			AudioClip clip = m_AudioSource.clip;
 			while(m_CurrentSound != null){
-				// The wait uses the first clip's length, whichever clip was picked.
-				yield return StartCoroutine(TimeUtils.WaitForSecondsUnscaled(soundData.clips[0].length));
+				// The wait uses the length of the clip that was picked.
+				yield return StartCoroutine(TimeUtils.WaitForSecondsUnscaled(clip.length));
 				if(OnAudioClipEnded != null)
 					OnAudioClipEnded(this, soundData);
 			}
