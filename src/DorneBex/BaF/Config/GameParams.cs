@@ -24,7 +24,7 @@ namespace DorneBex.BaF.Config
 
 		public void Awake()
 		{
-			if(g_Instance == null)
+			if(g_Instance == null || g_Instance == this)
 			{
 				g_Instance = this;
 				// Only during Play Mode
