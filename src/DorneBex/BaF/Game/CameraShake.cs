@@ -39,8 +39,17 @@ namespace DorneBex.BaF.Game
 
 		private float m_RandomOffset;
 
+		private float m_DefaultDuration;
+
+		private float m_DefaultSpeed;
+
+		private float m_DefaultMagnitude;
+
 		void Awake()
 		{
+			m_DefaultDuration = m_Duration;
+			m_DefaultSpeed = m_Speed;
+			m_DefaultMagnitude = m_Magnitude;
 			if (g_Instance == null) {
 				g_Instance = this;
 			}
@@ -78,10 +87,18 @@ namespace DorneBex.BaF.Game
 		public static void Shake()
 		{
 			if (g_Instance != null) {
-				g_Instance.m_Timer = 0;
-				g_Instance.m_Active = true;
-				g_Instance.m_RandomOffset = Random.Range(-10000.0f, 10000.0f);
+				g_Instance.m_Duration = g_Instance.m_DefaultDuration;
+				g_Instance.m_Speed = g_Instance.m_DefaultSpeed;
+				g_Instance.m_Magnitude = g_Instance.m_DefaultMagnitude;
+				g_Instance.StartShake();
 			}
+		}
+
+		private void StartShake()
+		{
+			m_Timer = 0;
+			m_Active = true;
+			m_RandomOffset = Random.Range(-10000.0f, 10000.0f);
 		}
 
 		/// <summary>
@@ -96,7 +113,7 @@ namespace DorneBex.BaF.Game
 				g_Instance.m_Duration = in_Duration;
 				g_Instance.m_Speed = in_Speed;
 				g_Instance.m_Magnitude = in_Magnitude;
-				Shake();
+				g_Instance.StartShake();
 			}
 		}
 
