@@ -108,6 +108,7 @@ namespace DorneBex.BaF.Game
                             AudioManager.PlaySound(SoundType.Game_DungBallCrash, transform.position, false, 1f);
                             Instantiate(m_DestructionEffect, transform.position, Quaternion.identity);
                             Destroy(gameObject, 0.1f);
+                            enabled = false;
                         }
                     }
 
