@@ -152,6 +152,10 @@ public class EnemySpawner : MonoBehaviour
 		m_SpawnConfig = null;
 		SetPathEnemyActive(false);
 		StopAllCoroutines();
+		if(m_Animator != null)
+		{
+			m_Animator.SetBool("Spawning", false);
+		}
 
 		if(OnWaveSpawned != null)
 		{
