@@ -156,6 +156,9 @@ namespace DorneBex.BaF.Game
 
 			GestureManager.OnGestureDetected += OnGestureDetected;
 			GUIManager.OnHexMenuOpened += OnHexMenuOpened;
+
+			Level.OnLevelLoaded -= OnLevelLoaded;
+			Level.OnLevelLoaded += OnLevelLoaded;
 		}
 
 		void OnDisable()
@@ -649,19 +652,19 @@ namespace DorneBex.BaF.Game
 			float lowerBorder = 0.2f;
 
 			Vector3 worldPosition = in_Transform.position + in_Offset;
-			Vector3 viewportPosition = Camera.main.WorldToViewportPoint(in_Transform.position);
+			Vector3 viewportPosition = Camera.main.WorldToViewportPoint(worldPosition);
 
 			//If the object is not in the safe area, scroll it. 
-			if (viewportPosition.x <= leftBorder || viewportPosition.x >= rightBorder || viewportPosition.y >= 1.0f - upperBorder - lowerBorder || viewportPosition.y <= upperBorder - lowerBorder)
+			if (viewportPosition.x <= leftBorder || viewportPosition.x >= rightBorder || viewportPosition.y >= 1.0f - upperBorder || viewportPosition.y <= lowerBorder)
 			{
 				//In order to scroll it to the safe area, we set it's new coordinates as the closest border
-				Vector3 newViewportPosition = new Vector3(Mathf.Clamp(viewportPosition.x, leftBorder, rightBorder), Mathf.Clamp(viewportPosition.y, upperBorder - lowerBorder, 1.0f - upperBorder - lowerBorder), viewportPosition.z);
+				Vector3 newViewportPosition = new Vector3(Mathf.Clamp(viewportPosition.x, leftBorder, rightBorder), Mathf.Clamp(viewportPosition.y, lowerBorder, 1.0f - upperBorder), viewportPosition.z);
 
 				//We project the point into a ray, move the origin to the new position (through the direction vector) and project it into the ground
 				Vector3 direction = Camera.main.ViewportPointToRay(newViewportPosition).direction;
 				direction.Normalize();
 				Vector3 goalWorldPosition = Camera.main.ViewportToWorldPoint(newViewportPosition);
-				newViewportPosition += direction * (goalWorldPosition.y / direction.y);
+				goalWorldPosition -= direction * (goalWorldPosition.y / direction.y);
 
 				//With this new elements we get the camera movement vector
 				Vector3 movementVector = goalWorldPosition - in_Transform.position;
