@@ -405,6 +405,8 @@ namespace DorneBex.BaF.Game
             Level.OnLevelFailed -= HandleLevelFailed;
 
             m_ResourceContainer.OnAvailableResourcesChanged -= OnAvailableResourcesChanged;
+
+            PersistenceManager.OnPermanentUpgradeUnlocked -= HandlePermanentUpgradeUnlocked;
         }
         
         /// <summary>
@@ -1251,9 +1253,9 @@ namespace DorneBex.BaF.Game
         /// </summary>
         public ResourcePackage TransferHarvestedResources(ResourceContainer in_HarvestedResources)
         {
-            // The returned package is this shared field, cleared first, so it holds only this
-            // transfer and changes on the next call; callers that keep it should copy it.
-            m_AccumulatedHarvestedResources.Reset();
+            // The returned package holds only this transfer; the amounts are also added to the
+            // shared accumulator that Update samples.
+            ResourcePackage transferred = new ResourcePackage();
             FieldResource.ResourceType[] resTypes = FieldResource.GetTypes();
 
             foreach (var type in resTypes)
@@ -1263,6 +1265,7 @@ namespace DorneBex.BaF.Game
                     float hdBefore = m_ResourceContainer.GetAvailableResources(type);
                     float hdAdded = m_ResourceContainer.TransferResources(in_HarvestedResources, type) - hdBefore;
                     m_AccumulatedHarvestedResources.Add(type, hdAdded);
+                    transferred.Add(type, hdAdded);
 
 					// Reported only when some HoneyDew arrived and the container is not empty
 					// afterwards.
@@ -1276,10 +1279,11 @@ namespace DorneBex.BaF.Game
                     float before = m_ResourceContainer.GetAvailableResources(type);
                     float added = m_ResourceContainer.TransferResources(in_HarvestedResources, type) - before;
                     m_AccumulatedHarvestedResources.Add(type, added);
+                    transferred.Add(type, added);
                 }
             }
 
-            return m_AccumulatedHarvestedResources;
+            return transferred;
         }
 
         /// <summary>
