@@ -223,6 +223,8 @@ namespace DorneBex.BaF.Game
                         {
                             m_CurrentlyStarving = true;
                             StopAllCoroutines();
+                            if (m_WarningSoundActive)
+                                StartCoroutine(PlayWarningSound());
                             StartCoroutine(DeactivateTowers());
                             if (OnStarvationStarted != null)
                                 OnStarvationStarted();
@@ -234,6 +236,8 @@ namespace DorneBex.BaF.Game
                         {
                             m_CurrentlyStarving = false;
                             StopAllCoroutines();
+                            if (m_WarningSoundActive)
+                                StartCoroutine(PlayWarningSound());
                             StartCoroutine(ActivateTowers());
                             if(OnStarvationEnded != null)
                                 OnStarvationEnded();
