@@ -45,6 +45,7 @@ namespace DorneBex.BaF.Game
         float m_SpawnTimer = 0;
         float m_CurrentSplineParam = 0;
         AxialCoords m_CurrentCoords;
+        bool m_IsFlying = false;
 
         static PlaneController g_Instance;
 
@@ -75,6 +76,10 @@ namespace DorneBex.BaF.Game
             {
                 yield return new WaitForSeconds(in_Data[i].deltaTime);
 
+                while (m_IsFlying)
+                    yield return false;
+                m_IsFlying = true;
+
                 m_RendererGO.SetActive(true);
                 SelectTarget(in_Data[i].targetCoords);
                 while (m_CurrentCoords != m_TargetTileCoords)
@@ -95,6 +100,7 @@ namespace DorneBex.BaF.Game
                     yield return false;
                 }
                 m_CurrentSplineParam = 0;
+                m_IsFlying = false;
             }
         }
 
