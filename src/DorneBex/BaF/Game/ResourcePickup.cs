@@ -94,6 +94,10 @@ namespace DorneBex.BaF.Game
             m_SpawnEffect.Clear();
 
             m_LifeTimer = 0;
+            m_WarningActive = false;
+            Color color = m_Renderer.color;
+            color.a = 1f;
+            m_Renderer.color = color;
 
             GestureManager.OnGestureDetected += OnGestureDetected;
         }
@@ -261,6 +265,7 @@ namespace DorneBex.BaF.Game
 
                         GUIManager.Instance().CreateBlimp(transform.position, "+" + ((int)resources.GetAvailableResources(m_ResourceType)).ToString(), blimpColor, outLineColor);
                         Level.Instance().TransferHarvestedResources(m_ResourceContainer);
+                        m_LifeTimer = 0;
 
                         m_Renderer.gameObject.SetActive(false);
                         m_PickUpEffect.Play();
