@@ -57,7 +57,7 @@ namespace DorneBex.BaF.Game
 		/// <param name="in_Type">Type of transfered resource.</param>
 		protected void HandleBeeTransferedResource (WorkerBee in_Bee, FieldResource.ResourceType in_Type)
 		{
-			if (in_Type == FieldResource.ResourceType.HoneyDew)
+			if (in_Type == m_ResourceType)
 			{
 				m_FieldHarvestCount++;
 
