@@ -50,7 +50,7 @@ namespace DorneBex.BaF.Game
 
 		protected override bool CustomCheckLogic ()
 		{
-			return m_Level3Towers >= 3;
+			return m_Level3Towers >= m_TowerCount;
 		}
 
 		#endregion
