@@ -85,6 +85,8 @@ namespace DorneBex.BaF.Game
         
         public void InitialiseWaveManually(WaveConfig in_Wave)
         {
+            m_CurrentWaveIndex = 0;
+            m_ActiveSpawnPoints.Clear();
             Initialise(new WaveConfig[]{ in_Wave }, m_AvailableSpawnPoints);
         }
 
@@ -288,7 +290,7 @@ namespace DorneBex.BaF.Game
             {
                 in_Unit.OnUnitDestroyed -= OnUnitDestroyed;
                 // only decrease alive enemies
-                if ( !in_Unit.unitData.isFriendly )
+                if ( !in_Unit.unitData.isFriendly && m_AliveEnemiesCount > 0 )
                 {
                     m_AliveEnemiesCount--;
                 }
