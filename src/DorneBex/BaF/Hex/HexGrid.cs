@@ -335,7 +335,7 @@ namespace DorneBex.BaF.Hex
 			distance = Mathf.Clamp01(distance);
 
 			byte random = (byte)UnityEngine.Random.Range(0, 256);
-			random = (byte)(distance * 256f);
+			random = (byte)Mathf.Min(distance * 256f, 255f);
 
 			for(int colorIdx = 0; colorIdx < colors.Length; ++colorIdx)
 			{
@@ -400,7 +400,7 @@ namespace DorneBex.BaF.Hex
 			{
 				int index = GetDataIndexFromAxialCoords(in_AxialCoords);
 
-				if(index >= 0 && index < m_Data.Length)
+				if(index >= 0 && index < m_Data.Length && AreCoordsOnGrid(in_AxialCoords))
 				{
 					return m_Data[index];
 				}
