@@ -43,7 +43,7 @@ namespace DorneBex.BaF.Hex
 		
 		void Awake()
 		{	
-			if (g_Instance == null && g_Instance != this)
+			if (g_Instance == null || g_Instance == this)
 			{
 				g_Instance = this;
 			}
