@@ -209,6 +209,10 @@ namespace DorneBex.BaF.Hex
                     }
                     HexTilePathTile tile = null;
                     m_TileDict.TryGetValue(offcrd, out tile);
+                    if (tile == null)
+                    {
+                        continue;
+                    }
                     Vector3 particlePosition = tile.gameObject.transform.GetChild(0).position;
                     particlePosition += new Vector3(0.0f, 0.33f, 0.0f);
                     m_ParticleSystem.Emit(
