@@ -129,6 +129,7 @@ namespace DorneBex.BaF.Hex
                     WayType wType = GetWayType(nOne, nTwo);
                     Quaternion rotation = Quaternion.Euler(0, GetTileRotation(wType, nOne, nTwo), 0);
                     transform.rotation = rotation;
+                    transform.localScale = new Vector3(1, 1, 1);
 
                     ChangeMesh(wType);
                     return;
@@ -208,6 +209,9 @@ namespace DorneBex.BaF.Hex
             int diff1 = Mathf.Abs(in_IDOne - in_IDTwo);
             int diff2 = Mathf.Abs(in_IDTwo - in_IDThree);
             int diff3 = Mathf.Abs(in_IDThree - in_IDOne);
+            if (diff1 > 3) diff1 = 6 - diff1;
+            if (diff2 > 3) diff2 = 6 - diff2;
+            if (diff3 > 3) diff3 = 6 - diff3;
 
             if (diff1 == diff2 || diff2 == diff3 || diff3 == diff1)
             {
