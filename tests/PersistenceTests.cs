@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using DorneBex.BaF.Game;
 using DorneBex.BaF.Persistence;
 using Xunit;
@@ -26,6 +28,13 @@ namespace Tests
                 Assert.Equal(2, loaded.stars);
                 Assert.True(loaded.starData.honeyPotStarUnlocked);
                 Assert.False(PersistenceManager.IsSoundEnabled());
+
+                // A save file cut off in the middle gives a new profile, not a start that fails.
+                string savePath = Path.Combine(host.saveFolder, "SaveGame.dat");
+                byte[] saved = File.ReadAllBytes(savePath);
+                File.WriteAllBytes(savePath, saved.Take(saved.Length / 2).ToArray());
+                GameHost.UseStorage(new FileStreamStorage());
+                Assert.False(PersistenceManager.IsLevelCompleted("IntroLevel"));
             }
         }
     }

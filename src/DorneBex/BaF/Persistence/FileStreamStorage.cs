@@ -44,12 +44,12 @@ namespace DorneBex.BaF.Persistence
                 catch (SerializationException e)
                 {
                     Debug.LogError("ERROR: Failed to load highscores! " + e.Message);
-                    throw;
+                    return null;
                 }
                 catch (IOException e)
                 {
                     Debug.LogError("ERROR: Failed to load highscores! " + e.Message);
-                    throw;
+                    return null;
                 }
                 finally
                 {
@@ -66,7 +66,8 @@ namespace DorneBex.BaF.Persistence
 
         private void SaveSaveGame()
         {
-            FileStream fileStream = new FileStream(m_SavePath, FileMode.Create);
+            string tempPath = m_SavePath + ".tmp";
+            FileStream fileStream = new FileStream(tempPath, FileMode.Create);
             BinaryWriter writer = new BinaryWriter(fileStream);
             try
             {
@@ -82,6 +83,11 @@ namespace DorneBex.BaF.Persistence
             {
                 fileStream.Close();
             }
+
+            if (File.Exists(m_SavePath))
+                File.Replace(tempPath, m_SavePath, null);
+            else
+                File.Move(tempPath, m_SavePath);
         }
 
         private static SaveGame ReadSaveGame(BinaryReader in_Reader)
