@@ -97,6 +97,9 @@ namespace DorneBex.BaF.Premium
 				g_Instance = null;
 			}
 
+			OnResearchCountdownFinished -= HandleResearchCountdownFinished;
+			OnResearchCountdownSkipped -= HandleResearchCountdownFinished;
+
 			// Ends the polling loop together with any dialog delay that is still waiting.
 			StopAllCoroutines();
 		}
@@ -262,6 +265,10 @@ namespace DorneBex.BaF.Premium
 		public static bool IsResearchActive<T>() where T : ResearchItem {
 			// Each active id is looked up in the premium item database, and the method returns
 			// true as soon as one resolves to a T or a subclass of it.
+			if (g_Instance == null) {
+				return false;
+			}
+
 			foreach (var Entry in g_Instance.m_ResearchItemCountdowns) {
 				ResearchItem researchItem = GameParams.premiumItemDB.GetResearchItem(Entry.Key);
 
@@ -275,7 +282,7 @@ namespace DorneBex.BaF.Premium
 
         public static bool IsResearchActive(ResearchItem in_Item) {
             // Matches by id only, and a null item gives false.
-            if (in_Item != null) {
+            if (in_Item != null && g_Instance != null) {
                 foreach (var Entry in g_Instance.m_ResearchItemCountdowns)
                 {
                     if (Entry.Key == in_Item.id)
