@@ -55,6 +55,7 @@ namespace DorneBex.BaF.ScriptSequence
                 }
                 else
                 {
+                    NextState();
                     return;
                 }
             }
