@@ -13,6 +13,7 @@ namespace DorneBex.BaF.ScriptSequence
         WaveConfig m_WaveConfig;
         int m_EnemyCount;
         bool m_AllEnemysSpawned = false;
+        int m_WavesSpawned = 0;
 
         EnemySpawner[] m_Spawner = null;
 
@@ -27,6 +28,8 @@ namespace DorneBex.BaF.ScriptSequence
             base.OnStateEnter(animator, stateInfo, layerIndex);
             g_Instance = this;
             m_AllEnemysSpawned = false;
+            m_Finished = false;
+            m_WavesSpawned = 0;
             m_EnemyCount = 0;
             m_Spawner = UnityEngine.Object.FindObjectsOfType<EnemySpawner>();
 
@@ -114,7 +117,11 @@ namespace DorneBex.BaF.ScriptSequence
             {
                 in_Spawner.OnWaveSpawned -= OnWaveSpawned;
                 in_Spawner.OnUnitSpawned -= OnUnitSpawned;
-                m_AllEnemysSpawned = true;
+                ++m_WavesSpawned;
+                if (m_Spawner == null || m_WavesSpawned >= m_Spawner.Length)
+                {
+                    m_AllEnemysSpawned = true;
+                }
             }
             catch (System.Exception ex)
             {
