@@ -80,7 +80,8 @@ namespace DorneBex.BaF.ScriptSequence
             
                 if(obj != null)
                 {
-                    obj = obj.transform.Find(m_ElementName).gameObject;
+                    Transform child = obj.transform.Find(m_ElementName);
+                    obj = child != null ? child.gameObject : null;
                 }
                 else
                 {
@@ -115,7 +116,11 @@ namespace DorneBex.BaF.ScriptSequence
             if (m_Menu)
             {
                 Canvas canvas = HighlightController.Instance.GetComponent<Canvas>();
-                m_SortingIndex = canvas.sortingOrder;
+                if (!m_WasStarted)
+                {
+                    m_SortingIndex = canvas.sortingOrder;
+                    m_WasStarted = true;
+                }
                 canvas.sortingOrder = 9;
             }
 
