@@ -10,8 +10,10 @@ namespace DorneBex.BaF.ScriptSequence
     {
         [SerializeField]
         private int m_PollinateCount = 0;
+        private int m_RemainingCount = 0;
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
+            m_RemainingCount = m_PollinateCount;
       
             PollinateNeighbor.OnPollinate -= OnPollinate;
             PollinateNeighbor.OnPollinate += OnPollinate;
@@ -28,8 +30,8 @@ namespace DorneBex.BaF.ScriptSequence
         {
             try
             {
-                m_PollinateCount--;
-                if (m_PollinateCount == 0)
+                m_RemainingCount--;
+                if (m_RemainingCount == 0)
                 {
                     NextState();
                     PollinateNeighbor.OnPollinate -= OnPollinate;
