@@ -57,7 +57,7 @@ namespace DorneBex.BaF.ScriptSequence{
 		public static void ControllerFinished(){
 			g_Instance.Block();
 			ScriptSequence t_Sequence = g_Instance.m_SequenceStack.Pop();
-			Destroy(t_Sequence);
+			Destroy(t_Sequence.gameObject);
 			if (g_Instance.m_SequenceStack.Count == 0){
 				return;
 			}
