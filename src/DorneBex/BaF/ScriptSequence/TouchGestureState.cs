@@ -109,6 +109,7 @@ namespace DorneBex.BaF.ScriptSequence
                 if (m_TouchGesture != null)
                 {
                     ObjectPool.Despawn(m_TouchGesture.gameObject);
+                    m_TouchGesture = null;
                 }
             }
             catch (System.Exception e)
