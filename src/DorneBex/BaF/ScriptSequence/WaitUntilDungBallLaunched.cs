@@ -11,8 +11,11 @@ namespace DorneBex.BaF.ScriptSequence
 
         private DungBeetleBall[] m_Balls;
 
+        private int m_RemainingLaunches;
+
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
+            m_RemainingLaunches = m_LaunchCount;
             m_Balls = FindObjectsOfType<DungBeetleBall>();
             for (int i = 0; i < m_Balls.Length; i++)
             {
@@ -37,9 +40,9 @@ namespace DorneBex.BaF.ScriptSequence
         {
             try
             {
-                m_LaunchCount--;
+                m_RemainingLaunches--;
 
-                if (m_LaunchCount == 0)
+                if (m_RemainingLaunches == 0)
                 {
                     for (int i = 0; i < m_Balls.Length; i++)
                     {
