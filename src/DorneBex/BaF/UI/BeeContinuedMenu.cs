@@ -29,6 +29,7 @@ namespace DorneBex.BaF.UI
         public override void OnEnter()
         {
             base.OnEnter();
+            m_DialogIndex = 0;
 
             CharacterDialog.StartDialog(null, null);
             CharacterDialog.SetCharacter(CharacterDialog.Side.Left, m_LeftStartCharacter);
