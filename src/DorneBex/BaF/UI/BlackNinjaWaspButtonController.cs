@@ -25,9 +25,13 @@ namespace DorneBex.BaF.UI {
 		private int m_Amount;
 
 		private bool m_IsActivatable = true;
+		private bool m_NinjaSpawned = false;
 
 		void OnEnable () {
-			m_Ninja = (Instantiate( m_Ninja.gameObject ) as GameObject).GetComponent<BlackNinjaWasp>();
+			if ( !m_NinjaSpawned ) {
+				m_Ninja = (Instantiate( m_Ninja.gameObject ) as GameObject).GetComponent<BlackNinjaWasp>();
+				m_NinjaSpawned = true;
+			}
 			m_Cooldown = GameParams.unitDB.GetSpecialUnitData( UnitManager.SpecialUnityType.BlackNinjaWasp ).cooldownTime;
 			m_Button = GetComponent<Button>();
 			UpdateAmount();
