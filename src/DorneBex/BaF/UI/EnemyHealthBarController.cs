@@ -72,7 +72,11 @@ namespace DorneBex.BaF.UI
       m_TargetValue = 1.0f;
 
       m_HealthBarImage.fillAmount = 1;
+      m_HealthBarImage.enabled = true;
       m_HealthBarImage.color = GetColor(1);
+      m_HealthBarImageDelta.fillAmount = 1;
+      m_ArmorBarImage.fillAmount = 1;
+      m_ArmorBarImageDelta.fillAmount = 1;
 
       SetVisible(false);
     }
@@ -227,6 +231,10 @@ namespace DorneBex.BaF.UI
       {
         m_TargetValue = in_NewValue / m_TargetUnit.unitData.maxHealthPoints;
         bool isFullHealth = in_NewValue == m_TargetUnit.unitData.maxHealthPoints;
+        if (!isFullHealth)
+        {
+          m_HealthBarImage.enabled = true;
+        }
 
         if (m_TargetValue < 1f && m_Visible == false)
         {
