@@ -29,7 +29,7 @@ namespace DorneBex.BaF.UI
         private void Update()
         {
             //normalization for scalable variable speed
-            m_ElapsedTime += Time.timeScale / Time.deltaTime;
+            m_ElapsedTime += 1f / Time.unscaledDeltaTime;
             m_CurrentFrameCount += 1;
             //average fps once the measured frame count is reached
             if (m_CurrentFrameCount == m_MeasuredFrameCount)
