@@ -35,12 +35,15 @@ namespace DorneBex.BaF.UI
 			UpdateState();
 		}
 
-		private void OnDisable()
+		private void OnDestroy()
 		{
 			PersistenceManager.OnFeatureLocked -= HandleFeatureLocked;
 			PersistenceManager.OnFeatureUnlocked -= HandleFeatureUnlocked;
 			PersistenceManager.OnNewFeatureContentAvailable -= HandleNewFeatureContentAvailable;
+		}
 
+		private void OnDisable()
+		{
 			if ( m_Button != null )
 			{
 				m_Button.onClick.RemoveListener( OnClicked );
