@@ -145,7 +145,10 @@ namespace DorneBex.BaF.UI
 		{
 			if (!ScriptSequence.ScriptSequenceManager.ValidateInteraction(in_Type, in_Data))
 			{
-				m_WasCloseAfterPress = m_CloseAfterExecute;
+				if (m_CloseAfterExecute)
+				{
+					m_WasCloseAfterPress = m_CloseAfterExecute;
+				}
 				m_CloseAfterExecute = false;
 				return false;
 			}
