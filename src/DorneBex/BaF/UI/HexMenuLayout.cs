@@ -38,6 +38,7 @@ namespace DorneBex.BaF.UI
 			OnDisabled();
 			for (int i = 0; i < m_ButtonInstances.Count; i++)
 			{
+				m_ButtonInstances[i].OnButtonPressed -= OnButtonPressed;
 				DorneBex.Utils.ObjectPooling.ObjectPool.Despawn(m_ButtonInstances[i].gameObject);
 			}
 			m_ButtonInstances.Clear();
@@ -77,11 +78,6 @@ namespace DorneBex.BaF.UI
 		{
 			CreateAnchors();
 			m_ParentMenu = in_ParentMenu;
-			var backButton = GetButton<OpenLayoutButton>();
-			if (backButton != null)
-			{
-				backButton.layout = parentMenu.previousLayout;
-			}
 			for (int i = 0; i < m_Buttons.Length; i++)
 			{
 				if (m_Buttons[i] != null)
@@ -103,6 +99,11 @@ namespace DorneBex.BaF.UI
 						DorneBex.Utils.ObjectPooling.ObjectPool.Despawn(button.gameObject);
 					}
 				}
+			}
+			var backButton = GetButton<OpenLayoutButton>();
+			if (backButton != null)
+			{
+				backButton.layout = parentMenu.previousLayout;
 			}
 			return true;
 		}
