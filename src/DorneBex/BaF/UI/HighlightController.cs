@@ -348,7 +348,7 @@ namespace DorneBex.BaF.UI
 				worldSpaceBoundingBoxPoints[3] = new Vector3(bBox.max.x, bBox.min.y, bBox.min.z);
 				worldSpaceBoundingBoxPoints[4] = new Vector3(bBox.min.x, bBox.max.y, bBox.max.z);
 				worldSpaceBoundingBoxPoints[5] = new Vector3(bBox.min.x, bBox.max.y, bBox.min.z);
-				worldSpaceBoundingBoxPoints[6] = new Vector3(bBox.min.x, bBox.min.y, bBox.min.z);
+				worldSpaceBoundingBoxPoints[6] = new Vector3(bBox.min.x, bBox.min.y, bBox.max.z);
 				worldSpaceBoundingBoxPoints[7] = bBox.min;
 				#endregion
 
