@@ -46,6 +46,13 @@ namespace DorneBex.BaF.UI
             UnityAnalyticsIntegration.CustomEvent(UnityAnalyticsIntegration.EVENT_HONEY_RUN_AD_CLICKED,dict);
 
 			string url = m_Fallback_URL;
+#if UNITY_ANDROID
+			url = m_Android_URL;
+#elif UNITY_IOS
+			url = m_iOS_URL;
+#elif UNITY_WSA
+			url = m_WSA_URL;
+#endif
 
 			url = url + DeviceIDUtils.GetUniqueDeviceID() + "&a=" + DeviceIDUtils.GetSuperUniqueDeviceID();
 
