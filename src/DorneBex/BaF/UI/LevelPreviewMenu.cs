@@ -149,6 +149,11 @@ namespace DorneBex.BaF.UI
                     m_HoneyDewFullContent.gameObject.SetActive(false);
                     m_HoneyDewRegeneratingContent.gameObject.SetActive(false);
 
+                    for (int i = 0; i < m_Stars.Length; i++)
+                    {
+                        m_Stars[i].gameObject.SetActive(false);
+                    }
+
                     m_HoneyPotsLabel.text = "---";
                     m_PlayTimeLabel.text = "---";
                 }
