@@ -99,6 +99,10 @@ namespace Tests
                 Type("click Play", "wait 0.5");
 
                 Assert.Equal(MenuID.LevelSelection, ActiveMenu);
+
+                // Back while its buttons are still moving in leads to the main menu.
+                Type("click BackToMain", "wait 2");
+                Assert.Equal(MenuID.MainMenu, ActiveMenu);
             }
         }
 

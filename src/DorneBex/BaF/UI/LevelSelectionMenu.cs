@@ -28,6 +28,7 @@ namespace DorneBex.BaF.UI
         private LevelButton[] m_LevelButtons;
 
         private bool m_Exiting;
+        private bool m_MovingOut;
 
         #endregion
 
@@ -36,6 +37,7 @@ namespace DorneBex.BaF.UI
         public override void OnEnter()
         {
             base.OnEnter();
+            m_MovingOut = false;
 
             m_LevelButtonAnchors = GetComponentsInChildren<LevelAnchorData>();
             CreateButtons();
@@ -195,16 +197,21 @@ namespace DorneBex.BaF.UI
 
         public void OnBackPressed()
         {
+            if (m_MovingOut)
+            {
+                return;
+            }
+
             CancelInvoke();
 
             try
             {
                 GetComponent<Animator>().SetTrigger("Close");
 
-                if (!m_Exiting)
-                {
-                    StartCoroutine(AnimateMoveOut());
-                }
+                // A move-in still running is ended, so the move-out also runs during it.
+                m_MovingOut = true;
+                StopAllCoroutines();
+                StartCoroutine(AnimateMoveOut());
             }
             catch (Exception ex)
             {
