@@ -99,6 +99,7 @@ namespace DorneBex.BaF.UI
 					m_PriceLabel.enabled = false;
 					m_CanBeDeactivated = false;
 					m_CheckIcon.enabled = true;
+					UpdateFlagIcon();
 				}
 				else
 				{
