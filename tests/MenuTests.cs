@@ -59,7 +59,7 @@ namespace Tests
                 Assert.Equal("de", PersistenceManager.GetCurrentLanguage());
                 Assert.Equal(SoundType.Music_Menu, AudioManager.GetActiveAudioSourceControllers(SoundCategory.CategoryType.Music).Single().currentSoundType);
                 Assert.Equal(MenuID.MainMenu, ActiveMenu);
-                Assert.Contains("VersionLabel: \"UGUI; STEAM; PAID; RIGHT_MOUSE_DRAG; \"", Screen());
+                Assert.Contains("VersionLabel: \"1.0\"", Screen());
                 Assert.Contains("<Play> \"Spielen\"", Screen());
 
                 // The next start loads the saved profile: music off stays off.

@@ -118,9 +118,8 @@ namespace DorneBex.BaF.UI
 			{
 				defines += define + "; ";
 			}
-            // This assignment comes after the appVersion assignment above, so the label ends up
-            // showing the joined symbol list.
-            m_VersionLabel.text = defines;
+            // The joined symbol list goes to the log, so the label keeps showing the app version.
+            Debug.Log(defines);
 
 
         }
