@@ -206,8 +206,9 @@ namespace DorneBex.BaF.UI
 
                 if(menu == in_Menu)
                 {
+                    bool isTopMenu = m_ActiveMenus.Peek() == in_Menu;
                     m_ActiveMenus.RemoveAt(i);
-                    _CloseMenu(in_Menu, false);
+                    _CloseMenu(in_Menu, isTopMenu);
                     break;
                 }
             }
@@ -273,7 +274,12 @@ namespace DorneBex.BaF.UI
                         if(m_ActiveMenus.Peek().IsExclusive())
                         {
                             MenuID nextMenuID = m_History.Pop();
+                            int historyCount = m_History.Count;
                             OpenMenu(nextMenuID);
+                            if(m_History.Count > historyCount)
+                            {
+                                m_History.Pop();
+                            }
                         }
                         else
                         {
