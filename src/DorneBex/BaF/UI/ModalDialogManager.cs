@@ -126,7 +126,8 @@ namespace DorneBex.BaF.UI
             string in_Message = "")
         {
             var dialog = CreateGeneric_<ModalDialog>(GetDialogPrefab(in_DialogType), in_ResultCallback, in_ButtonConfigType, in_Message);
-            dialog.dialogType = in_DialogType;
+            if (dialog != null)
+                dialog.dialogType = in_DialogType;
              
             return dialog;
         }
@@ -187,10 +188,10 @@ namespace DorneBex.BaF.UI
                     {
                         m_ModalBackgroundInstance = Instantiate(m_ModalBackgroundPrefab) as RectTransform;
                         AddOnTop(m_ModalBackgroundInstance);
-
-                        // Auto-close the modal when the background is pressed. 
-                        m_ModalBackgroundInstance.GetComponent<ModalDialogButton>().listener = m_ActiveModalDialog;
                     }
+
+                    // Auto-close the modal when the background is pressed. 
+                    m_ModalBackgroundInstance.GetComponent<ModalDialogButton>().listener = m_ActiveModalDialog;
                 }
 
                 AddOnTop(m_ActiveModalDialog.GetComponent<RectTransform>());
