@@ -125,7 +125,7 @@ namespace DorneBex.BaF.UI
                     }
                     else
                     {
-                        yield return StartCoroutine(TimeUtils.WaitForSecondsUnscaled(0.025f));
+                        yield return StartCoroutine(TimeUtils.WaitForSecondsUnscaled(m_TextTypeDelay));
                     }
                 }
 
