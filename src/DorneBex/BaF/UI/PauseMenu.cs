@@ -108,7 +108,7 @@ namespace DorneBex.BaF.UI
 		{
 			if(m_Exiting)
 			{
-				yield return null;
+				yield break;
 			}
 
 			// Hide help hint if not already done
