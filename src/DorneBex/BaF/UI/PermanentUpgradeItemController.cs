@@ -212,7 +212,7 @@ namespace DorneBex.BaF.UI
 				// enable/disable buttons
 				m_StartResearchButton.interactable 	= !PremiumPurchaseManager.IsResearchActive< PermanentUpgradeItem >();
 				m_StartResearchButton.gameObject.SetActive( bIsItemStillLocked && m_ResearchCountdown == null );
-				m_LockedImage.gameObject.SetActive( bIsItemStillLocked );
+				m_LockedImage.gameObject.SetActive( m_CurrentLevel < 1 );
 
 				// move description label a bit higher
 				if ( ! bIsItemStillLocked )
