@@ -56,7 +56,10 @@ namespace DorneBex.BaF.UI
         {
             m_Animator  = GetComponent<Animator>();
             m_Canvas    = GetComponent<Canvas>();
-            m_CurrentTask = AddTask(string.Empty);
+            if(m_CurrentTask == null)
+            {
+                m_CurrentTask = AddTask(string.Empty);
+            }
 
             if(m_Animator != null && m_IsVisible)
             {
