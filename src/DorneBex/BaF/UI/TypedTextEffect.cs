@@ -33,6 +33,7 @@ namespace DorneBex.BaF.UI
 
 			List<int> outlinedIndices = null;
 			AdvancedOutline g_Outline = GetComponent<AdvancedOutline>();
+			m_OutlineActive = false;
 			if (g_Outline != null) {
 				m_OutlineActive = true;
 				outlinedIndices = g_Outline.outlinedLetterIndices;
