@@ -19,7 +19,7 @@ namespace DorneBex.BaF.UI
 			var availableUpgrades = data.baseUnit == null ? GameParams.unitDB.GetFriendlyUnitUpgrades(data.unitType) : GameParams.unitDB.GetFriendlyUnitUpgrades(data.baseUnit.unitType);
 
 			var upgradeButtons = GetButtons<UpgradeTowerButton>();
-			int upgradeIndex = availableUpgrades.Length - 1;
+			int upgradeIndex = availableUpgrades == null ? -1 : availableUpgrades.Length - 1;
 			foreach (var upgradeButton in upgradeButtons)
 			{
 				if (availableUpgrades != null && upgradeIndex >= 0)
