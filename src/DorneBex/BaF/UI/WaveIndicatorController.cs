@@ -249,7 +249,7 @@ namespace DorneBex.BaF.UI
 						}
 						
 						m_Position.x = 0.5f * y;
-						m_Position.y = gradient * viewpoint.x;
+						m_Position.y = gradient * m_Position.x;
 					}
 
 					displayScreenPos 			= new Vector3(m_Position.x * Screen.width, m_Position.y * Screen.height, 0);
