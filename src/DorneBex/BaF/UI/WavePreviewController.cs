@@ -237,7 +237,14 @@ namespace DorneBex.BaF.UI
             while (!finished)
             {
                 AnimateItemPositions();
-                finished = Mathf.Abs(m_Items[m_Items.Count - 1].transform.anchoredPosition.x) < 1.0f;
+                finished = true;
+                for (int i = 0; i < m_Items.Count; i++)
+                {
+                    if ((m_Items[i].isVisible || m_Items[i].transform.gameObject.activeSelf) && Mathf.Abs(m_Items[i].transform.anchoredPosition.x) >= 1.0f)
+                    {
+                        finished = false;
+                    }
+                }
                 yield return new WaitForEndOfFrame();
             }
 
@@ -400,8 +407,11 @@ namespace DorneBex.BaF.UI
 
         private void HandleWaveStarted(int in_Wave)
         {
-            m_Items[0].isVisible = false;
-            m_Items[0].transform.gameObject.SetActive(false);
+            if (m_Items.Count > 0)
+            {
+                m_Items[0].isVisible = false;
+                m_Items[0].transform.gameObject.SetActive(false);
+            }
 
             m_FirstItemXCurrent = m_FirstItemXDefault;
             CalculateItemTargetPositions();
