@@ -22,7 +22,16 @@ namespace DorneBex.BaF.UI
 
         void OnEnable()
         {
-            UpdateIcons(3);
+            if (m_TargetUnit != null)
+            {
+                m_TargetUnit.unitData.OnHealthPointsChanged -= OnHealthPointsChanged;
+                m_TargetUnit.unitData.OnHealthPointsChanged += OnHealthPointsChanged;
+                UpdateIcons((int)m_TargetUnit.unitData.healthPoints);
+            }
+            else
+            {
+                UpdateIcons(3);
+            }
         }
 
         void OnDisable()
@@ -37,6 +46,10 @@ namespace DorneBex.BaF.UI
         #region Public
         public override void Initialise(Unit in_Unit)
         {
+            if (m_TargetUnit != null)
+            {
+                m_TargetUnit.unitData.OnHealthPointsChanged -= OnHealthPointsChanged;
+            }
             base.Initialise(in_Unit);
 
             for (int i = 0; i < transform.childCount; i++)
