@@ -244,6 +244,7 @@ namespace DorneBex.BaF.UI {
 		public void OnTabButtonUp() {
 			try {
                 if (AllowButtonInteraction()) {
+                    m_WorkerDragEnabled = false;
                     m_Animator.SetTrigger("Toggle");
                     m_Open = !m_Open;
                     AudioManager.PlaySound(m_Open ? SoundType.UI_WorkerBeeMenuOpen : SoundType.UI_WorkerBeeMenuClose);
@@ -273,6 +274,7 @@ namespace DorneBex.BaF.UI {
 		public void OnNectarButtonUp() {
 			try {
                 if (AllowButtonInteraction()) {
+                    m_WorkerDragEnabled = false;
                     Level.Instance().CancelSingleHarvest(HexTile.TileType.Meadow);
                 }
 			    
@@ -300,6 +302,7 @@ namespace DorneBex.BaF.UI {
 		public void OnPollenButtonUp() {
 			try {
                 if (AllowButtonInteraction()) {
+                    m_WorkerDragEnabled = false;
                     Level.Instance().CancelSingleHarvest(HexTile.TileType.Field);
                 }
 			    
@@ -327,6 +330,7 @@ namespace DorneBex.BaF.UI {
 		public void OnWaterButtonUp() {
 			try {
                 if (AllowButtonInteraction()) {
+                    m_WorkerDragEnabled = false;
                     Level.Instance().CancelSingleHarvest(HexTile.TileType.Water);
                 }
 				
@@ -354,6 +358,7 @@ namespace DorneBex.BaF.UI {
 		public void OnHoneyDewButtonUp() {
 			try {
                 if (AllowButtonInteraction()) {
+                    m_WorkerDragEnabled = false;
                     Level.Instance().CancelSingleHarvest(HexTile.TileType.HoneyDewForest);
                 }
 				
@@ -395,6 +400,9 @@ namespace DorneBex.BaF.UI {
         
         void OnUnitDestroyed(Unit in_Unit) {
             try {
+                if (this == null || !isActiveAndEnabled) {
+                    return;
+                }
                 StartCoroutine(UpdateLabelsDelayed(m_FeedbackDelay));
 			}
 			catch (Exception e) {
