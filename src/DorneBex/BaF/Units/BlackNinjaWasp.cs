@@ -120,7 +120,7 @@ namespace DorneBex.BaF.Units
             for (int i = 0; i < collider.Length; i++)
             {
                 EnemyMobileUnit enemy = collider [i].GetComponent<EnemyMobileUnit> ();
-                if (enemy != null)
+                if (enemy != null && enemy.enabled)
                 {
                     enemys.Add (enemy);
                 }
