@@ -94,11 +94,11 @@ namespace DorneBex.BaF.Units
                 }
 			}
             m_ActiveDebuffEffects.Clear();
+			forceDecloak = false;
             if (isCloakable)
             {
                 isCurrentlyCloaked = true;
             }
-			forceDecloak = false;
             movementSpeedMultiplier = 1f;
             healRateMultiplier = 1f;
             damageFactor = 1f;
@@ -175,7 +175,10 @@ namespace DorneBex.BaF.Units
             {
                 case Level.Strengh.Armor:
                     m_CurrentArmor = m_MaxArmor = enemyData.armor;
-                    OnArmorChanged(m_CurrentArmor);
+                    if (OnArmorChanged != null)
+                    {
+                        OnArmorChanged(m_CurrentArmor);
+                    }
                     break;
                 case Level.Strengh.Heal:
                     m_HealRate = enemyData.healRate;
@@ -185,7 +188,10 @@ namespace DorneBex.BaF.Units
                     m_CurrentArmor = m_MaxArmor = enemyData.armor;
                     m_HealRate = enemyData.healRate;
                     m_IsHealable = m_HealRate > 0;
-                    OnArmorChanged(m_CurrentArmor);
+                    if (OnArmorChanged != null)
+                    {
+                        OnArmorChanged(m_CurrentArmor);
+                    }
                     break;
             }
         }
