@@ -45,6 +45,8 @@ namespace DorneBex.BaF.Units
 					if (m_CurrentCoords != Hex.AxialCoords.zero)
 					{
 						var hexTile = m_HexGrid.GetHexTile (m_CurrentCoords);
+						if (hexTile == null)
+							break;
 						interactionData.hextileType = hexTile.hexTileType;
 						interactionData.axialCoords = hexTile.coords;
 						if (ScriptSequence.ScriptSequenceManager.ValidateInteraction (ScriptSequence.InteractionType.MoveBee, interactionData) == false)
