@@ -53,6 +53,7 @@ namespace DorneBex.BaF.Units
                 OnHiveArrived -= m_AIController.unit.GetComponent<WorkerBee>().OnHiveArrived;
             }
 
+            m_AIController.movementController.OnArrivedAtTarget -= OnArrivedAtTarget;
             m_MovementController.StopMovement();
         }
 
