@@ -20,6 +20,7 @@ namespace DorneBex.BaF.Units
             OnHiveArrived -= m_AIController.unit.GetComponent<WorkerBee>().OnHiveArrived;
             OnHiveArrived += m_AIController.unit.GetComponent<WorkerBee>().OnHiveArrived;
 
+            m_AIController.movementController.OnArrivedAtTarget -= OnArrivedAtHive;
             m_AIController.movementController.OnArrivedAtTarget += OnArrivedAtHive;
             m_AIController.movementController.targetPosition = BeeHive.Instance().transform.position;
         }
@@ -32,6 +33,7 @@ namespace DorneBex.BaF.Units
         public override void OnExit()
         {
             OnHiveArrived -= m_AIController.unit.GetComponent<WorkerBee>().OnHiveArrived;
+            m_AIController.movementController.OnArrivedAtTarget -= OnArrivedAtHive;
             
             base.OnExit();
         }
