@@ -143,9 +143,7 @@ namespace DorneBex.BaF.Units {
                 in_State.OnStateFinished -= OnHarvestFieldFinished;
                 m_AIController.FSM.PopState();
                 if (!CheckFieldForHarvest(m_TargetTile)) {
-                    m_TargetTile.selected = false;
-                    Level.Instance().DeregisterHarvest(m_TargetTile.hexTileType, m_AIController.unit);
-                    m_TargetTile.OnTileActionCanceled -= OnTileActionCancel;
+                    Finished();
                     return;
                 }
                 if (m_TargetTile == null) { // we don't need any more of this resource
