@@ -24,6 +24,7 @@ namespace DorneBex.BaF.Units {
         }
 
         protected override void OnExit() {
+            m_AIController.movementController.OnArrivedAtTarget -= OnArrivedAtHexTile;
             base.OnExit();
         }
 
