@@ -25,8 +25,12 @@ namespace DorneBex.BaF.Units
         {
             StopAllCoroutines();
 
-            RemoveIncreaseOnTower();
-            m_TowerList.Clear();
+            if (m_TowerList != null)
+            {
+                RemoveIncreaseOnTower();
+                m_TowerList.Clear();
+            }
+            m_WasInit = false;
             UnitManager.OnBuildingRegistered -= OnBuildingBuild;
         }
 
