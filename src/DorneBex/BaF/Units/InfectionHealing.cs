@@ -30,6 +30,7 @@ namespace DorneBex.BaF.Units
 			{
 				m_CurrentFXInstance.GetComponentInChildren <ParticleSystem> ().Stop ();
 				GameObject.Destroy (m_CurrentFXInstance, 3);
+				m_CurrentFXInstance = null;
 			}
 		}
 	}
