@@ -28,6 +28,7 @@ namespace DorneBex.BaF.Units
         private float m_HighDifferenz;
         private float m_TimeSinceShoot;
         private int m_ExplosionCount;
+        private List<GameObject> m_ActiveFires = new List<GameObject>();
         
         public event DelegateMineExplode OnMineExplode;
         public delegate void DelegateMineExplode(Mine in_Mine);
@@ -57,7 +58,7 @@ namespace DorneBex.BaF.Units
 
         void OnTriggerEnter(Collider in_Collider)
         {
-            if(m_ExplosionCount == 0) {
+            if(m_ExplosionCount <= 0) {
                 if(m_WeaponType == UnitManager.WeaponType.MineFire) {
                     ApplyDebuffEffects(in_Collider.GetComponent<EnemyUnitData>());
                 }
@@ -173,8 +174,10 @@ namespace DorneBex.BaF.Units
 
             if(m_WeaponType == UnitManager.WeaponType.MineFire) {
                 GameObject fire = FXManager.GetFXInstance(FXManager.FXTypes.Fire, transform.position, default(Quaternion));
+                m_ActiveFires.Add(fire);
 
                 yield return new WaitForSeconds(m_LiveTime);
+                m_ActiveFires.Remove(fire);
                 FXManager.DestroyFXInstance(fire);
             } else {
                 yield return new WaitForSeconds(m_Renderer.GetComponent<ParticleSystem>().duration);
@@ -188,6 +191,12 @@ namespace DorneBex.BaF.Units
         private void DestroyMine()
         {
             StopAllCoroutines();
+
+            for (int i = 0; i < m_ActiveFires.Count; i++)
+            {
+                FXManager.DestroyFXInstance(m_ActiveFires[i]);
+            }
+            m_ActiveFires.Clear();
 
             if(OnMineExplode != null) {
                 OnMineExplode(this);
