@@ -138,8 +138,14 @@ namespace DorneBex.BaF.Units
             {
                 if (in_Unit == m_TargetTower)
                 {
+                    m_TargetTower.OnUnitSold    -= OnTowerSold;
                     m_TargetTower.OnUnitUpgrade -= OnTowerUpgraded;
                     m_TargetTower = in_NewUnit as Tower;
+                    if ( m_TargetTower != null )
+                    {
+                        m_TargetTower.OnUnitSold    += OnTowerSold;
+                        m_TargetTower.OnUnitUpgrade += OnTowerUpgraded;
+                    }
                 }
             }
             catch (Exception e )
