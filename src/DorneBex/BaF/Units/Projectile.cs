@@ -88,7 +88,7 @@ namespace DorneBex.BaF.Units
                         float healthDamage = -m_InitialDamage*GameParams.unitDB.GetDamageFactor(m_WeaponType, in_EnemyUnitData.unitType)*m_CurrenDamageReducePerHitFactor;
                         
                         if(m_AreaOfEffect > 0.0f) { 
-                            healthDamage *=Mathf.Abs((m_AreaOfEffect - Vector3.Distance(in_EnemyUnitData.transform.position, transform.position))/m_AreaOfEffect);
+                            healthDamage *=Mathf.Clamp01((m_AreaOfEffect - Vector3.Distance(in_EnemyUnitData.transform.position, transform.position))/m_AreaOfEffect);
                         }
 
                         in_EnemyUnitData.ChangeHealthPoints(healthDamage);
