@@ -79,7 +79,7 @@ namespace DorneBex.BaF.Units
 			for (int t = 0; t < in_Corrds.Length; t++ )
 			{
 				AxialCoords tmp = in_Corrds[t];
-				int r = Random.Range(0, 5);
+				int r = Random.Range(t, in_Corrds.Length);
 				in_Corrds[t] = in_Corrds[r];
 				in_Corrds[r] = tmp;
 			}
