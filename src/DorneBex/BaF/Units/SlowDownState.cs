@@ -122,7 +122,7 @@ namespace DorneBex.BaF.Units
         {
             if (!m_TargetsInitialised)
             {
-                yield return null;
+                yield break;
             }
 
             m_CurrentWaxTime -= m_WaxInterval;
