@@ -57,17 +57,18 @@ namespace DorneBex.BaF.Units.Steering
 				var angle = 0f;
 				Vector3 axis;
 				in_SteeringOutput.angular.ToAngleAxis(out angle, out axis);
+				float absAngle = Mathf.Abs(angle > 180f ? angle - 360f : angle);
 				
-				if (angle < m_TargetDelta)
+				if (absAngle < m_TargetDelta)
 					return;
 				
 				float rotationFactor; // scale factor for targeted rotation
 				
 				//if the object is outside of bounds of the slowdown space, don't apply any changes
-				if (angle > m_SlowDownDelta)
+				if (absAngle > m_SlowDownDelta)
 					rotationFactor = 1f;
 				else
-					rotationFactor = angle / m_SlowDownDelta;
+					rotationFactor = absAngle / m_SlowDownDelta;
 				
 				//recreate target from absolute rotation
 				in_SteeringOutput.angular.ToAngleAxis(out angle, out axis);
