@@ -131,6 +131,12 @@ namespace DorneBex.BaF.Units
                 }
 
                 Activate();
+
+                Level.OnInfectionHealingStarted -= HandleInfectionHealingStarted;
+                Level.OnInfectionHealingStarted += HandleInfectionHealingStarted;
+
+                Level.OnInfectionHealingEnded -= HandleInfectionHealingEnded;
+                Level.OnInfectionHealingEnded += HandleInfectionHealingEnded;
             }
         }
 
