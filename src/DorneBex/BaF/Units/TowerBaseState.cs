@@ -116,6 +116,13 @@ namespace DorneBex.BaF.Units
                 m_FriendlyUnitData.OnUnitLevelUp -= OnLevelUp;
                 m_FriendlyUnitData.OnEfficiencyChanged -= OnEfficiencyChanged;
 
+                TowerTouchControl towerTouchControl = m_AIController.unit.GetComponent<TowerTouchControl> ();
+                if (towerTouchControl != null)
+                {
+                    towerTouchControl.OnEnemyTargetSelected -= OnManualTargetSelected;
+                    towerTouchControl.OnEnemyTargetDeselected -= OnManualTargetDeselected;
+                }
+
                 Tower tower = m_AIController.unit as Tower;
                 if(tower != null)
                 {
@@ -251,7 +258,7 @@ namespace DorneBex.BaF.Units
                 m_TurretRotation = Quaternion.Lerp (m_Turret.rotation, targetRotation, m_RotationSmoothing * Time.deltaTime);
             }
 
-            return Quaternion.Angle (m_Turret.rotation, targetRotation);
+            return m_Turret != null ? Quaternion.Angle (m_Turret.rotation, targetRotation) : 0f;
         }
 
         /// <summary>
@@ -348,7 +355,10 @@ namespace DorneBex.BaF.Units
             {
                 in_Unit.OnUnitDestroyed -= OnUnitDestroyed;
                 m_TargetingPriorityHeap.Remove (in_Unit);
-                m_ManualTarget = null;
+                if (m_ManualTarget != null && in_Unit == m_ManualTarget)
+                {
+                    m_ManualTarget = null;
+                }
             }
             catch (Exception e)
             {
