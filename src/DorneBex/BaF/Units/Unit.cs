@@ -279,8 +279,11 @@ namespace DorneBex.BaF.Units
                     m_UnitData.OnHealthPointsChanged -= OnHealthPointsChanged;
 
                     // Spawn in death effect.
-                    Transform deathEffect = ObjectPool.Spawn(m_DeathEffectPrefab.gameObject, null, Vector3.zero, Quaternion.identity).transform;
-                    deathEffect.position = transform.position;
+                    if (m_DeathEffectPrefab != null)
+                    {
+                        Transform deathEffect = ObjectPool.Spawn(m_DeathEffectPrefab.gameObject, null, Vector3.zero, Quaternion.identity).transform;
+                        deathEffect.position = transform.position;
+                    }
 
                     // Destroy the unit.
                     Destroy();
