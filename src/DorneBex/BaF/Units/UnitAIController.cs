@@ -58,6 +58,7 @@ namespace DorneBex.BaF.Units
             {
                 m_CurrentTaskCommand.StopTask();
             }
+            m_CurrentTaskCommand = null;
         }
 
         // Public behaviour
