@@ -271,6 +271,7 @@ namespace DorneBex.BaF.Units
         {
             m_RegisteredUnits.Clear();
             m_RegisteredBuildings.Clear();
+            m_RegisteredUnitCounts.Clear();
         }
 
         public Unit CreateEnemyUnit(UnitType in_UnitType)
