@@ -126,7 +126,7 @@ namespace DorneBex.BaF.Units
                     }
                 }
 
-                m_Kinematic.Update(m_WeightedSteeringOutput, Mathf.Max(m_MaxSpeed * m_SlowDownFactor, minSpeed), m_UpdateInterval > 0.0f ? m_UpdateInterval - m_UpdateTimer : Time.smoothDeltaTime);
+                m_Kinematic.Update(m_WeightedSteeringOutput, Mathf.Max(m_MaxSpeed * m_SlowDownFactor, minSpeed), m_UpdateInterval > 0.0f ? m_UpdateInterval - m_UpdateTimer : Time.fixedDeltaTime);
                 m_CurrentSpeed = m_Kinematic.velocity.magnitude;
 
                 m_UpdateTimer = m_UpdateInterval;
@@ -137,12 +137,12 @@ namespace DorneBex.BaF.Units
             }
 
             // If using an override steering then you wont want to use orientation to set your direction
-            m_Transform.position = Vector3.Lerp(m_Transform.position, m_Kinematic.position, Time.smoothDeltaTime * m_LinearSmoothing);
+            m_Transform.position = Vector3.Lerp(m_Transform.position, m_Kinematic.position, Time.fixedDeltaTime * m_LinearSmoothing);
 
             Quaternion orientation = m_Kinematic.orientation;
             if (orientation != Quaternion.identity)
             {
-                m_Transform.rotation = Quaternion.Slerp(m_Transform.rotation, orientation, Time.smoothDeltaTime * m_RotationalSmoothing);
+                m_Transform.rotation = Quaternion.Slerp(m_Transform.rotation, orientation, Time.fixedDeltaTime * m_RotationalSmoothing);
             }
 
             if (m_ShowDebug)
