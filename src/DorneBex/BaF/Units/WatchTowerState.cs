@@ -53,7 +53,6 @@ namespace DorneBex.BaF.Units
 
 		protected void FindRandomTarget ()
 		{
-			Random.seed = (int)Time.timeSinceLevelLoad;
 
 			Vector3 randomDirection = new Vector3 (
 									  Random.Range (0.25f, 1.0f), 
