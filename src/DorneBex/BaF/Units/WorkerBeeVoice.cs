@@ -9,7 +9,12 @@ using DorneBex.BaF.Audio;
 namespace DorneBex.BaF.Units{
   public class WorkerBeeVoice : MonoBehaviour {
     private readonly float PITCH = 1.0f;
-    private float m_PitchOffset = UnityEngine.Random.Range(0.1f, 0.5f);
+    private float m_PitchOffset;
+
+    void Awake()
+    {
+      m_PitchOffset = UnityEngine.Random.Range(0.1f, 0.5f);
+    }
   
     public void PlaySelectSound()
     {
