@@ -36,7 +36,7 @@ namespace DorneBex.BaF.Units {
             m_ParticleSystem = GetComponent<ParticleSystem>();
 
             (m_AIController.unitData as EnemyUnitData).isCurrentlyCloaked = true;
-            SetCloakedMesh ();
+            StartCoroutine ( SetCloakedMesh () );
         }
 
         public override void OnUpdate() {
