@@ -181,7 +181,10 @@ namespace DorneBex.Utils.Gestures
 				}
 				break;
 			case 1:
-				HandleSingleFingerGestures();
+				if(!m_MouseTouch.mouseButtonDown)
+				{
+					HandleSingleFingerGestures();
+				}
 				break;
 			case 2:
 				HandleTwoFingerGestures();
