@@ -278,7 +278,7 @@ namespace DorneBex.Utils.MeshBaking
             if (resultSceneObject.GetComponentInChildren<SkinnedMeshRenderer>() != null)
             {
                 Bounds bounds = in_MeshBaker.meshCombiner.resultSceneObject.GetComponentInChildren<SkinnedMeshRenderer>().localBounds;
-                bounds.SetMinMax(new Vector3(0, -10, 0), new Vector3(50, 10, -50));
+                bounds.SetMinMax(new Vector3(0, -10, -50), new Vector3(50, 10, 0));
                 in_MeshBaker.meshCombiner.resultSceneObject.GetComponentInChildren<SkinnedMeshRenderer>().localBounds = bounds;
             }
         }
