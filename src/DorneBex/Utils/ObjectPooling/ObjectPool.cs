@@ -133,7 +133,9 @@ namespace DorneBex.Utils.ObjectPooling
                 return instance;
             }
 
-            return Instantiate(in_Prefab, in_Position, in_Orientation) as GameObject;
+            var spawned = Instantiate(in_Prefab, in_Position, in_Orientation) as GameObject;
+            spawned.transform.SetParent(in_Parent);
+            return spawned;
         }
 
         public T Spawn_<T>(T in_Prefab, Transform in_Parent, Vector3 in_Position, Quaternion in_Orientation) where T : Component
