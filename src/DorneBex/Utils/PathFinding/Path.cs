@@ -88,7 +88,7 @@ namespace DorneBex.Utils.PathFinding
         public static Path<T0> FromList<T0>(List<T0> in_List)
         {
             Path<T0> path = new Path<T0>(in_List[in_List.Count - 1]);
-            for (int iIndex = in_List.Count - 1; iIndex >= 0; --iIndex)
+            for (int iIndex = in_List.Count - 2; iIndex >= 0; --iIndex)
             {
                 path = path.AddStep(in_List[iIndex], 1);
             }
