@@ -47,7 +47,7 @@ namespace DorneBex.Utils.PathFinding
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.Location.GetHashCode();
         }
 
         public void FindNeighbours(Tile[,] gameBoard)
