@@ -46,5 +46,8 @@ public class Gradient : UnityEngine.UI.BaseMeshEffect {
             }
             vertexList[i] = uiVertex;
         }
+
+        vh.Clear();
+        vh.AddUIVertexTriangleStream( vertexList );
     }
 }
