@@ -11,7 +11,8 @@ public class WatchTowerLighting : MonoBehaviour {
     private Material m_Material;
 	
 	void Start () {
-        m_Material = GetComponent<Renderer>().material;
+        Renderer rend = GetComponent<Renderer>();
+        m_Material = Application.isPlaying ? rend.material : rend.sharedMaterial;
 	}
 	
 	void Update () {
