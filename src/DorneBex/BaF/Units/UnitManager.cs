@@ -238,7 +238,7 @@ namespace DorneBex.BaF.Units
         //###########################
         void Awake()
         {
-            if (g_Instance == null)
+            if (g_Instance == null || g_Instance == this)
             {
                 g_Instance = this;
             }
