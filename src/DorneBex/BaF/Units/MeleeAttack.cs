@@ -93,7 +93,7 @@ namespace DorneBex.BaF.Units
 
                             if(m_AreaOfEffect > 0)
                             {
-                                damage *= Mathf.Abs((m_AreaOfEffect - Vector3.Distance( in_EnemyUnitData.transform.position, this.transform.position))/ m_AreaOfEffect);
+                                damage *= Mathf.Clamp01((m_AreaOfEffect - Vector3.Distance( in_EnemyUnitData.transform.position, this.transform.position))/ m_AreaOfEffect);
                             }
 
                             in_EnemyUnitData.ChangeHealthPoints(damage);
