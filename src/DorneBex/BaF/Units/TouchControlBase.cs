@@ -400,6 +400,8 @@ namespace DorneBex.BaF.Units
 				if  (m_CurrentCoords != AxialCoords.zero)
 				{
 					HexTile currentTile = m_HexGrid.GetHexTile( m_CurrentCoords );
+					if (currentTile == null)
+						break;
 					
 					data.hextileType = currentTile.hexTileType;
 					data.axialCoords = currentTile.coords;
