@@ -11,6 +11,7 @@ namespace DorneBex.BaF.ScriptSequence
     {
         [SerializeField]
         private int m_Count;
+        private int m_RemainingCount;
         [SerializeField]
         private GameObject m_RescuePrefab;
         [SerializeField]
@@ -20,6 +21,7 @@ namespace DorneBex.BaF.ScriptSequence
         
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
+            m_RemainingCount = m_Count;
             GameObject bee = Instantiate(m_RescuePrefab, Level.Instance().GetHexGrid().ConvertAxialCoordsToWorldCoords(m_Coords), Quaternion.identity);
 
             BeeRescueController.OnBeeRescued -= OnBeeRescued;
@@ -45,14 +47,14 @@ namespace DorneBex.BaF.ScriptSequence
         private string GetText()
         {
             string rawLoca = I2.Loc.LocalizationManager.GetTermTranslation(m_TextID);
-            return string.Format(rawLoca, Mathf.Max(0, m_Count));
+            return string.Format(rawLoca, Mathf.Max(0, m_RemainingCount));
         }
 
 
         private void OnBeeRescued(WorkerBee in_Bee)
         {
-            m_Count--;
-            if (m_Count == 0)
+            m_RemainingCount--;
+            if (m_RemainingCount == 0)
             {
                 BeeRescueController.OnBeeRescued -= OnBeeRescued;
 

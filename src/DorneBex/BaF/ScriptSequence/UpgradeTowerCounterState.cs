@@ -9,9 +9,11 @@ namespace DorneBex.BaF.ScriptSequence
 
         [SerializeField]
         private int m_Count;
+        private int m_RemainingCount;
 
         public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
+            m_RemainingCount = m_Count;
             base.OnStateEnter(animator, stateInfo, layerIndex);
         }
 
@@ -27,8 +29,8 @@ namespace DorneBex.BaF.ScriptSequence
                 return true;
             }
 
-            m_Count--;
-            if (m_Count == 0)
+            m_RemainingCount--;
+            if (m_RemainingCount == 0)
             {
                 NextState();
             }
