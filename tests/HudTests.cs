@@ -17,7 +17,7 @@ using static Tests.GameHost;
 
 namespace Tests
 {
-    // The level's screens (issue 14): wave preview (and its enemies' guides), worker overview, pause menu and music, on the free second level.
+    // The level's screens: wave preview (and its enemies' guides), worker overview, pause menu and music, on the free second level.
     public class HudTests
     {
         private static readonly Device g_Device = new Device(TextWriter.Null);

@@ -16,7 +16,7 @@ using static Tests.GameHost;
 
 namespace Tests
 {
-    // The player's actions in a level (issue 6): hex menus, worker bees, harvesting, towers, waves, pickups, camera.
+    // The player's actions in a level: hex menus, worker bees, harvesting, towers, waves, pickups, camera.
     public class LevelActionTests
     {
         private static readonly Device g_Device = new Device(TextWriter.Null);

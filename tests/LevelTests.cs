@@ -16,7 +16,7 @@ using static Tests.GameHost;
 
 namespace Tests
 {
-    // The playable level (issue 5): the "main" scene built from a level file, its waves, defeat, victory and pause.
+    // The playable level: the "main" scene built from a level file, its waves, defeat, victory and pause.
     public class LevelTests
     {
         private static readonly Device g_Device = new Device(TextWriter.Null);
@@ -33,7 +33,7 @@ namespace Tests
             RunUntil(() => Level.Instance() != null && Level.Instance().CurrentLevelFile == file && Level.Instance().isLevelStarted, 10f);
         }
 
-        // A level opens with the queen's intro dialog (issue 8): skip it as soon as it shows.
+        // A level opens with the queen's intro dialog: skip it as soon as it shows.
         private static void SkipIntroDialog()
         {
             RunUntil(() => IsShown("SpeechBox"), 10f);

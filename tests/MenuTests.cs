@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    // The start and the jobs of the main menu (issue 4), typed into the Player's device.
+    // The start and the jobs of the main menu, typed into the Player's device.
     public class MenuTests
     {
         private static readonly StringWriter g_Screen = new StringWriter();

@@ -19,7 +19,7 @@ using static Tests.GameHost;
 
 namespace Tests
 {
-    // Script sequences (issue 8): the intro dialog, the start level's tutorial, victory and defeat, tutorial events, special tasks.
+    // Script sequences: the intro dialog, the start level's tutorial, victory and defeat, tutorial events, special tasks.
     public class ScriptSequenceTests
     {
         private static readonly Device g_Device = new Device(TextWriter.Null);

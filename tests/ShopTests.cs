@@ -17,7 +17,7 @@ using static Tests.GameHost;
 
 namespace Tests
 {
-    // The shop, the store, research and the premium items (issue 7), typed into the Player's device.
+    // The shop, the store, research and the premium items, typed into the Player's device.
     public class ShopTests
     {
         private static readonly StringWriter g_Screen = new StringWriter();

@@ -13,7 +13,7 @@ using UnitType = DorneBex.BaF.Units.UnitManager.UnitType;
 
 namespace Tests
 {
-    // The towers, enemies, infection and hazards of issue 9, met on the third level.
+    // The towers, enemies, infection and hazards, met on the third level.
     public class UnitTests
     {
         private static readonly Device g_Device = new Device(TextWriter.Null);

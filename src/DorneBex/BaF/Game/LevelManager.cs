@@ -119,7 +119,7 @@ namespace DorneBex.BaF.Game
                 if(in_LoadMenuScene == true)
                 {
                     SceneManager.LoadScene("menu");
-                    yield return new WaitForEndOfFrame(); // Issue 143
+                    yield return new WaitForEndOfFrame();
                 }
 
                 g_LevelToLoad = in_LevelFile;
