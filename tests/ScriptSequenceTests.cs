@@ -314,7 +314,7 @@ namespace Tests
                 g_Device.Click("CloseResearch");
 
                 // a bee in the new tower destroys the headquarters, which wins the level before its last wave
-                ((Tower)UnityEngine.Object.FindObjectsOfType<Tower>().Single(t => t.coords == at(14, 10).coords)).MountWorkerBee(level.ProduceMobileUnit(UnitManager.UnitType.WorkerBee));
+                UnityEngine.Object.FindObjectsOfType<Tower>().Single(t => t.coords == at(14, 10).coords).MountWorkerBee(level.ProduceMobileUnit(UnitManager.UnitType.WorkerBee));
                 UnitTests.RunUntil(() => level.completed, 30f);
                 Assert.Equal(1, level.waveLogic.currentWaveIndex);
                 Assert.True(IsShown("Victory"));

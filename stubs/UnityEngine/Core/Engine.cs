@@ -317,8 +317,7 @@ namespace UnityEngine
                         mb.m_Invokes.Remove(entry);
                     if (!mb.m_GameObject.activeInHierarchy && entry.repeatRate > 0f)
                         continue;
-                    MonoBehaviour target = mb;
-                    Messages.Send(target, entry.method);
+                    Messages.Send(mb, entry.method);
                 }
             }
         }

@@ -231,8 +231,7 @@ namespace UnityEngine
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
-            GameObject go = new GameObject(type.ToString());
-            return go;
+            return new GameObject(type.ToString());
         }
     }
 

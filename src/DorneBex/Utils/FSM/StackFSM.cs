@@ -31,7 +31,7 @@ namespace DorneBex.Utils.FSM
         // Push a new state to the top of the stack
         public void PushState<T>() where T : FSMState
         {
-            PushState(gameObject.AddComponent<T>() as FSMState);
+            PushState(gameObject.AddComponent<T>());
         }
         public void PushState(FSMState in_State)
         {

@@ -91,8 +91,8 @@ namespace DorneBex.Utils.MeshBaking
 
         public GameObject GetBakedMeshObject(int in_Layer, string in_ID)
         {
-            MB3_MultiMeshBaker combinedMesh = GetMeshBaker(in_Layer, in_ID);
-            return combinedMesh != null ? combinedMesh.meshCombiner.resultSceneObject : null;
+            MB3_MultiMeshBaker meshBaker = GetMeshBaker(in_Layer, in_ID);
+            return meshBaker != null ? meshBaker.meshCombiner.resultSceneObject : null;
         }
 
         /// <summary>
@@ -293,7 +293,7 @@ namespace DorneBex.Utils.MeshBaking
         {
             if (in_Config != null && !m_MeshBakers[(int)in_Config.layerMasks].ContainsKey(in_ID))
             {
-                MB3_MultiMeshBaker meshBaker = Instantiate(in_Config.meshBaker) as MB3_MultiMeshBaker;
+                MB3_MultiMeshBaker meshBaker = Instantiate(in_Config.meshBaker);
                 meshBaker.transform.SetParent(transform);
                 if (!string.IsNullOrEmpty(in_ID))
                 {

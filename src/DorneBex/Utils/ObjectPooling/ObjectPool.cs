@@ -66,7 +66,7 @@ namespace DorneBex.Utils.ObjectPooling
                 return g_Instances[pooledObject.objectPoolID].Spawn_(in_Prefab, in_Parent, in_Position, in_Orientation);
             }
 
-            var spawned = Instantiate(in_Prefab, in_Position, in_Orientation) as GameObject;
+            var spawned = Instantiate(in_Prefab, in_Position, in_Orientation);
             spawned.transform.SetParent(in_Parent);
             return spawned;
         }
@@ -133,7 +133,7 @@ namespace DorneBex.Utils.ObjectPooling
                 return instance;
             }
 
-            var spawned = Instantiate(in_Prefab, in_Position, in_Orientation) as GameObject;
+            var spawned = Instantiate(in_Prefab, in_Position, in_Orientation);
             spawned.transform.SetParent(in_Parent);
             return spawned;
         }
