@@ -46,7 +46,7 @@ namespace DorneBex
         {
             // Runs for every exiting collider, not only projectiles, and resets the rim to
             // transparent black.
-            renderer.material.SetColor("_RimColor", new Color(0, 0, 0, 0));
+            renderer.material.SetColor("_RimColor", Color.clear);
 
         }
     }

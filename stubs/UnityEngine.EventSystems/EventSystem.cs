@@ -192,7 +192,7 @@ namespace UnityEngine.EventSystems
         {
             Canvas.DriveRootCanvases();
             RectTransform rt = target != null ? target.transform as RectTransform : null;
-            return rt != null ? GraphicRaycaster.ScreenRect(rt) : new Rect(0f, 0f, 0f, 0f);
+            return rt != null ? GraphicRaycaster.ScreenRect(rt) : Rect.zero;
         }
 
         public static Vector2 HostScreenPoint(GameObject target)

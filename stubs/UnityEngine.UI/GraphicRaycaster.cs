@@ -82,7 +82,7 @@ namespace UnityEngine.UI
             {
                 cam = in_Canvas.rootCanvas.worldCamera != null ? in_Canvas.rootCanvas.worldCamera : Camera.main;
                 if (cam == null)
-                    return new Rect(0f, 0f, 0f, 0f);
+                    return Rect.zero;
             }
             float xMin = float.MaxValue, yMin = float.MaxValue, xMax = float.MinValue, yMax = float.MinValue;
             foreach (Vector3 corner in corners)
@@ -92,7 +92,7 @@ namespace UnityEngine.UI
                 {
                     p = cam.WorldToScreenPoint(corner);
                     if (p.z < 0f)
-                        return new Rect(0f, 0f, 0f, 0f);
+                        return Rect.zero;
                 }
                 xMin = Mathf.Min(xMin, p.x);
                 yMin = Mathf.Min(yMin, p.y);

@@ -67,8 +67,8 @@ namespace UnityEngine.UI
         // The content's rect and the view's rect, both in the view's local space.
         private bool GetBounds(out Rect out_Content, out Rect out_View)
         {
-            out_Content = new Rect(0f, 0f, 0f, 0f);
-            out_View = new Rect(0f, 0f, 0f, 0f);
+            out_Content = Rect.zero;
+            out_View = Rect.zero;
             RectTransform view = viewRect;
             if (m_Content == null || view == null)
                 return false;

@@ -11,7 +11,7 @@ namespace DorneBex.Utils
 		private int m_TargetFPS;
 
 		[SerializeField]
-		private int m_SleepTimeout = -1;
+		private int m_SleepTimeout = SleepTimeout.NeverSleep;
 		
 		private void Awake ()
 		{

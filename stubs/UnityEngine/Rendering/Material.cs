@@ -54,7 +54,7 @@ namespace UnityEngine
             Property p = Find(name, PropertyKind.Vector);
             if (p != null)
                 return p.value;
-            return name == "_Color" ? new Color(1f, 1f, 1f, 1f) : new Color(0f, 0f, 0f, 0f);
+            return name == "_Color" ? Color.white : Color.clear;
         }
 
         public void SetVector(string name, Vector4 value) { Set(name, PropertyKind.Vector, value); }
@@ -62,7 +62,7 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name)
         {
             Property p = Find(name, PropertyKind.TextureOffset);
-            return p != null ? new Vector2(p.value.x, p.value.y) : new Vector2(0f, 0f);
+            return p != null ? new Vector2(p.value.x, p.value.y) : Vector2.zero;
         }
 
         private Property Find(string in_Name, PropertyKind in_Kind)

@@ -47,7 +47,7 @@ namespace UnityEngine
         [SerializeField] private float m_StartLifetime = 5f;
         [SerializeField] private float m_StartSpeed = 5f;
         [SerializeField] private float m_StartSize = 1f;
-        [SerializeField] private Color m_StartColor = new Color(1f, 1f, 1f, 1f);
+        [SerializeField] private Color m_StartColor = Color.white;
         [SerializeField] private int m_MaxParticles = 1000;
         [SerializeField] private bool m_EnableEmission = true;
         [SerializeField] private float m_EmissionRate = 10f;

@@ -109,7 +109,7 @@ namespace UnityEngine
     public sealed class SpriteRenderer : Renderer
     {
         [SerializeField] private Sprite m_Sprite;
-        [SerializeField] private Color m_Color = new Color(1f, 1f, 1f, 1f);
+        [SerializeField] private Color m_Color = Color.white;
 
         public Sprite sprite
         {
