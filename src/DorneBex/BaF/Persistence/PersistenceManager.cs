@@ -1163,9 +1163,7 @@ namespace DorneBex.BaF.Persistence
 		{
 			string allPendingNewTechnologies = m_Storage.GetString(PENDING_NEW_TECHNOLOGIES);
 
-			string[] pendingNewTechnologies = allPendingNewTechnologies.Split('|');
-
-			return pendingNewTechnologies;
+			return allPendingNewTechnologies.Split('|');
 		}
 
 		/// <summary>

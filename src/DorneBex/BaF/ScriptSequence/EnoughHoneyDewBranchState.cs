@@ -41,8 +41,8 @@ namespace DorneBex.BaF.ScriptSequence
 
         string GetText()
         {
-            var language = I2.Loc.LocalizationManager.GetTermTranslation("Task/CollectHoneyDew", false);
-            return string.Format(language, Mathf.Max(0, m_TargetAmount - m_HarvestedAmount));
+            var text = I2.Loc.LocalizationManager.GetTermTranslation("Task/CollectHoneyDew", false);
+            return string.Format(text, Mathf.Max(0, m_TargetAmount - m_HarvestedAmount));
         }
 
         void OnResourceUpdated(float in_Amount)

@@ -14,7 +14,7 @@ namespace DorneBex.BaF.UI
 		[SerializeField] private int m_CharacterCount = 0;
 
 		private const int g_VerticesPerLetter = 6;
-		private const int g_VerticesPerOutline = 6 * 4;
+		private const int g_VerticesPerOutline = g_VerticesPerLetter * 4;
 
 		// whether our letters have an attached outline effect or not
 		private bool m_OutlineActive;
@@ -32,11 +32,11 @@ namespace DorneBex.BaF.UI
 			// MORE: 24 additional vertices per outlined letter
 
 			List<int> outlinedIndices = null;
-			AdvancedOutline g_Outline = GetComponent<AdvancedOutline>();
+			AdvancedOutline outline = GetComponent<AdvancedOutline>();
 			m_OutlineActive = false;
-			if (g_Outline != null) {
+			if (outline != null) {
 				m_OutlineActive = true;
-				outlinedIndices = g_Outline.outlinedLetterIndices;
+				outlinedIndices = outline.outlinedLetterIndices;
 			}
 
 			if (vertexList.Count == 0) {

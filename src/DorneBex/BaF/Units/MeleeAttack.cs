@@ -66,10 +66,10 @@ namespace DorneBex.BaF.Units
         {
             int mask = 1 << LayerMask.NameToLayer("EnemyUnit");
 
-            Collider[] obstacleArray = Physics.OverlapSphere(this.transform.position, m_AreaOfEffect, mask);
-            for (int i = 0; i < obstacleArray.Length; i++)
+            Collider[] hitColliders = Physics.OverlapSphere(this.transform.position, m_AreaOfEffect, mask);
+            for (int i = 0; i < hitColliders.Length; i++)
             {
-                MobileUnit l_EnemyUnit = obstacleArray[i].gameObject.GetComponent<MobileUnit>();
+                MobileUnit l_EnemyUnit = hitColliders[i].gameObject.GetComponent<MobileUnit>();
 
                 if( l_EnemyUnit != null)
                 {

@@ -3,7 +3,7 @@ namespace DorneBex.BaF.Persistence
     using CodeStage.AntiCheat.ObscuredTypes;
     using UnityEngine;
 
-    public class ObscuredObscuredPrefstorage : IStorage
+    public class ObscuredPrefStorage : IStorage
     {
         public void Store(string in_Identifier, bool in_Value)
         {
