@@ -122,7 +122,7 @@ namespace DorneBex.BaF.Hex
 			HexTile hexTilePrefab = GetHexTilePrefab(in_FieldType);
 			// Tiles are instantiated, not pooled. This line needs a prefab for in_FieldType to
 			// exist, because GetHexTilePrefab returns null when none matches.
-			GameObject hexTileObj = Instantiate(hexTilePrefab.gameObject) as GameObject;
+			GameObject hexTileObj = Instantiate(hexTilePrefab.gameObject);
 
 			return hexTileObj.GetComponent<HexTile>();
 		}

@@ -329,7 +329,7 @@ namespace DorneBex.BaF.Hex
 
         private HexTilePathTile CreateTile(OffsetCoords in_Tile)
         {
-            GameObject tileObj = (GameObject)Instantiate(m_HexTilePathTile);
+            GameObject tileObj = Instantiate(m_HexTilePathTile);
             HexTilePathTile tile = tileObj.GetComponent<HexTilePathTile>();
             tileObj.transform.parent = transform;
             tileObj.transform.position = m_HexGrid.ConvertOffsetCoordsToWorldCoords(in_Tile);

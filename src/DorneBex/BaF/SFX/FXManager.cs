@@ -95,7 +95,7 @@ namespace DorneBex.BaF.SFX
             FXConfig config = Instance().m_EffectsByType[in_Type];
 
             Quaternion rotation = IsUnset(in_Rotation) ? config.prefab.transform.rotation : in_Rotation;
-            GameObject instance = Instantiate(config.prefab, in_Position, rotation) as GameObject;
+            GameObject instance = Instantiate(config.prefab, in_Position, rotation);
             instance.SetActive(true);
 
             if (config.lifetime > 0.0f)

@@ -29,7 +29,7 @@ namespace DorneBex.BaF.UI {
 
 		void OnEnable () {
 			if ( !m_NinjaSpawned ) {
-				m_Ninja = (Instantiate( m_Ninja.gameObject ) as GameObject).GetComponent<BlackNinjaWasp>();
+				m_Ninja = Instantiate( m_Ninja.gameObject ).GetComponent<BlackNinjaWasp>();
 				m_NinjaSpawned = true;
 			}
 			m_Cooldown = GameParams.unitDB.GetSpecialUnitData( UnitManager.SpecialUnityType.BlackNinjaWasp ).cooldownTime;

@@ -78,7 +78,7 @@ namespace DorneBex.BaF.UI
     {
       if (m_TargetUnit != null)
       {
-        UnitData unitData = (UnitData)m_TargetUnit.unitData;
+        UnitData unitData = m_TargetUnit.unitData;
         unitData.OnHealthPointsChanged -= OnHealthPointsChanged;
       }
     }

@@ -41,7 +41,7 @@ namespace DorneBex.BaF.UI
 			{
 				m_PriceLabel.text = m_ItemData.price.ToString ();
 
-                float formRatio = (float)m_ItemData.icon.rect.width / (float)m_ItemData.icon.rect.height;
+                float formRatio = m_ItemData.icon.rect.width / m_ItemData.icon.rect.height;
                 float previewWidth = formRatio >= 1.0f ? m_MaxPreviewImageSize : m_MaxPreviewImageSize * formRatio;
                 float previewHeight = formRatio < 1.0f ? m_MaxPreviewImageSize : m_MaxPreviewImageSize / formRatio;
 

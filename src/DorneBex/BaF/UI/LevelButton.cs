@@ -233,7 +233,7 @@ namespace DorneBex.BaF.UI
 		{
 			if (m_WorkerBeeInstance == null)
 			{
-				m_WorkerBeeInstance = (Transform)Instantiate(m_WorkerBeePrefab);
+				m_WorkerBeeInstance = Instantiate(m_WorkerBeePrefab);
 			}
 			else
 			{

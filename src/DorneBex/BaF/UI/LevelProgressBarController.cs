@@ -130,7 +130,7 @@ namespace DorneBex.BaF.UI
                     // Use this wave's delay time as a percentage of the total level time
                     float currentWaveProgress = lastWaveProgress + waveDuration;
 
-                    RectTransform newIndicator = Instantiate(m_IndicatorPrefab) as RectTransform;
+                    RectTransform newIndicator = Instantiate(m_IndicatorPrefab);
                     newIndicator.SetParent(m_FrameSprite.rectTransform);
                     newIndicator.localScale = Vector3.one;
 

@@ -484,7 +484,7 @@ namespace DorneBex.BaF.UI
 			// picking the select or release sound.
 			int rand = UnityEngine.Random.Range(0,2);
 			SoundType sound = SoundType.Game_BeeSelect;
-			if (rand == (int)1)
+			if (rand == 1)
 			{
 				sound = SoundType.Game_BeeRelease;
 			}

@@ -140,7 +140,7 @@ namespace DorneBex.BaF.UI
         {
             if (in_DialogPrefab != null)
             {
-                var newDialog = Instantiate(in_DialogPrefab) as T;
+                var newDialog = Instantiate(in_DialogPrefab);
                 if (newDialog != null)
                 {
                     if (in_Message != string.Empty)
@@ -186,7 +186,7 @@ namespace DorneBex.BaF.UI
                 {
                     if (m_ModalBackgroundInstance == null)
                     {
-                        m_ModalBackgroundInstance = Instantiate(m_ModalBackgroundPrefab) as RectTransform;
+                        m_ModalBackgroundInstance = Instantiate(m_ModalBackgroundPrefab);
                         AddOnTop(m_ModalBackgroundInstance);
                     }
 

@@ -36,7 +36,7 @@ namespace DorneBex.BaF.UI
 
 			if (m_ResearchItem != null)
 			{
-                float formRatio = (float)m_ResearchItem.icon.rect.width / (float)m_ResearchItem.icon.rect.height;
+                float formRatio = m_ResearchItem.icon.rect.width / m_ResearchItem.icon.rect.height;
                 float previewWidth = formRatio >= 1.0f ? m_MaxPreviewImageSize : m_MaxPreviewImageSize * formRatio;
                 float previewHeight = formRatio < 1.0f ? m_MaxPreviewImageSize : m_MaxPreviewImageSize / formRatio;
 

@@ -95,7 +95,7 @@ namespace DorneBex.BaF.UI
 				m_UnlockPrice = m_UpgradeData.price;
 				m_UnitType = in_UnitType;
 
-				float formRatio = (float)attributes.icon.rect.width / (float)attributes.icon.rect.height;
+				float formRatio = attributes.icon.rect.width / attributes.icon.rect.height;
 				float previewWidth = formRatio >= 1.0f ? m_MaxPreviewImageSize : m_MaxPreviewImageSize * formRatio;
 				float previewHeight = formRatio < 1.0f ? m_MaxPreviewImageSize : m_MaxPreviewImageSize / formRatio;
 

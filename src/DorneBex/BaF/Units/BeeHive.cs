@@ -106,7 +106,7 @@ namespace DorneBex.BaF.Units
 
             for (int i = 0; i < m_HoneyPots.Length; i++)
 			{
-				Transform honeyPot = Instantiate(m_HoneyPotPrefab.transform) as Transform;
+				Transform honeyPot = Instantiate(m_HoneyPotPrefab.transform);
                 honeyPot.parent = m_HoneyPotAnchors[i].transform;
 				honeyPot.localPosition = Vector3.zero;
 				honeyPot.localScale = Vector3.one;

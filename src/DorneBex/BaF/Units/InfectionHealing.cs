@@ -21,7 +21,7 @@ namespace DorneBex.BaF.Units
 			{
 				if (m_CurrentFXInstance == null)
 				{
-					m_CurrentFXInstance = GameObject.Instantiate (m_HealFXPrefab, transform.position + m_InstanceOffset, Quaternion.identity) as GameObject;
+					m_CurrentFXInstance = GameObject.Instantiate (m_HealFXPrefab, transform.position + m_InstanceOffset, Quaternion.identity);
 					m_CurrentFXInstance.transform.parent = transform;
 					m_CurrentFXInstance.transform.localRotation = Quaternion.identity;
 				}

@@ -72,7 +72,7 @@ namespace DorneBex.BaF.Units
 			//hook up arc renderer
 			if (m_ArcRendererInstance == null)
 			{
-				m_ArcRendererInstance = Instantiate(m_ArcRenderer) as ArcRenderer;
+				m_ArcRendererInstance = Instantiate(m_ArcRenderer);
 				m_ArcRendererInstance.transform.parent = this.transform;
 				m_ArcRendererInstance.transform.localPosition = Vector3.zero;
 			}
@@ -89,7 +89,7 @@ namespace DorneBex.BaF.Units
 			{
 				if (!m_Marker.name.Contains("Clone"))	
 				{
-					m_Marker = (Transform)Instantiate(m_Marker);
+					m_Marker = Instantiate(m_Marker);
 					m_Marker.SetParent(transform);
 					m_Marker.localPosition = Vector3.zero;
 					m_Marker.rotation = Quaternion.identity;

@@ -104,7 +104,7 @@ namespace DorneBex.BaF.Units
             // If there is no status icon instance assigned, spawn one in
             if (m_StatusIconInstance == null)
             {
-                m_StatusIconInstance = ObjectPool.Spawn(m_StatusIconPrefab, this.transform) as StatusIconController;
+                m_StatusIconInstance = ObjectPool.Spawn(m_StatusIconPrefab, this.transform);
                 m_StatusIconInstance.transform.localPosition = Vector3.zero;
                 m_StatusIconInstance.transform.rotation = Quaternion.identity;
                 m_StatusIconInstance.Initialise(this, m_StatusIconYPosition, m_StatusIconDistance);
