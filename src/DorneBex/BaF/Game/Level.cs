@@ -572,7 +572,7 @@ namespace DorneBex.BaF.Game
                     {
                         if (sp != null)
                         {
-                            var inst = Instantiate(m_EnemySpawnerPrefab.transform) as Transform;
+                            var inst = Instantiate(m_EnemySpawnerPrefab.transform);
                             var spawner = inst.GetComponent<EnemySpawner>();
                             spawner.GenerateID();
                             // A spawn point with no path, or an empty one, is flagged as using the
@@ -673,7 +673,7 @@ namespace DorneBex.BaF.Game
                     {
                         // Each ball is created at the world position of its tile and then told its
                         // axial coordinates.
-                        GameObject beetleBall = Instantiate(m_DungBeetlePrefab, m_HexGrid.ConvertAxialCoordsToWorldCoords(coord), Quaternion.identity) as GameObject;
+                        GameObject beetleBall = Instantiate(m_DungBeetlePrefab, m_HexGrid.ConvertAxialCoordsToWorldCoords(coord), Quaternion.identity);
                         beetleBall.GetComponent<DungBeetleBall>().PlaceInLevel(coord);
                     }
                 }
@@ -705,7 +705,7 @@ namespace DorneBex.BaF.Game
                     {
                         // Each facility is built from its saved data and parented under the level
                         // object.
-                        var facility = Instantiate(m_FacilityPrefab) as Facility;
+                        var facility = Instantiate(m_FacilityPrefab);
                         facility.Initialize(factoryData);
                         facility.transform.parent = transform;
                     }
@@ -742,7 +742,7 @@ namespace DorneBex.BaF.Game
 
                 if (specialTaskPrefab != null)
                 {
-                    GameObject specialTaskInstance = Instantiate(specialTaskPrefab) as GameObject;
+                    GameObject specialTaskInstance = Instantiate(specialTaskPrefab);
                     specialTaskInstance.name = "SpecialLevelTask";
                     m_SpecialLevelTask = specialTaskInstance.GetComponent<SpecialTaskBase>();
                     m_SpecialLevelTask.transform.SetParent(transform);
@@ -1233,8 +1233,8 @@ namespace DorneBex.BaF.Game
             FieldResource.ResourceType[] resTypes = FieldResource.GetTypes();
             foreach (var type in resTypes)
             {
-                float a = result.GetResource(type);
-                if (a > 0.0f)
+                float amount = result.GetResource(type);
+                if (amount > 0.0f)
                 {
                     if(OnBeeTransferedResource != null)
                     {
@@ -1454,10 +1454,9 @@ namespace DorneBex.BaF.Game
                 RemoveResources(unitPrice);
 
                 Unit newUnit = UnitManager.Instance().CreateUnit(in_UpgradeData.prefab);
-                // Despite the local's name, this is the old unit's level, which the upgraded unit
-                // keeps.
-                int regularCost = (in_Unit.unitData as FriendlyUnitData).level;
-                (newUnit.unitData as FriendlyUnitData).level = regularCost;
+                // The upgraded unit keeps the old unit's level.
+                int level = (in_Unit.unitData as FriendlyUnitData).level;
+                (newUnit.unitData as FriendlyUnitData).level = level;
 
                 // A mounted bee is taken out of the old tower and mounted in the new one, so the
                 // upgrade keeps the tower manned.
@@ -1669,7 +1668,7 @@ namespace DorneBex.BaF.Game
         {
             if (m_TileMarker == null)
             {
-                m_TileMarker = Instantiate(m_TileMarkerPrefab) as Transform;
+                m_TileMarker = Instantiate(m_TileMarkerPrefab);
             }
             m_TileMarker.position = in_WorldPos;
         }

@@ -175,9 +175,7 @@ namespace DorneBex.BaF.Hex
 	{
 		public bool Equals(AxialCoords x, AxialCoords y)
 		{
-			bool isEqual = x.Equals(y);
-			
-			return isEqual;
+			return x.Equals(y);
 		}
 		
 		public int GetHashCode(AxialCoords obj)

@@ -38,8 +38,7 @@ namespace DorneBex.BaF.ScriptSequence {
             {
                 // Either field alone is enough. Against data with fValue 1 and iValue 5, an input
                 // with fValue 2 and iValue 0 passes.
-                bool val = in_Data.fValue > data.fValue || in_Data.iValue > data.iValue;
-                return val;
+                return in_Data.fValue > data.fValue || in_Data.iValue > data.iValue;
             }
             if (function == ValidateFunction.Lower)
             {

@@ -7,14 +7,11 @@ namespace DorneBex.BaF.Units {
 		
 		private class sortPriorityArray : IComparer<float[]> {
 			public int Compare(float[] a, float[] b) {
-				float[] A = (float[])a;
-				float[] B = (float[])b;
-
-				for (int i = 0; i < A.Length; i++) {
-					if (A[i] > B[i]) {
+				for (int i = 0; i < a.Length; i++) {
+					if (a[i] > b[i]) {
 						return 1;
 					}
-					if (A[i] < B[i]) {
+					if (a[i] < b[i]) {
 						return -1;
 					}
 				}

@@ -429,7 +429,7 @@ namespace DorneBex.BaF.Units
 
         public MobileUnit GetClosestMobileUnit(Vector3 in_WorldPosition)
         {
-            float closestUnit = float.MaxValue;
+            float closestDistance = float.MaxValue;
             Unit unit = null;
 
             for (int i = 0; i < m_RegisteredUnits.Count; i++)
@@ -438,9 +438,9 @@ namespace DorneBex.BaF.Units
                 if (mobileUnit.unitData.isFriendly)
                 {
                     float dist = Vector3.Distance(mobileUnit.transform.position, in_WorldPosition);
-                    if (dist < closestUnit)
+                    if (dist < closestDistance)
                     {
-                        closestUnit = dist;
+                        closestDistance = dist;
                         unit = mobileUnit;
                     }
                 }
@@ -451,8 +451,7 @@ namespace DorneBex.BaF.Units
 
         public int GetIdleWorkerBeeCount()
         {
-            List<MobileUnit> idleBees = GetIdleWorkerBees();
-            return idleBees.Count;
+            return GetIdleWorkerBees().Count;
         }
 
         public List<MobileUnit> GetIdleWorkerBees()

@@ -98,9 +98,7 @@ namespace DorneBex.BaF.Units.Steering
 
         protected float GetRotationToVelocity(Vector3 in_Velocity, Vector3 in_Forward)
         {
-            float angularSpeed = 0f;
-
-            return angularSpeed;
+            return 0f;
         }
     }
 }
