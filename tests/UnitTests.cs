@@ -69,6 +69,8 @@ namespace Tests
             {
                 StartLevel03();
                 Level.Instance().SetSpawnUpdatingEnabled(false);
+                // The fighter bee's type finds its own prefab, not the zombee hood's.
+                Assert.Equal("FighterBee", UnitManager.Instance().GetUnitPrefab(UnitType.FighterBee).name);
                 // A crab spider on each corridor tile the towers guard, a bee wolf beside the first watch tower and one out of every tower's reach.
                 List<EnemyMobileUnit> spiders = new[] { 1, 4, 5, 6, 7, 8, 12 }.Select(x => Place<EnemyMobileUnit>(UnitType.Enemy_CrabSpider, x, 5)).ToList();
                 EnemyMobileUnit revealed = Place<EnemyMobileUnit>(UnitType.Enemy_BeeWolf, 2, 3);

@@ -654,11 +654,11 @@ namespace DorneBex.BaF.Game
             {
                 if (in_LevelData.zombeeHoodPositions != null)
                 {
-                    // Each zombee hood position gets an enemy unit of type FighterBee placed on
-                    // those coordinates.
+                    // Each zombee hood position gets an enemy unit of type Enemy_ZombeeHood placed
+                    // on those coordinates.
                     foreach (var sp in in_LevelData.zombeeHoodPositions)
                     {
-                        var zc = UnitManager.Instance().CreateEnemyUnit(UnitManager.UnitType.FighterBee);
+                        var zc = UnitManager.Instance().CreateEnemyUnit(UnitManager.UnitType.Enemy_ZombeeHood);
                         zc.coords = sp;
                     }
                 }

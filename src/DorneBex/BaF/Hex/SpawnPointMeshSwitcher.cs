@@ -47,7 +47,7 @@ namespace DorneBex.BaF.Hex
                 {
                     // Spawn a Zombee Hive
                     EnemySpawner spawner = GetComponent<EnemySpawner>();
-                    EnemyBuilding building = UnitManager.Instance().CreateEnemyUnit( UnitManager.UnitType.FighterBee ) as EnemyBuilding;
+                    EnemyBuilding building = UnitManager.Instance().CreateEnemyUnit( UnitManager.UnitType.Enemy_ZombeeHood ) as EnemyBuilding;
                     building.coords = in_Coords;
                     building.OnThisEnemyBuildingDestroyed -= spawner.HandleEnemyBuildingDestroyed;
                     building.OnThisEnemyBuildingDestroyed += spawner.HandleEnemyBuildingDestroyed;

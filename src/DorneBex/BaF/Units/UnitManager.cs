@@ -34,7 +34,7 @@ namespace DorneBex.BaF.Units
 
             // Friendly Units
             WorkerBee = 1,
-            FighterBee = 30,
+            FighterBee = 32,
             MGTower = 2,
             MGTower_Upgrade1 = 16,
             MGTower_Upgrade2 = 17,
