@@ -279,7 +279,6 @@ namespace DorneBex.BaF.Game
         {
             g_Instance = this;
             m_ResourceContainer = GetComponent<ResourceContainer>();
-            m_Config = null;
 
             // LevelManager.levelToLoad overrides the serialized levelFile, so the Inspector value
             // only matters when nothing was queued.
@@ -487,7 +486,7 @@ namespace DorneBex.BaF.Game
             // Keeps the level number for later analytics and the currentLevelNumber property, and
             // sends the level-started event with an id of the form "Level_" plus the number, for
             // example "Level_4".
-            if (Application.isPlaying)
+            if (Application.isPlaying && in_LevelData != null)
             {
                 //Send tracking event
                 m_LevelNumber = in_LevelData.levelNumber;
@@ -508,7 +507,8 @@ namespace DorneBex.BaF.Game
         private void InitialiseForRuntime(LevelFile in_LevelData)
         { 
             //Script sequence
-            ScriptSequenceManager.SetLevelScriptSequence_(in_LevelData.scriptSequence);
+            if (in_LevelData != null)
+                ScriptSequenceManager.SetLevelScriptSequence_(in_LevelData.scriptSequence);
             ScriptSequenceManager.SetLevelScriptSequence_(m_LevelIntroSequence);
 
             //Hive
@@ -527,7 +527,7 @@ namespace DorneBex.BaF.Game
             BeeHive.Instance().OnUnitEnterRange += OnAttackerReachedHive;
 
             //Starting Worker Bees
-            for (int i = in_LevelData.honeyBeeStartCount; i > 0; i--)
+            for (int i = in_LevelData != null ? in_LevelData.honeyBeeStartCount : 0; i > 0; i--)
             {
                 // Every starting bee is placed on the tile at q-1, r+1 from the hive, with a
                 // random offset of up to half a unit on x and z and a facing of 150 degrees plus
@@ -735,7 +735,7 @@ namespace DorneBex.BaF.Game
             // The special task is loaded from Resources under Levels/SpecialTasks/ by name,
             // instantiated, renamed and parented at the level origin; a missing prefab only logs
             // an error and leaves the task null, which later counts as not completed.
-            if(in_LevelData.ratingCriteria.specialTaskName != string.Empty)
+            if(in_LevelData != null && in_LevelData.ratingCriteria.specialTaskName != string.Empty)
             {
                 string path = "Levels/SpecialTasks/" + in_LevelData.ratingCriteria.specialTaskName;
                 GameObject specialTaskPrefab = Resources.Load<GameObject>(path);
